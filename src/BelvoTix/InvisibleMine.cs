@@ -1,0 +1,206 @@
+using ObteZo;
+using UnityEngine;
+
+namespace BelvoTix
+{
+    /// <summary>
+    /// Hidden mine that only the owner client can trigger; it becomes visible once triggered and
+    /// explodes 0.5 seconds later on every client.
+    /// </summary>
+    public class InvisibleMine : RangerMonoBehaviour
+    {
+        public GameObject explosionPrefabs;
+        [System.NonSerialized]
+        public GameObject parentObj;
+
+        private float m_TriggerTime;                                         // The time after the trigger that the mine will blow up
+        private bool m_Triggered;                                            // Whether or not the mine has been triggered
+
+        [SerializeField] protected Renderer m_MineLight;             // Reference to the light of the mine that changes colour based on whether or not it is active
+        [SerializeField] protected Material m_TriggeredLightMaterial;        // The material with which to show the mine is active, shows the material when the mine has been triggered
+        [SerializeField] protected Collider m_TriggerCollider;               // Reference to the collider that detects whether something is touching the mine
+        protected float m_TriggerCountdownDuration = 0.5f;      // A delay between contact and explosion for the mine
+
+        private int m_PhysicsMask;                                           // A mask for working out which objects to damage and apply physics to
+
+        public bool isAlive { get; protected set; }
+
+        [System.NonSerialized]
+        public bool isAutoTrigger;
+        [System.NonSerialized]
+        public float explosionRange = 10.0f;
+        [System.NonSerialized]
+        public float physicsForce = 650.0f;
+        [System.NonSerialized]
+        public int damage = 100;
+
+        void Start()
+        {
+            // Layers both damaged and pushed by the blast; anything on other layers is ignored by
+            // the overlap sphere.
+            m_PhysicsMask = LayerMask.GetMask("Players", "Projectiles", "Powerups", "DestructibleHazards", "Decorations");
+            // Stays hidden until triggered so other players cannot see it.
+            SwitchRenderStatus(false);
+        }
+        private void SwitchRenderStatus(bool status)
+        {
+            MeshRenderer[] aMeshRenderer = transform.GetComponentsInChildren<MeshRenderer>();
+            foreach (MeshRenderer aRenderer in aMeshRenderer)
+            {
+                aRenderer.enabled = status;
+            }
+        }
+        /// <summary>
+        /// Never destroys a triggered mine, so a mine that is counting down always gets to explode.
+        /// </summary>
+        private void DestoryMine()
+        {
+            if (m_Triggered)
+            {
+                return;
+            }
+            ObteZowork.Destory(this.gameObject);
+        }
+        
+
+        void OnTriggerEnter(Collider other)
+        {
+            // If the mine has already been triggered then return
+            if (m_Triggered)
+            {
+                return;
+            }
+
+            // If the other collider is part of the players, set the time for the mine to blow up and set that it has been triggered
+            if (rangerView != null && rangerView.isMine && other.gameObject.layer == LayerMask.NameToLayer("Players") && other.gameObject != parentObj)
+            {
+                // Only the owner detects contact, and the owner of the mine is never a trigger.
+                m_TriggerTime = Time.time + m_TriggerCountdownDuration;
+                m_Triggered = true;
+                RpcSetTriggeredEffects();
+                SwitchRenderStatus(true);
+                // The other clients start the same countdown from when they receive the call, so
+                // their explosion effect may come a little later.
+                rangerView.RPC("TriggerPRC", CustomTarget.Othter);
+            }
+        }
+
+        [RunRPC]
+        public void TriggerPRC()
+        {
+            m_TriggerTime = Time.time + m_TriggerCountdownDuration;
+            m_Triggered = true;
+            RpcSetTriggeredEffects();
+            SwitchRenderStatus(true);
+        }
+
+        // All clients set the effects of the mine triggering
+        private void RpcSetTriggeredEffects()
+        {
+            // Each client runs this locally; the tick only plays within 30 units of the local
+            // player.
+            m_MineLight.material = m_TriggeredLightMaterial;
+
+            // If the local player is close enough, play the tick
+            if (Tank.LocalPlayerInstance != null && Vector3.Distance(Tank.LocalPlayerInstance.transform.position, this.transform.position) < 30)
+            {
+                GetComponent<AudioSource>().Play();
+            }
+        }
+
+        // Every frame check if the trigger time has been reached and blow up if it has
+        void Update()
+        {
+            // If the mine has been triggered and the trigger countdown has elapsed...
+            if (m_TriggerTime > 0 && m_TriggerTime <= Time.time)
+            {
+                // A zero trigger time means not armed, so resetting it to zero in ExplodeMine
+                // stops this from running a second time.
+                ExplodeMine();
+            }
+
+        }
+
+        // The owner of the mine damages all players in range, then the mine blows up for everyone
+        private void ExplodeMine()
+        {
+            // Mines are no longer alive after they have exploded so reset these variables
+            m_TriggerTime = 0.0f;
+            // Disabling the trigger collider stops any further contact events during teardown.
+            isAlive = false;
+            m_TriggerCollider.enabled = false;
+
+            //创建爆炸特效
+            if (Tank.LocalPlayerInstance != null && Vector3.Distance(Tank.LocalPlayerInstance.transform.position, this.transform.position) < 30)
+            {
+                // Only clients within 30 units spawn the visual explosion.
+                Instantiate(explosionPrefabs, transform.position, Quaternion.identity);
+            }
+            if (rangerView != null && rangerView.isMine)
+            {
+                // Damage and force are applied only on the owner so that each hit is counted once.
+                DoLogicalExplosion(transform.position, this.parentObj);
+            }
+
+            RpcExplodeMine();
+        }
+        void DoLogicalExplosion(Vector3 explosionPosition, GameObject ignoreObject)
+        {
+            // The explosion affects multiple objects, use an overlap sphere to get all the colliders caught in the blast
+            Collider[] colliders = Physics.OverlapSphere(explosionPosition, explosionRange, m_PhysicsMask);
+
+            // A tank with several colliders is hit once for each of them, because every collider
+            // in range gets its own damage call.
+            for (int i = 0; i < colliders.Length; i++)
+            {
+                // Skip the ignored object
+                if (colliders[i].gameObject == ignoreObject) continue;
+
+
+                // Find a vector from the mine to the target and find how far away the target is from the centre of the mine
+                Vector3 explosionToTarget = colliders[i].transform.position - explosionPosition;
+                // Measured to the collider's transform and not to its surface, so a large object
+                // whose centre is outside the radius takes zero damage.
+                float explosionDistance = explosionToTarget.magnitude;
+
+                // Find out what percentage of the distance from the mine's radius the target is standing, take it away from 1 so that the
+                // closer to the mine the target is the more damage it receives (clamped between 0 and 1)
+                float relativeDistance = Mathf.Clamp01((explosionRange - explosionDistance) / explosionRange);
+
+                // Multiply the relative distance to work out how much damage to do
+                float damage = relativeDistance * this.damage;
+
+                var tank = colliders[i].GetComponentInParent<Tank>();
+                Unit enemy = null;
+                if (parentObj != null)
+                {
+                    enemy = parentObj.GetComponent<Unit>();
+                }
+                // If there is a valid tank add some damage
+                if (tank != null)
+                {
+                    // The cast truncates, so 59.9 becomes 59.
+                    tank.TakeDamage((int)damage, enemy);
+                }
+
+                // Check if this object can have force applied to it and it is active (it might not have been hit directly)
+                PhysicsAffected pa = colliders[i].GetComponentInParent<PhysicsAffected>();
+
+                // Only apply force to objects whose centre is inside the explosion radius
+                if (pa != null && pa.enabled && explosionDistance < explosionRange)
+                {
+                    // Force is applied with the full physicsForce, and the radius is passed on so
+                    // the falloff can be worked out there.
+                    pa.ApplyForce(physicsForce, explosionPosition, explosionRange);
+                }
+            }
+        }
+        private void RpcExplodeMine()
+        {
+            // Every client removes its own copy after exploding; there is no network destroy here.
+            ObteZowork.DestoryLocal(this.gameObject);
+            GetComponent<AudioSource>().Stop();
+        }
+        
+    }
+}
