@@ -11,6 +11,13 @@ public class Aircraft : RangerMonoBehaviour
     const float FLY_SPEED = 12.5f;
     ControllerBase cb;
 
+    /// <summary>
+    /// Where the plane flies to. The master sets it right after spawning; Start sends it to the
+    /// other clients.
+    /// </summary>
+    [System.NonSerialized]
+    public Vector3 endPoint;
+
     // Start is called before the first frame update
     void Start()
     {

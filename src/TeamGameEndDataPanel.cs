@@ -31,7 +31,7 @@ public class TeamGameEndDataPanel : BelvoTix.MonoBehaviourBase
         btnCancel.transform.GetComponentInChildren<Text>().text = GameData.getText("118");
         btnAgain.transform.GetComponentInChildren<Text>().text = GameData.getText("119");
         // In custom rooms there is no replay.
-        if (GlobalManager.CustomRoomEvent != CustomRoomEvent.None)
+        if (GlobalManager.CustomRoomEvent != ObteZo.CustomRoomEvent.None)
             btnAgain.gameObject.SetActive(false);
     }
 

@@ -50,7 +50,7 @@ public class TipsUtils : MonoBehaviour
 	/// The confirm window is created once and reused, so each call overwrites the handlers left by
 	/// the previous call.
 	/// </summary>
-	public static void ShowConifrmPanel(string content, ConfirmHandleDelegate okEventHanel, ConfirmHandleDelegate cancelEventHanel, bool canClose) {
+	public static void ShowConifrmPanel(string content, ConfirmHandleDelegate okEventHanel, ConfirmHandleDelegate cancelEventHanel, bool canClose = true) {
 		GameObject uiObject = GameObject.Find ("UI");
 		if (uiObject != null) {
 			if (confirmPanel == null) {

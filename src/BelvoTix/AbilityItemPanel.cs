@@ -24,6 +24,8 @@ namespace BelvoTix
         public Image coolingImage;
         public Image icon;
         public Image bg;
+        //激活后的颜色
+        private Color activeColor;
 
         [NonSerialized]
         public Ability ability;

@@ -306,6 +306,15 @@ namespace BelvoTix
             InvokeRepeating("SceneTurretHandeInterval", 5f, TURRET_SPAW_TIME);
         }
 
+        /// <summary>
+        /// Advances the match clock by one second. Mode controllers run it once a second with
+        /// InvokeRepeating from the start of the match.
+        /// </summary>
+        public void AddTimeCache()
+        {
+            timeCache++;
+        }
+
         public void ChangeEnemyTeam()
         {
         }

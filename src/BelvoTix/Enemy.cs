@@ -462,7 +462,7 @@ namespace BelvoTix
                     {
                         foreach (Ability ability in this.Abilitys)
                         {
-                            if (ability.AbilityCategory.TriggerScene == (int) TriggerScene.GoalGet)
+                            if (ability.AbilityCategory.TriggerScene == TriggerScene.GoalGet)
                             {
                                 this.AbilityExcute(ability);
                             }

@@ -20,7 +20,7 @@ namespace BelvoTix
                 {
                     // This runs directly for the local player, because the RPC targets only the
                     // others.
-                    hero.ShowExpressionRPC(sprite.name);
+                    hero.ShowExpressionRPC(new object[] { sprite.name });
                     hero.rangerView.RPC("ShowExpressionRPC", ObteZo.CustomTarget.Othter, sprite.name);
                 }
              

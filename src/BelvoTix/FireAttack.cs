@@ -11,8 +11,8 @@ namespace BelvoTix
         }
 
         /// <summary>
-        /// Puts the visual FireAttackBuff on the caster for Params[1] seconds; the burn itself
-        /// comes from the targeted overload.
+        /// Puts FireAttackBuff on the caster for Params[1] seconds: it swaps in the flame panel and
+        /// the flame emitters, whose touch runs execute(targets) below for the burn.
         /// </summary>
         public override void execute()
         {

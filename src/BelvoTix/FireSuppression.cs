@@ -12,8 +12,8 @@ namespace BelvoTix
 
         public override void execute()
         {
-            // Params[0] is the number of barrage waves and Params[1] the buff duration; the waves
-            // run at their own 0.5 s pace.
+            // Params[0] is the number of extra shells that follow each main-gun shot and Params[1]
+            // the buff duration.
             int count = Convert.ToInt32(Params[0]);
             float range = Convert.ToSingle(Params[1]);
             FireSuppressionBuff fireSuppressionBuff  = new FireSuppressionBuff();

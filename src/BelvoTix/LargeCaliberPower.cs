@@ -19,7 +19,7 @@ namespace BelvoTix
             float range = Convert.ToSingle(Params[0]);
             PowerBuff powerBuff  = new PowerBuff();
             powerBuff.EndTime = Time.time + range;
-            // rate is stored, but PowerBuff.execute only turns special bullets on.
+            // PowerBuff raises Power by rate times PowerBase while it lasts.
             powerBuff.rate = rate;
             powerBuff.ExecuteCategory = ExecuteCategory.单次;
             powerBuff.Ability = this;

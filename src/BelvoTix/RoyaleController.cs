@@ -44,6 +44,12 @@ namespace BelvoTix
 
         public GameObject bombPointPrefab;
 
+        /// <summary>
+        /// Centre of the current air-raid zone, chosen when the bombing starts.
+        /// </summary>
+        [NonSerialized]
+        public Vector3 bombPlaceCenterPoint;
+
         public const int GRADE_EXPERIENCE = 0;
         public const float PROP_RADIUS = 30.0f;
 
@@ -106,6 +112,8 @@ namespace BelvoTix
             // Starts at PARACHUTE_END (35 s) and repeats every 3 s, so the end of a match is
             // noticed up to 3 s late.
             InvokeRepeating("ExecutePersonCount", PARACHUTE_END, 3.0f);
+            // The match clock: timeCache counts whole seconds from the start of the match.
+            InvokeRepeating("AddTimeCache", 1.0f, 1.0f);
 
             ObteZo.ObteZowork.JoinBattleScene();
         }

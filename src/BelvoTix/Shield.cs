@@ -12,8 +12,8 @@ namespace BelvoTix
 
         public override void execute()
         {
-            // Params[0] is the invincibility length in seconds; ShieldBuff handles the visuals and
-            // the timing.
+            // Params[0] is the shield length in seconds; meanwhile ShieldBuff makes every shell
+            // miss.
             float range = Convert.ToSingle(Params[0]);
             ShieldBuff shieldBuff  = new ShieldBuff();
             shieldBuff.EndTime = Time.time + range;

@@ -122,6 +122,11 @@ namespace BelvoTix
         public DamageOutlineFlash damageOutlineFlash;
 
         public Image movementImage;
+        //移动方向
+        [System.NonSerialized]
+        public Vector3 moveDirection;
+        //护盾图标
+        public GameObject ArmorIcon;
         /// <summary>
         /// 坦克所有基础能力的字典
         /// </summary>  
@@ -162,6 +167,8 @@ namespace BelvoTix
         private float suppressionFireTime = 0;
         //压制火力开火间隔
         public float suppressionFireInterval = 0.2f;
+        //压制火力的瞄准点
+        private Vector3 suppressionTargetPostion;
 
         private GameObject overloadArcLinePrefab;
 

@@ -179,6 +179,8 @@ namespace BelvoTix
 
 		public bool IsProtection { get; set; }
 
+		public bool Invincible { get; set; }
+
 		 
 		public List<Buff> Buffs = new List<Buff>();
 		//的数组

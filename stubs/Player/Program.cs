@@ -38,9 +38,9 @@ public static class Program
         switch (words[0])
         {
             case "wait":
-                // Frames run on simulated time; a short real pause a frame lets the game's worker threads answer.
+                // Frames run on simulated time, paced by the clock so that the game's worker threads (HTTP) answer in step.
                 int frames = Math.Max(1, (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) / Time.fixedDeltaTime - 0.001f));
-                for (int i = 0; i < frames; i++) { Engine.Frame(); Thread.Sleep(1); }
+                for (int i = 0; i < frames; i++) { Engine.Frame(); Thread.Sleep((int)(Time.fixedDeltaTime * 1000)); }
                 Console.WriteLine("time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
                 break;
             case "scene":

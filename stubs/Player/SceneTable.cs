@@ -2,14 +2,29 @@
 // root objects by name with the game components on them; for each prefab path, the components it carries.
 // Every other serialized reference is filled with a blank placeholder by the engine stand-in.
 using System;
+using BelvoTix;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 public static class SceneTable
 {
     public static void Register()
     {
-        SceneManager.scenes["Splash"] = () => { Root("UI"); };
+        Prefab("Prefabs/Tips", "Tips", typeof(Tips), typeof(Text));
+        Prefab("Prefabs/KillTips", null, typeof(Text));
+        Prefab("Prefabs/ConfirmWindow", null, typeof(ConfirmPanel));
+
+        SceneManager.scenes["Splash"] = () =>
+        {
+            GameObject ui = Root("UI", typeof(SplashUIController));
+            Child(ui, "flagPanel", typeof(FlagPanel), typeof(UIPanelBase)).SetActive(false);
+            Child(ui, "logoImage", typeof(Image));
+            foreach (string panel in new[] { "loginPanel", "setNamePanel", "startPanel", "wechatBindPanel", "loadingPanel" })
+                Child(ui, panel).SetActive(false);
+            Root("SceneFader", typeof(SceneFader));
+            Root("RGSdkManager", typeof(RGSdkManager));
+        };
     }
 
     /// <summary>A root object of the scene being built, with the given components.</summary>
@@ -20,9 +35,22 @@ public static class SceneTable
         return g;
     }
 
-    /// <summary>A prefab loaded by Resources path.</summary>
-    public static void Prefab(string path, params Type[] components)
+    /// <summary>A child object in the scene being built; a field of the same name takes it.</summary>
+    public static GameObject Child(GameObject parent, string name, params Type[] components)
     {
-        Resources.prefabs[path] = () => Engine.BuildAsset(System.IO.Path.GetFileName(path), components);
+        GameObject g = Root(name, components);
+        g.transform.SetParent(parent.transform, false);
+        return g;
+    }
+
+    /// <summary>A prefab loaded by Resources path, with its tag and components.</summary>
+    public static void Prefab(string path, string tag, params Type[] components)
+    {
+        Resources.prefabs[path] = () =>
+        {
+            GameObject g = Engine.BuildAsset(System.IO.Path.GetFileName(path), components);
+            if (tag != null) g.tag = tag;
+            return g;
+        };
     }
 }

@@ -56,3 +56,13 @@ namespace BelvoTix.Utils
         }
     }
 }
+
+namespace Tanks.Utilities
+{
+    /// <summary>
+    /// The name the Tanks sample classes use for the singleton base above.
+    /// </summary>
+    public abstract class Singleton<T> : BelvoTix.Utils.Singleton<T> where T : Singleton<T>
+    {
+    }
+}

@@ -120,10 +120,12 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) Call(b, "FixedUpdate");
             Physics.RunStep(Time.fixedDeltaTime);
             foreach (MonoBehaviour b in Behaviours()) if (b.started) Call(b, "Update");
-            foreach (MonoBehaviour b in objects.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+            // As in Unity, Invoke still runs on an inactive object; coroutines stop with it.
+            foreach (MonoBehaviour b in objects.Where(g => !g.destroyed).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
             {
                 foreach (Invocation i in b.invokes.Where(i => i.at <= Time.time + 1e-4f).ToList())
                 {
+                    if (b.destroyed) break;
                     if (i.repeat < 0f) b.invokes.Remove(i); else i.at += Mathf.Max(i.repeat, Time.fixedDeltaTime);
                     Call(b, i.method);
                 }
@@ -303,13 +305,12 @@ namespace UnityEngine
             {
                 if (f.IsInitOnly) continue;
                 Type ft = f.FieldType;
-                if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
-                {
-                    if (f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-                    continue;
-                }
-                if (!typeof(Object).IsAssignableFrom(ft) || (Object)f.GetValue(c) != null) continue;
-                f.SetValue(c, Placeholder(c, f.Name, ft, depth));
+                object value = f.GetValue(c);
+                if (value == null && ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (value == null && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string)
+                    && !typeof(Delegate).IsAssignableFrom(ft) && ((ft.IsSerializable && ft.Namespace?.StartsWith("System") != true) || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))))
+                    f.SetValue(c, Activator.CreateInstance(ft, true));
+                else if (typeof(Object).IsAssignableFrom(ft) && (Object)value == null) f.SetValue(c, Placeholder(c, f.Name, ft, depth));
             }
         }
         private static Object Placeholder(Component owner, string fieldName, Type type, int depth)
@@ -328,6 +329,9 @@ namespace UnityEngine
                 if (existing != null) return existing;
                 GameObject g = Child(owner, fieldName);
                 Component added = g.AddComponent(type);
+                // As Unity's own UI objects come: a button with its "Text", a toggle with its "Label".
+                string label = type.Name == "Button" || type.Name == "InputField" ? "Text" : type.Name == "Toggle" ? "Label" : null;
+                if (label != null) Child(added, label).AddComponent(type.Assembly.GetType("UnityEngine.UI.Text"));
                 FillPlaceholders(added, depth + 1);
                 return added;
             }

@@ -106,8 +106,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Destroys all but the DontDestroyOnLoad objects and builds the named scene from the table, now.</summary>
         public static void Load(string name)
         {
-            if (!scenes.TryGetValue(name, out Action build)) throw new ArgumentException("No scene named " + name + " in the host's scene table");
             Engine.DestroyScene();
+            if (!scenes.TryGetValue(name, out Action build)) { Debug.LogError("No scene named " + name + " in the host's scene table"); build = () => { }; }
             activeSceneName = name;
             Debug.Log("Scene: " + name);
             Engine.BeginLoad();

@@ -16,4 +16,9 @@ namespace UnityEngine.EventSystems
     {
         void OnPointerUp(PointerEventData eventData);
     }
+
+    public interface IDragHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
 }

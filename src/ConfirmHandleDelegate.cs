@@ -1,0 +1,4 @@
+/// <summary>
+/// Handler of a confirm dialog's OK or Cancel button.
+/// </summary>
+public delegate void ConfirmHandleDelegate();

@@ -1,0 +1,11 @@
+/// <summary>
+/// Folder prefixes of paths given to Resources.Load.
+/// </summary>
+public static class ResourcesPath
+{
+    /// <summary>Effect prefabs, e.g. FX + "Circle".</summary>
+    public const string FX = "Prefabs/FX/";
+
+    /// <summary>Sound clips played by name, e.g. Sounds + "sound-ui-opera".</summary>
+    public const string Sounds = "Sounds/";
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Builds scenes as the host does (its scene table), on a fresh engine and an empty save folder.</summary>
+public static class Host
+{
+    static Host() { SceneTable.Register(); }
+
+    /// <summary>A fresh engine and save folder, then the named scene, run until its Start has happened.</summary>
+    public static void Boot(string scene)
+    {
+        Fresh();
+        SceneManager.Load(scene);
+        Engine.Frame();
+    }
+
+    public static void Fresh()
+    {
+        Engine.Reset();
+        string dir = Path.Combine(Path.GetTempPath(), "tankgame-tests", Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        PlayerPrefs.Reload();
+    }
+
+    /// <summary>What a button's onClick would call, then one frame.</summary>
+    public static void Press(Action click) { click(); Engine.Frame(); }
+
+    public static void Wait(float seconds) { Engine.RunSeconds(seconds); }
+
+    public static T Find<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    /// <summary>The text of the current tip notice ("Tips"), or null.</summary>
+    public static string Tip()
+    {
+        GameObject tips = GameObject.FindGameObjectWithTag("Tips");
+        return tips == null ? null : tips.GetComponentInChildren<UnityEngine.UI.Text>().text;
+    }
+}
+
+/// <summary>The server stand-in, started as its own process on free ports of this machine.</summary>
+public sealed class ServerProcess : IDisposable
+{
+    private readonly Process process;
+    public readonly int ApiPort;
+
+    public ServerProcess(params string[] settings)
+    {
+        ApiPort = FreePort();
+        string exe = Path.Combine(Root(), "stubs", "Server", "bin", "Debug", "net48", "Server.exe");
+        ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true };
+        start.EnvironmentVariables["GAME_API_PORT"] = ApiPort.ToString();
+        start.EnvironmentVariables["GAME_QUEUE_WAIT"] = "1";
+        for (int i = 0; i + 1 < settings.Length; i += 2) start.EnvironmentVariables[settings[i]] = settings[i + 1];
+        process = Process.Start(start);
+        for (int i = 0; i < 100 && !Listening(ApiPort); i++) Thread.Sleep(100);
+        GlobalManager.apiPort = ApiPort;
+    }
+
+    public void Dispose() { try { process.Kill(); } catch (InvalidOperationException) { } process.Dispose(); }
+
+    private static bool Listening(int port)
+    {
+        try { using (new TcpClient("127.0.0.1", port)) return true; }
+        catch (SocketException) { return false; }
+    }
+
+    private static int FreePort()
+    {
+        TcpListener l = new TcpListener(System.Net.IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    private static string Root()
+    {
+        DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (!File.Exists(Path.Combine(d.FullName, "Game.sln"))) d = d.Parent;
+        return d.FullName;
+    }
+}
