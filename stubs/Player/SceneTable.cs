@@ -1,31 +1,23 @@
 // The host's scene table (stands in for Unity's scene and prefab files, which are not written): for each scene, its
-// root objects by name with the game components on them; for each prefab path, the components it carries.
-// Every other serialized reference is filled with a blank placeholder by the engine stand-in.
+// root objects by name with the game components on them; for each prefab (a Resources path, or a prefab field that
+// a scene's component holds), the components it carries. Every other serialized reference is filled with the
+// scene's object of that name or type, else a blank placeholder, by the engine stand-in. One file per area.
 using System;
-using BelvoTix;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-public static class SceneTable
+public static partial class SceneTable
 {
     public static void Register()
     {
-        Prefab("Prefabs/Tips", "Tips", typeof(Tips), typeof(Text));
-        Prefab("Prefabs/KillTips", null, typeof(Text));
-        Prefab("Prefabs/ConfirmWindow", null, typeof(ConfirmPanel));
-
-        SceneManager.scenes["Splash"] = () =>
-        {
-            GameObject ui = Root("UI", typeof(SplashUIController));
-            Child(ui, "flagPanel", typeof(FlagPanel), typeof(UIPanelBase)).SetActive(false);
-            Child(ui, "logoImage", typeof(Image));
-            foreach (string panel in new[] { "loginPanel", "setNamePanel", "startPanel", "wechatBindPanel", "loadingPanel" })
-                Child(ui, panel).SetActive(false);
-            Root("SceneFader", typeof(SceneFader));
-            Root("RGSdkManager", typeof(RGSdkManager));
-        };
+        Splash(); Network(); Battle(); Lobby(); Modes();
     }
+
+    static partial void Splash();
+    static partial void Network();
+    static partial void Battle();
+    static partial void Lobby();
+    static partial void Modes();
 
     /// <summary>A root object of the scene being built, with the given components.</summary>
     public static GameObject Root(string name, params Type[] components)
@@ -46,11 +38,19 @@ public static class SceneTable
     /// <summary>A prefab loaded by Resources path, with its tag and components.</summary>
     public static void Prefab(string path, string tag, params Type[] components)
     {
-        Resources.prefabs[path] = () =>
-        {
-            GameObject g = Engine.BuildAsset(System.IO.Path.GetFileName(path), components);
-            if (tag != null) g.tag = tag;
-            return g;
-        };
+        Resources.prefabs[path] = () => Asset(System.IO.Path.GetFileName(path), tag, components);
+    }
+
+    /// <summary>A prefab that a component's field holds in the scene ("Type.field"), with its tag and components.</summary>
+    public static void PrefabField(string typeAndField, string tag, params Type[] components)
+    {
+        Engine.prefabFields[typeAndField] = () => Asset(typeAndField.Substring(typeAndField.IndexOf('.') + 1), tag, components);
+    }
+
+    private static GameObject Asset(string name, string tag, Type[] components)
+    {
+        GameObject g = Engine.BuildAsset(name, components);
+        if (tag != null) g.tag = tag;
+        return g;
     }
 }

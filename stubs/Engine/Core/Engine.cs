@@ -310,9 +310,25 @@ namespace UnityEngine
                 else if (value == null && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string)
                     && !typeof(Delegate).IsAssignableFrom(ft) && ((ft.IsSerializable && ft.Namespace?.StartsWith("System") != true) || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))))
                     f.SetValue(c, Activator.CreateInstance(ft, true));
-                else if (typeof(Object).IsAssignableFrom(ft) && (Object)value == null) f.SetValue(c, Placeholder(c, f.Name, ft, depth));
+                else if (typeof(Object).IsAssignableFrom(ft) && (Object)value == null)
+                    f.SetValue(c, PrefabField(c.GetType(), f.Name, ft) ?? Placeholder(c, f.Name, ft, depth));
             }
         }
+        /// <summary>Prefabs that a scene's fields hold, by "Type.field" (filled by the host's scene table).</summary>
+        public static readonly Dictionary<string, Func<GameObject>> prefabFields = new Dictionary<string, Func<GameObject>>();
+        private static readonly Dictionary<string, GameObject> builtPrefabFields = new Dictionary<string, GameObject>();
+        private static Object PrefabField(Type owner, string field, Type type)
+        {
+            for (Type t = owner; t != null; t = t.BaseType)
+            {
+                string key = t.Name + "." + field;
+                if (!prefabFields.TryGetValue(key, out Func<GameObject> build)) continue;
+                if (!builtPrefabFields.TryGetValue(key, out GameObject g) || !g) builtPrefabFields[key] = g = build();
+                return type == typeof(GameObject) ? (Object)g : type == typeof(Transform) ? g.transform : g.GetComponent(type);
+            }
+            return null;
+        }
+
         private static Object Placeholder(Component owner, string fieldName, Type type, int depth)
         {
             bool asset = owner.gameObject.isAsset;
