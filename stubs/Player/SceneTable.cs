@@ -10,14 +10,20 @@ public static partial class SceneTable
 {
     public static void Register()
     {
-        Splash(); Network(); Battle(); Lobby(); Modes();
+        Splash(); Network(); Battle(); Abilities(); Lobby(); Store(); Runes(); Social(); Modes(); Royale(); Defense();
     }
 
     static partial void Splash();
     static partial void Network();
     static partial void Battle();
+    static partial void Abilities();
     static partial void Lobby();
+    static partial void Store();
+    static partial void Runes();
+    static partial void Social();
     static partial void Modes();
+    static partial void Royale();
+    static partial void Defense();
 
     /// <summary>A root object of the scene being built, with the given components.</summary>
     public static GameObject Root(string name, params Type[] components)
