@@ -11,9 +11,16 @@ public static partial class SceneTable
         Prefab("Prefabs/Tips", "Tips", typeof(Tips), typeof(Text));
         Prefab("Prefabs/KillTips", null, typeof(Text));
         Prefab("Prefabs/ConfirmWindow", null, typeof(ConfirmPanel));
+        PrefabField("SplashUIController.soundSprite", "Sound", typeof(SoundSprite), typeof(AudioSource));
+        PrefabField("SplashUIController.musicSprite", "Music", typeof(SoundSprite), typeof(AudioSource));
+        PrefabField("FlagPanel.flagImagePrefabs", null, typeof(FlagImage));
+        // The flag sprites FlagPanel lists from Graphics/Flags (blank sprites with these names).
+        foreach (string flag in new[] { "China", "UnitedKingdom", "UnitedStates" })
+            Prefab("Graphics/Flags/" + flag, null);
 
         SceneManager.scenes["Splash"] = () =>
         {
+            Root("Main Camera", typeof(Camera)); // UIPanelBase.Show asks Camera.main
             GameObject ui = Root("UI", typeof(SplashUIController));
             Child(ui, "flagPanel", typeof(FlagPanel), typeof(UIPanelBase)).SetActive(false);
             Child(ui, "logoImage", typeof(Image));
