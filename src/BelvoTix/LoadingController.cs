@@ -72,6 +72,13 @@ namespace BelvoTix
                     ObteZowork.OffLine = true;
                     GlobalManager.loadScene("Defense");
                     break;
+                // Offline melee from the lobby (building 1): the Melee scene plays it as Melee, offline.
+                case ModeCategory.OffLine:
+                    ShowLoading();
+                    ObteZowork.OffLine = true;
+                    GlobalManager.modeCategory = ModeCategory.Melee;
+                    GlobalManager.loadScene("Melee");
+                    break;
                 case ModeCategory.Training:
                     ShowLoading();
                     ObteZowork.OffLine = true;

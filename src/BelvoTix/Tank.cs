@@ -569,7 +569,7 @@ namespace BelvoTix
 
         void FixedUpdate()
         {
-            if (cb.character == gameObject)
+            if (cb != null && cb.character == gameObject)
             {
                 ControlMove();
             }

@@ -213,7 +213,7 @@ namespace BelvoTix
             {
                 tankPreview.GetComponent<RenderTextureConsumer>().UpdateSize();
 
-                changeColor(originColorId, true, null);
+                UpdateTankState();
             };
             colorPreviewPanel.onUnlocked += (colorId) =>
             {
