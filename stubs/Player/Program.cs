@@ -1,5 +1,6 @@
 // The host start (stands in for the Unity player): boots "Splash" from the scene table, runs frames on simulated
-// time and reads one command a line from standard input: call, set, get, axis, wait, scene, quit.
+// time and reads one command a line from standard input: call, set, get, axis, wait, scene, quit (a Vector3 argument
+// is written x,y,z).
 using System;
 using System.Collections;
 using System.Globalization;
@@ -60,7 +61,7 @@ public static class Program
             case "set":
                 int space = rest.IndexOf(' ');
                 string[] path = (space < 0 ? rest : rest.Substring(0, space)).Split('.');
-                object owner = Resolve(path.Take(path.Length - 1).ToArray(), out _, out _);
+                object owner = Resolve(path.Take(path.Length - 1).ToArray(), out Type ownerType, out _) ?? ownerType;
                 SetMember(owner, path.Last(), space < 0 ? "" : rest.Substring(space + 1));
                 Engine.Frame();
                 Console.WriteLine("ok");
@@ -93,7 +94,7 @@ public static class Program
         foreach (Transform c in t) if (c.gameObject.activeSelf) Print(c, indent + "  ");
     }
 
-    /// <summary>A path starts at the first active component of a type (or a static class), then follows fields or properties.</summary>
+    /// <summary>A path starts at the first active component of a type (or a static class), then follows fields, properties or list indices.</summary>
     public static object Resolve(string[] path, out Type staticType, out object parent)
     {
         Type type = FindType(path[0]) ?? throw new Exception("no type " + path[0]);
@@ -113,6 +114,7 @@ public static class Program
 
     private static object GetMember(object owner, Type type, string name)
     {
+        if (owner is IList list && int.TryParse(name, out int index)) return list[index];
         FieldInfo f = Field(type, name);
         if (f != null) return f.GetValue(owner);
         PropertyInfo p = type.GetProperty(name, Flags);
@@ -148,6 +150,7 @@ public static class Program
         if (t.IsEnum) return Enum.Parse(t, s);
         if (t == typeof(bool)) return s == "1" || s.ToLowerInvariant() == "true" || s == "on";
         if (typeof(GameObject).IsAssignableFrom(t)) return GameObject.Find(s);
+        if (t == typeof(Vector3)) { float[] v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v[2]); }
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 

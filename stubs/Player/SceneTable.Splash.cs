@@ -21,6 +21,7 @@ public static partial class SceneTable
                 Child(ui, panel).SetActive(false);
             Root("SceneFader", typeof(SceneFader));
             Root("RGSdkManager", typeof(RGSdkManager));
+            Root("NetManager", typeof(NetWorkSend), typeof(NetWorkReceive), typeof(GlobalRPCCallBack)).tag = "NetManager";
         };
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Screen, SystemInfo, Input and KeyCode (Unity engine): a fixed 1920x1080 screen, a device
-// id derived from the machine name, and keys the host presses for one frame.
+// id derived from the machine name (or set by GAME_DEVICE_ID, so that two players on one machine differ), and keys
+// the host presses for one frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,11 +18,13 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        // 32 hex digits, the same on every run on this machine.
+        // GAME_DEVICE_ID if set, else 32 hex digits, the same on every run on this machine.
         public static string deviceUniqueIdentifier
         {
             get
             {
+                string id = Environment.GetEnvironmentVariable("GAME_DEVICE_ID");
+                if (!string.IsNullOrEmpty(id)) return id;
                 using (MD5 md5 = MD5.Create())
                     return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName)).Select(b => b.ToString("x2")));
             }
