@@ -64,6 +64,7 @@ public class StorePanelItem : MonoBehaviour
 			case CurrentCategory.Gold://金币
 				if (userdata.Gold >= price) {
 					GlobalManager.AddGold (-(int)price);
+					purchaser.PaySuccess (data);
 				} else {
 					TipsManager.Show (GameData.getText ("60"));
 				}
@@ -71,6 +72,7 @@ public class StorePanelItem : MonoBehaviour
 			case CurrentCategory.Gem://宝石
 				if (userdata.CurrencyGem >= price) {
 					GlobalManager.AddCurrencyGem (-(int)price);
+					purchaser.PaySuccess (data);
 				} else {
 					TipsManager.Show (GameData.getText ("226"));
 				}

@@ -345,6 +345,8 @@ namespace UnityEngine
                 bool shared = !asset && type.Namespace != "UnityEngine.UI";
                 Component existing = owner.GetComponent(type) ?? (shared ? SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType) : null);
                 if (existing != null) return existing;
+                // A prefab cannot hold the scene's list that instantiates it (a type with prefab fields): the list sets it.
+                if (asset && prefabFields.Keys.Any(k => k.StartsWith(type.Name + "."))) return null;
                 GameObject g = Child(owner, fieldName);
                 Component added = g.AddComponent(type);
                 // As Unity's own UI objects come: a button with its Image and "Text", a toggle with its "Label".
