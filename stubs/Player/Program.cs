@@ -60,8 +60,8 @@ public static class Program
             case "set":
                 int space = rest.IndexOf(' ');
                 string[] path = (space < 0 ? rest : rest.Substring(0, space)).Split('.');
-                object owner = Resolve(path.Take(path.Length - 1).ToArray(), out _, out _);
-                SetMember(owner, path.Last(), space < 0 ? "" : rest.Substring(space + 1));
+                object owner = Resolve(path.Take(path.Length - 1).ToArray(), out Type ownerType, out _);
+                SetMember(owner ?? ownerType, path.Last(), space < 0 ? "" : rest.Substring(space + 1));
                 Engine.Frame();
                 Console.WriteLine("ok");
                 break;
@@ -148,6 +148,14 @@ public static class Program
         if (t.IsEnum) return Enum.Parse(t, s);
         if (t == typeof(bool)) return s == "1" || s.ToLowerInvariant() == "true" || s == "on";
         if (typeof(GameObject).IsAssignableFrom(t)) return GameObject.Find(s);
+        // A point "x,y[,z]": a position, or a press at that screen point (PointerEventData).
+        if (t == typeof(Vector3) || t == typeof(Vector2) || t == typeof(UnityEngine.EventSystems.PointerEventData))
+        {
+            float[] v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).Concat(new[] { 0f, 0f }).ToArray();
+            if (t == typeof(Vector3)) return new Vector3(v[0], v[1], v[2]);
+            if (t == typeof(Vector2)) return new Vector2(v[0], v[1]);
+            return new UnityEngine.EventSystems.PointerEventData { position = new Vector2(v[0], v[1]) };
+        }
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 

@@ -211,7 +211,8 @@ namespace UnityEngine
         /// <summary>Drops every object and pending call (a fresh engine, for tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToList()) g.destroyed = true;
+            // Components too, so that what a script kept of the old engine (a singleton) reads as destroyed.
+            foreach (GameObject g in objects.ToList()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             objects.Clear(); toDestroy.Clear(); errors.Clear();
             SceneManager.Reset();
             Time.Reset();
@@ -310,9 +311,16 @@ namespace UnityEngine
                 else if (value == null && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string)
                     && !typeof(Delegate).IsAssignableFrom(ft) && ((ft.IsSerializable && ft.Namespace?.StartsWith("System") != true) || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))))
                     f.SetValue(c, Activator.CreateInstance(ft, true));
-                else if (typeof(Object).IsAssignableFrom(ft) && (Object)value == null)
+                else if (typeof(Object).IsAssignableFrom(ft) && (Object)value == null && !Unassigned(c.GetType(), f.Name))
                     f.SetValue(c, PrefabField(c.GetType(), f.Name, ft) ?? Placeholder(c, f.Name, ft, depth));
             }
+        }
+        /// <summary>Fields ("Type.field") that scenes and prefabs leave empty for the game to set (filled by the host's scene table).</summary>
+        public static readonly HashSet<string> unassigned = new HashSet<string>();
+        private static bool Unassigned(Type owner, string field)
+        {
+            for (Type t = owner; t != null; t = t.BaseType) if (unassigned.Contains(t.Name + "." + field)) return true;
+            return false;
         }
         /// <summary>Prefabs that a scene's fields hold, by "Type.field" (filled by the host's scene table).</summary>
         public static readonly Dictionary<string, Func<GameObject>> prefabFields = new Dictionary<string, Func<GameObject>>();
