@@ -23,9 +23,16 @@ public static class Host
         Engine.Frame();
     }
 
+    /// <summary>A fresh engine, save folder and game statics, as a new start of the program has.</summary>
     public static void Fresh()
     {
         Engine.Reset();
+        foreach (Type t in typeof(GlobalManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            t.TypeInitializer?.Invoke(null, null);
+        }
         string dir = Path.Combine(Path.GetTempPath(), "tankgame-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         PlayerPrefs.Reload();
@@ -62,10 +69,16 @@ public sealed class ServerProcess : IDisposable
         for (int i = 0; i + 1 < settings.Length; i += 2) start.EnvironmentVariables[settings[i]] = settings[i + 1];
         process = Process.Start(start);
         for (int i = 0; i < 100 && !Listening(ApiPort); i++) Thread.Sleep(100);
+        Environment.SetEnvironmentVariable("GAME_API_PORT", ApiPort.ToString());
         GlobalManager.apiPort = ApiPort;
     }
 
-    public void Dispose() { try { process.Kill(); } catch (InvalidOperationException) { } process.Dispose(); }
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_API_PORT", null);
+        try { process.Kill(); } catch (InvalidOperationException) { }
+        process.Dispose();
+    }
 
     private static bool Listening(int port)
     {

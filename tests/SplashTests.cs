@@ -118,7 +118,7 @@ public class SplashTests
         Assert.Matches("^游客[0-9]{8}$", user.Name);
         Assert.True(user.IsGuest && user.IsInited);
         Host.Wait(1.5f);
-        Assert.Equal("Loading", SceneManager.activeSceneName);
+        Assert.Equal("Training", SceneManager.activeSceneName);
     }
 
     [Fact]
@@ -145,7 +145,7 @@ public class SplashTests
             Assert.True(GlobalManager.getUserData().Name == name && !GlobalManager.getUserData().IsGuest);
             Assert.Contains("false", HttpUtils.HttpPost(url, "deviceID=other2&name=" + Uri.EscapeDataString(name)));
             Host.Wait(1.5f);
-            Assert.Equal("Loading", SceneManager.activeSceneName);
+            Assert.Equal("Training", SceneManager.activeSceneName);
         }
     }
 
@@ -183,7 +183,7 @@ public class SplashTests
         Assert.Equal(new object[] { 1, ModeCategory.Training, "Training" },
             new object[] { GlobalManager.getUserData().MainGuided, GlobalManager.modeCategory, GlobalManager.loadingSceneName });
         Host.Wait(1.5f);
-        Assert.Equal("Loading", SceneManager.activeSceneName);
+        Assert.Equal("Training", SceneManager.activeSceneName);
 
         SceneManager.Load("Splash");
         Engine.Frame();

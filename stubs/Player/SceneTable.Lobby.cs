@@ -15,17 +15,6 @@ public static partial class SceneTable
         Prefab("Prefabs/ColorSelectItem", null, typeof(ColorSelectItem), typeof(Image));
         PrefabField("DecorationSelectPanelUIController.itemPrefab", null, typeof(DecorationItem), typeof(Toggle));
 
-        // FOR THE LEAD TO JOIN: the lobby tank (MainController.SpawPlayer) is the battle prefab Tanks/Tank1..3, which
-        // SceneTable.Battle.cs (branch battle) registers. Until it lands, the lobby needs of it: tag "Tank", a collider
-        // for the buildings' triggers, a RangerView, and "Health" under uiCanvas. Drop this once the battle prefabs hold it.
-        foreach (string tank in new[] { "Tank1", "Tank2", "Tank3" })
-            Resources.prefabs["Tanks/" + tank] = () =>
-            {
-                GameObject g = Asset(tank, "Tank", new[] { typeof(Tank), typeof(TankHealth), typeof(BoxCollider), typeof(ObteZo.RangerView) });
-                Engine.BuildAsset("Health").transform.SetParent(g.GetComponent<Tank>().uiCanvas.transform, false);
-                return g;
-            };
-
         SceneManager.scenes["Main"] = () =>
         {
             GameObject ui = Root("UI", typeof(MainUIController));
