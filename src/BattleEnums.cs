@@ -16,7 +16,8 @@ public enum BuffCategory
     DecelerateBuff,
     ElectromagneticAttackBuff,
     PowerBuff,
-    ReduceArmorBuff
+    ReduceArmorBuff,
+    FireAttackBuff
 }
 
 /// <summary>

@@ -3,9 +3,6 @@
 /// </summary>
 public static class ResourcesPath
 {
-    /// <summary>Effect prefabs, e.g. FX + "Circle".</summary>
-    public const string FX = "Prefabs/FX/";
-
     /// <summary>Sound clips played by name, e.g. Sounds + "sound-ui-opera".</summary>
     public const string Sounds = "Sounds/";
 }

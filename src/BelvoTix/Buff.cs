@@ -44,8 +44,7 @@ namespace BelvoTix
         }
 
         /// <summary>
-        /// Rebuilds a buff from its network form. Categories not listed stay as a plain Buff, and
-        /// Init then does nothing.
+        /// Rebuilds a buff from its network form.
         /// </summary>
         public static Buff StuctToBuff(BuffStuct buffStuct) {
             Buff buff = new Buff();
@@ -76,6 +75,21 @@ namespace BelvoTix
                     break;
                 case BuffCategory.BurnBuff:
                     buff = new BurnBuff();
+                    break;
+                case BuffCategory.DecelerateBuff:
+                    buff = new DecelerateBuff();
+                    break;
+                case BuffCategory.ElectromagneticAttackBuff:
+                    buff = new ElectromagneticAttackBuff();
+                    break;
+                case BuffCategory.PowerBuff:
+                    buff = new PowerBuff();
+                    break;
+                case BuffCategory.ReduceArmorBuff:
+                    buff = new ReduceArmorBuff();
+                    break;
+                case BuffCategory.FireAttackBuff:
+                    buff = new FireAttackBuff();
                     break;
             }
             buff.Init(buffStuct);

@@ -55,8 +55,11 @@ namespace BelvoTix
             UIControllerExtend controller = GameObject.FindObjectOfType<UIControllerExtend>();
             if (controller != null && controller.firePanel != null)
             {
-                // The fire-attack panel is not removed here; a FirePanel is simply added beside
-                // whatever is present.
+                FirePanelFireAttack oldDel = controller.firePanel.GetComponent<FirePanelFireAttack>();
+                if (oldDel != null)
+                {
+                    GameObject.Destroy(oldDel);
+                }
                 controller.firePanel.AddComponent<FirePanel>();
             }
             if (ParentUnit != null)
@@ -74,7 +77,7 @@ namespace BelvoTix
         public override BuffStuct ToStuct()
         {
             BuffStuct buffStuct = new BuffStuct();
-            buffStuct.BuffCategory = BuffCategory.ElectromagneticAttackBuff;
+            buffStuct.BuffCategory = BuffCategory.FireAttackBuff;
             buffStuct.KeepTime = (EndTime - Time.time);
             buffStuct.ExecuteCategory = ExecuteCategory;
             if (Ability != null)

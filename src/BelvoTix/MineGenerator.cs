@@ -4,7 +4,8 @@ using UnityEngine;
 namespace BelvoTix
 {
     /// <summary>
-    /// Placed under a tank; only the owning client drops a Mine at its position every second.
+    /// Placed under a tank; only the owning client drops a Mine at its position every
+    /// GeneratorInterval seconds.
     /// </summary>
     public class MineGenerator : MonoBehaviour
     {
@@ -13,8 +14,6 @@ namespace BelvoTix
         public int MineDamage { get; set; }
         private void Start()
         {
-            GeneratorInterval = 1f;
-            MineDamage = 200;
             if (transform.parent != null)
             {
                 var tank = transform.parent.GetComponent<Tank>();

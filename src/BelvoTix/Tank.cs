@@ -125,8 +125,6 @@ namespace BelvoTix
         //移动方向
         [System.NonSerialized]
         public Vector3 moveDirection;
-        //护盾图标
-        public GameObject ArmorIcon;
         /// <summary>
         /// 坦克所有基础能力的字典
         /// </summary>  

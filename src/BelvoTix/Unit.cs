@@ -179,8 +179,6 @@ namespace BelvoTix
 
 		public bool IsProtection { get; set; }
 
-		public bool Invincible { get; set; }
-
 		 
 		public List<Buff> Buffs = new List<Buff>();
 		//的数组
