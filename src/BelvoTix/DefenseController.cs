@@ -161,10 +161,7 @@ namespace BelvoTix
                         GlobalManager.AddKillCount(totalKillCount);
                         Invoke("DelayShowSuccess", 3);
                     }
-                    // This check still runs after the run ends in the same frame. If no enemies
-                    // remain, the state moves to EndWait, so Wave would be incremented and play
-                    // would restart.
-                    if (enemys.Count == 0)
+                    else if (enemys.Count == 0)
                     {
                         timeCache = Time.time;
                         defenseState = DefenseState.EndWait;

@@ -349,11 +349,14 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                Component existing = owner.GetComponent(type) ?? (asset ? null : SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType));
+                // UI widgets (labels, images, buttons) are each a field's own, never another panel's of the same type.
+                bool shared = !asset && type.Namespace != "UnityEngine.UI";
+                Component existing = owner.GetComponent(type) ?? (shared ? SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType) : null);
                 if (existing != null) return existing;
                 GameObject g = Child(owner, fieldName);
                 Component added = g.AddComponent(type);
-                // As Unity's own UI objects come: a button with its "Text", a toggle with its "Label".
+                // As Unity's own UI objects come: a button with its Image and "Text", a toggle with its "Label".
+                if (type.Name == "Button") g.AddComponent(type.Assembly.GetType("UnityEngine.UI.Image"));
                 string label = type.Name == "Button" || type.Name == "InputField" ? "Text" : type.Name == "Toggle" ? "Label" : null;
                 if (label != null) Child(added, label).AddComponent(type.Assembly.GetType("UnityEngine.UI.Text"));
                 FillPlaceholders(added, depth + 1);
