@@ -349,7 +349,9 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                Component existing = owner.GetComponent(type) ?? (asset ? null : SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType));
+                // A child of the field's name that carries the type, else the scene's object of that type.
+                Component existing = owner.GetComponent(type) ?? Hierarchy(owner.gameObject).Where(g => string.Equals(g.name, fieldName, StringComparison.OrdinalIgnoreCase))
+                    .Select(g => g.GetComponent(type)).FirstOrDefault(x => x != null) ?? (asset ? null : SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType));
                 if (existing != null) return existing;
                 GameObject g = Child(owner, fieldName);
                 Component added = g.AddComponent(type);
