@@ -349,9 +349,11 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                // UI widgets (labels, images, buttons) are each a field's own, never another panel's of the same type.
+                // A child of the field's name that carries the type, else the scene's object of that type; UI widgets
+                // (labels, images, buttons) are each a field's own, never another panel's of the same type.
                 bool shared = !asset && type.Namespace != "UnityEngine.UI";
-                Component existing = owner.GetComponent(type) ?? (shared ? SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType) : null);
+                Component existing = owner.GetComponent(type) ?? Hierarchy(owner.gameObject).Where(g => string.Equals(g.name, fieldName, StringComparison.OrdinalIgnoreCase))
+                    .Select(g => g.GetComponent(type)).FirstOrDefault(x => x != null) ?? (shared ? SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType) : null);
                 if (existing != null) return existing;
                 // A prefab cannot hold the scene's list that instantiates it (a type with prefab fields): the list sets it.
                 if (asset && prefabFields.Keys.Any(k => k.StartsWith(type.Name + "."))) return null;
