@@ -186,7 +186,7 @@ namespace BelvoTix
             // Without an ID or unclaimed coins no request is sent, only a tip is shown.
             if (userData.InvitationID > 0 && unclaimedCoinCount > 0)
             {
-                loadingPanel.gameObject.SetActive(false);
+                loadingPanel.gameObject.SetActive(true);
                 AsyncEventHandler task = new AsyncEventHandler(ReceiveInvitationCoinHandle);
                 task.BeginInvoke(userData.InvitationID, null, null);
             }

@@ -11,8 +11,8 @@ using LitJson;
 
 class Api
 {
-    // No call of the game uploads progress, so Level, Gold, Damage, ChickenCount and the
-    // invitation counts stay 0 here.
+    // No call of the game uploads progress, so Level, Gold, Damage and ChickenCount stay 0 here. No
+    // call joins through an invite code either: each new invitation counts GAME_INVITED players.
 #pragma warning disable 0649
     class User
     {
@@ -36,7 +36,7 @@ class Api
     }
 #pragma warning restore 0649
 
-    const int GiftGold = 100;
+    const int GiftGold = 100, InviteGold = 100;
     const int PageSize = 20;
 
     readonly string version, redirectUrl, serverDate;
@@ -45,6 +45,7 @@ class Api
     readonly List<Message> messages = new List<Message>();
     readonly Dictionary<int, Invitation> invitations = new Dictionary<int, Invitation>();
     int nextMessage = 1, nextInvitation = 1001;
+    readonly int invited = int.Parse(Program.Setting("GAME_INVITED", "0"));
 
     public Api(string version, string redirectUrl, string serverDate)
     {
@@ -246,7 +247,7 @@ class Api
                 Invitation inv = invitations.Values.FirstOrDefault(i => i.Owner == me.DeviceID);
                 if (inv == null)
                 {
-                    inv = new Invitation { ID = nextInvitation++, Owner = me.DeviceID };
+                    inv = new Invitation { ID = nextInvitation++, Owner = me.DeviceID, Count = invited, Total = invited * InviteGold, Unclaimed = invited * InviteGold };
                     invitations[inv.ID] = inv;
                 }
                 return new { Result = true, ErrorMsg = "", InvitationID = inv.ID };

@@ -1,7 +1,8 @@
 // Stand-in for the game's server, plain and in memory, on the loopback only: the HTTP API that
 // ApiManager calls (Api.cs) and the TCP lobby/battle server that NetWorkSend talks to (Lobby.cs).
 // Settings (environment variables): GAME_API_PORT (30080), GAME_TCP_PORT (30001), GAME_VERSION
-// ("1.0.0"), GAME_REDIRECT_URL, GAME_SERVER_DATE (today, yyyyMMdd), GAME_QUEUE_WAIT (3 seconds).
+// ("1.0.0"), GAME_REDIRECT_URL, GAME_SERVER_DATE (today, yyyyMMdd), GAME_QUEUE_WAIT (3 seconds),
+// GAME_INVITED (players each new invitation counts as joined through it, 0).
 // It prints one line per event and runs until killed.
 using System;
 using System.Globalization;
