@@ -17,10 +17,13 @@ public static partial class SceneTable
         foreach (EnemyData e in GameData.getAllData<EnemyData>()) TankPrefab(e.Prefabs, "Enemy", typeof(Enemy));
         TankPrefab("TurretNPC", "TurretNPC", typeof(TurretNPC));
 
-        // Shells: Tank.bulletPrefabs (ballistic) and the ability shells loaded by path.
-        PrefabField("Tank.bulletPrefabs", "Bullet", typeof(Bullet), typeof(Rigidbody), typeof(BoxCollider));
-        Prefab("Prefabs/Shell/Ranshaodan", "Bullet", typeof(HorizontalBullet), typeof(Rigidbody), typeof(BoxCollider));
-        Prefab("Prefabs/Shell/CBPiercing", "Bullet", typeof(HorizontalBullet), typeof(Rigidbody), typeof(BoxCollider));
+        // Shells: Tank.bulletPrefabs (ballistic) and the ability shells loaded by path, on the Projectiles layer,
+        // whose shells pass through each other.
+        int projectiles = LayerMask.NameToLayer("Projectiles");
+        Physics.IgnoreLayerCollision(projectiles, projectiles);
+        Engine.prefabFields["Tank.bulletPrefabs"] = () => Shell(Asset("bulletPrefabs", "Bullet", new[] { typeof(Bullet), typeof(Rigidbody), typeof(BoxCollider) }));
+        foreach (string shell in new[] { "Prefabs/Shell/Ranshaodan", "Prefabs/Shell/CBPiercing" })
+            Resources.prefabs[shell] = () => Shell(Asset(System.IO.Path.GetFileName(shell), "Bullet", new[] { typeof(HorizontalBullet), typeof(Rigidbody), typeof(BoxCollider) }));
         Prefab("Prefabs/LaserBullet", "Bullet", typeof(LaserBullet), typeof(LineRenderer), typeof(BoxCollider));
         Prefab("Prefabs/FireParticlenIjector", "Bullet", typeof(FireAttackBullet), typeof(ParticleSystem), typeof(BoxCollider));
         foreach (string fx in new[] { "Bullet.explosionPrefabs", "HorizontalBullet.explosionPrefabs", "Tank.turrentExplosionPrefabs", "Tank.tankExplosinPrefabs" })
@@ -66,6 +69,7 @@ public static partial class SceneTable
             Child(ui, "abiltyPanel", typeof(AbilityPanel));
             Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
             Child(ui, "firePanel", typeof(FirePanel));
+            Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
             Child(ui, "ResetPanel", typeof(ResetPanel)).SetActive(false);
             GameObject setPanel = Child(ui, "SetPanel", typeof(SetPanel));
             foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button, typeof(Button)), "Text", typeof(Text));
@@ -94,6 +98,12 @@ public static partial class SceneTable
     static void Shared(string typeAndField, string path)
     {
         Engine.prefabFields[typeAndField] = () => Resources.Load<GameObject>(path);
+    }
+
+    static GameObject Shell(GameObject g)
+    {
+        g.layer = LayerMask.NameToLayer("Projectiles");
+        return g;
     }
 
     static GameObject Point(GameObject parent, string name, float x, float z)

@@ -20,6 +20,7 @@ public static partial class SceneTable
             Child(ui, "abiltyPanel", typeof(AbilityPanel));
             Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
             Child(ui, "firePanel", typeof(FirePanel));
+            Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
             Child(Child(Root("HealthDisplay"), "Fill Area"), "HealthFill", typeof(Image));
             // The end canvas stays hidden until DefenseUIController.ShowSuccessPanel hides "UI" and shows it.
             GameObject end = Root("gameEndUICanvas");

@@ -32,8 +32,9 @@ public static partial class SceneTable
                 building.transform.localScale = new Vector3(10, 10, 10);
             }
             // The panels of other areas that MainUIController opens start closed.
-            foreach (string panel in new[] { "storePanel", "signinPanel", "invitePanel", "friendPanel", "suppliesPanel", "runePanel", "compositeRunePanel", "defenseWindow", "gemBuyPanel", "goldBuyPanel" })
+            foreach (string panel in new[] { "storePanel", "signinPanel", "invitePanel", "friendPanel", "suppliesPanel", "runePanel", "compositeRunePanel", "gemBuyPanel", "goldBuyPanel" })
                 Child(ui, panel).SetActive(false);
+            Child(ui, "defenseWindow", typeof(DefenseWindow), typeof(UIPanelBase)).SetActive(false);
             Child(ui, "MoreButtonsPanel", typeof(MoreButtonsPanelViewModel));
             Child(ui, "rankPanel", typeof(RankPanel)).SetActive(false);
 

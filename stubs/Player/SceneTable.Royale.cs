@@ -47,6 +47,7 @@ public static partial class SceneTable
             Child(ui, "abiltyPanel", typeof(AbilityPanel));
             Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
             Child(ui, "firePanel", typeof(FirePanel));
+            Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
             Child(ui, "restorePanel", typeof(RestorePanel)).SetActive(false);
             foreach (string text in new[] { "txtLastPerson", "txtTime", "killCountText", "deadCountText" })
                 Child(ui, text, typeof(Text));

@@ -29,6 +29,14 @@ namespace UnityEngine
         private static HashSet<Pair> touching = new HashSet<Pair>();
         private static readonly HashSet<Pair> ignored = new HashSet<Pair>();
 
+        // Layer pairs that never touch (the project's layer collision matrix).
+        private static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+            if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
+        }
+
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
         {
             if (collider1 == null || collider2 == null) return;
@@ -130,7 +138,8 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     var key = new Pair(a, b);
                     // A message handled earlier in this loop may have switched one of them off.
-                    if (!Alive(a) || !Alive(b) || a.gameObject == b.gameObject || ignored.Contains(key)) continue;
+                    if (!Alive(a) || !Alive(b) || a.gameObject == b.gameObject || ignored.Contains(key)
+                        || ignoredLayers.Contains(Math.Min(a.gameObject.layer, b.gameObject.layer) * 32 + Math.Max(a.gameObject.layer, b.gameObject.layer))) continue;
                     Rigidbody ra = a.body;
                     if (ra != null && ra == b.body) continue;
                     now.Add(key);
