@@ -28,6 +28,7 @@ public class AchievementPanelController : BelvoTix.UIPanelBase
     /// </summary>
     public void LoadDataAndInit()
     {
+        contentPanel.RemoveAllChildren();
         UserData userData = GlobalManager.getUserData();
         List<AchievementData> achievementDatas = GameData.getAllData<AchievementData>();
 

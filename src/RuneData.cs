@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// 符文配置: level 2 runes are made from a recipe (RuneComposites); AdditionalAttributes are the
-/// stats an equipped rune adds to the battle tank.
+/// 符文配置: level 2 runes are made from a recipe (RuneComposites), level 1 runes are bought for
+/// Price gold; AdditionalAttributes are the stats an equipped rune adds to the battle tank.
 /// </summary>
 public class RuneData
 {
@@ -11,6 +11,7 @@ public class RuneData
     public string Description;
     public string Image;
     public int Level;
+    public int Price;
     public List<RuneCompositeData> RuneComposites;
     public List<DecorationAdditionalAttribute> AdditionalAttributes;
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,8 +9,6 @@ using UnityEngine.UI;
 /// </summary>
 public class RunePanelController : MonoBehaviour
 {
-    const string RUNE_PAGE_PREF_KEY = "RunePage";
-
     [System.NonSerialized]
     public int currentRunePage;
     /// <summary>
@@ -66,12 +63,13 @@ public class RunePanelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Rune ids equipped on a page, one per slot (0: empty), at least slotCount long.
+    /// Rune ids equipped on a page of the saved user (UserData.RunePages), one per slot (0: empty),
+    /// at least slotCount long.
     /// </summary>
     public static List<int> GetEquippedRunes(int page, int slotCount)
     {
-        string saved = PlayerPrefs.GetString(RUNE_PAGE_PREF_KEY + page, string.Empty);
-        List<int> runes = saved.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+        List<List<int>> pages = GlobalManager.getUserData().RunePages;
+        List<int> runes = page < pages.Count ? new List<int>(pages[page]) : new List<int>();
         while (runes.Count < slotCount)
         {
             runes.Add(0);
@@ -81,7 +79,12 @@ public class RunePanelController : MonoBehaviour
 
     public static void SaveEquippedRunes(int page, List<int> runes)
     {
-        PlayerPrefs.SetString(RUNE_PAGE_PREF_KEY + page, string.Join(",", runes.Select(r => r.ToString()).ToArray()));
-        PlayerPrefs.Save();
+        UserData user = GlobalManager.getUserData();
+        while (user.RunePages.Count <= page)
+        {
+            user.RunePages.Add(new List<int>());
+        }
+        user.RunePages[page] = runes;
+        GlobalManager.saveUserData(user);
     }
 }

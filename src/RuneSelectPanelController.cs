@@ -6,12 +6,14 @@ using UnityEngine.UI;
 /// <summary>
 /// Picks the rune for one slot of a rune page: lists the runes the player owns (RuneSelectItem);
 /// select marks one, AddRune (the confirm button) equips it, unequip empties the slot. A rune can be
-/// in as many slots of a page as the player owns of it.
+/// in as many slots of a page as the player owns of it. Below them, the runes sold for gold
+/// (RuneBuyItem).
 /// </summary>
 public class RuneSelectPanelController : MonoBehaviour
 {
     public GameObject content;
     public GameObject runeSelectItemPrefab;
+    public GameObject runeBuyItemPrefab;
 
     private RunePanelController runePanel;
     private int page;
@@ -62,6 +64,38 @@ public class RuneSelectPanelController : MonoBehaviour
                 loadData();
             });
         }
+
+        foreach (RuneData data in GameData.getAllData<RuneData>().Where(r => r.Price > 0))
+        {
+            RuneBuyItem item = Instantiate(runeBuyItemPrefab, content.transform).GetComponent<RuneBuyItem>();
+            item.runeImage.sprite = Resources.Load<Sprite>(data.Image);
+            item.descText.text = data.Title + " " + data.Description;
+            item.priceText.text = data.Price.ToString();
+            item.buyButton.onClick.AddListener(() => BuyRune(data));
+        }
+    }
+
+    /// <summary>
+    /// Buys one rune for its Price in gold; short of gold, offers the store.
+    /// </summary>
+    void BuyRune(RuneData data)
+    {
+        UserData user = GlobalManager.getUserData();
+        if (user.Gold < data.Price)
+        {
+            TipsUtils.ShowConifrmPanel("金币不足,去购买？", () => FindObjectOfType<MainUIController>().ShowStorePanel(), null);
+            return;
+        }
+        UserRuneCount owned = user.RunesAvaiable.FirstOrDefault(r => r.RuneID == data.ID);
+        if (owned == null)
+        {
+            owned = new UserRuneCount { RuneID = data.ID };
+            user.RunesAvaiable.Add(owned);
+        }
+        owned.Count++;
+        GlobalManager.AddGold(-data.Price);
+        TipsManager.Show("获得" + data.Title);
+        loadData();
     }
 
     /// <summary>

@@ -37,6 +37,8 @@ public class UserData
     public List<UserRuneCount> RunesAvaiable = new List<UserRuneCount>();
     /// <summary>The rune page taken into battle (its runes: RunePanelController.GetEquippedRunes).</summary>
     public int SelectRunePage;
+    /// <summary>Rune ids equipped on each page, one per slot (0: empty), by page index.</summary>
+    public List<List<int>> RunePages = new List<List<int>>();
     public List<int> BoughtNotRepeatChargePoint = new List<int>();
 
     // Achievements and the counters they test

@@ -105,8 +105,6 @@ namespace BelvoTix
 
             if (IsCompositeEnough(currentRuneID))
             {
-                // AddRune only increments an existing entry in RunesAvaiable. A rune with no entry
-                // is not added.
                 AddRune(currentRuneID, 1);
                 this.gameObject.SetActive(false);
 
@@ -265,11 +263,13 @@ namespace BelvoTix
         {
             UserData userData = GlobalManager.getUserData();
             UserRuneCount runes = userData.RunesAvaiable.FirstOrDefault(a => a.RuneID == runeID);
-            if (runes != null)
+            if (runes == null)
             {
-                runes.Count += count;
-                GlobalManager.saveUserData(userData);
+                runes = new UserRuneCount() { RuneID = runeID };
+                userData.RunesAvaiable.Add(runes);
             }
+            runes.Count += count;
+            GlobalManager.saveUserData(userData);
         }
 
         /// <summary>

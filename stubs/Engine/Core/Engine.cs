@@ -334,7 +334,9 @@ namespace UnityEngine
             bool asset = owner.gameObject.isAsset;
             if (type == typeof(GameObject) || type == typeof(Transform) || type == typeof(RectTransform))
             {
-                GameObject named = asset ? null : SceneObjects().FirstOrDefault(g => string.Equals(g.name, fieldName, StringComparison.OrdinalIgnoreCase));
+                // The owner's own child of that name first (each list panel its own "content"), then the scene's.
+                GameObject named = asset ? null : Hierarchy(owner.gameObject).Skip(1).Concat(SceneObjects())
+                    .FirstOrDefault(g => !g.destroyed && string.Equals(g.name, fieldName, StringComparison.OrdinalIgnoreCase));
                 GameObject g2 = named ?? Child(owner, fieldName);
                 return type == typeof(GameObject) ? (Object)g2 : g2.transform;
             }
