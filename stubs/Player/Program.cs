@@ -60,7 +60,7 @@ public static class Program
             case "set":
                 int space = rest.IndexOf(' ');
                 string[] path = (space < 0 ? rest : rest.Substring(0, space)).Split('.');
-                object owner = Resolve(path.Take(path.Length - 1).ToArray(), out _, out _);
+                object owner = Resolve(path.Take(path.Length - 1).ToArray(), out Type ownerType, out _) ?? ownerType;
                 SetMember(owner, path.Last(), space < 0 ? "" : rest.Substring(space + 1));
                 Engine.Frame();
                 Console.WriteLine("ok");

@@ -211,7 +211,7 @@ namespace UnityEngine
         /// <summary>Drops every object and pending call (a fresh engine, for tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToList()) g.destroyed = true;
+            foreach (GameObject g in objects.ToList()) foreach (Object o in g.components.Cast<Object>().Prepend(g)) o.destroyed = true;
             objects.Clear(); toDestroy.Clear(); errors.Clear();
             SceneManager.Reset();
             Time.Reset();
@@ -341,12 +341,13 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                Component existing = owner.GetComponent(type) ?? (asset ? null : SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType));
+                Component existing = owner.GetComponent(type) ?? (asset ? null : SceneObjects().Where(g => !g.isPlaceholder).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType));
                 if (existing != null) return existing;
                 GameObject g = Child(owner, fieldName);
                 Component added = g.AddComponent(type);
-                // As Unity's own UI objects come: a button with its "Text", a toggle with its "Label".
+                // As Unity's own UI objects come: a button with its "Text" and Image, a toggle with its "Label".
                 string label = type.Name == "Button" || type.Name == "InputField" ? "Text" : type.Name == "Toggle" ? "Label" : null;
+                if (type.Name == "Button") g.AddComponent(type.Assembly.GetType("UnityEngine.UI.Image"));
                 if (label != null) Child(added, label).AddComponent(type.Assembly.GetType("UnityEngine.UI.Text"));
                 FillPlaceholders(added, depth + 1);
                 return added;
@@ -359,7 +360,7 @@ namespace UnityEngine
         private static GameObject Child(Component owner, string name)
         {
             if (owner.gameObject.isAsset) pendingAsset++;
-            GameObject g = new GameObject(name);
+            GameObject g = new GameObject(name) { isPlaceholder = true };
             if (owner.gameObject.isAsset) pendingAsset--;
             g.transform.SetParent(owner.transform, false);
             return g;

@@ -12,6 +12,8 @@ namespace UnityEngine
         public bool activeSelf { get { return selfActive; } }
         internal bool dontDestroy;
         internal bool isAsset;
+        // Made by the fill for one field: never handed to another field by type.
+        internal bool isPlaceholder;
         public int layer;
         public string tag = "Untagged";
         public Transform transform { get; private set; }
