@@ -41,7 +41,7 @@ public class GameEndDataPanel : MonoBehaviourBase
         btnCancel.transform.GetComponentInChildren<Text>().text = GameData.getText("118");
         btnAgain.transform.GetComponentInChildren<Text>().text = GameData.getText("119");
 
-        if (GlobalManager.CustomRoomEvent != CustomRoomEvent.StartGame)
+        if (GlobalManager.CustomRoomEvent != CustomRoomEvent.None)
         {
             btnAgain.gameObject.SetActive(false);
         }

@@ -349,7 +349,9 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                Component existing = owner.GetComponent(type) ?? (asset ? null : SceneObjects().Where(g => !g.isPlaceholder).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType));
+                // A UI element (a label, a button) is taken from the scene only by the field's name: a scene has many.
+                Component existing = owner.GetComponent(type) ?? (asset ? null : SceneObjects().Where(g => !g.isPlaceholder
+                    && (type.Namespace != "UnityEngine.UI" || string.Equals(g.name, fieldName, StringComparison.OrdinalIgnoreCase))).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType));
                 if (existing != null) return existing;
                 GameObject g = Child(owner, fieldName);
                 Component added = g.AddComponent(type);
