@@ -43,9 +43,10 @@ public static partial class SceneTable
             // The team-up room, with the friends to invite inside it.
             GameObject room = Child(ui, "matchBattlePanel", typeof(MatchBattlePanel));
             GameObject match = Child(room, "matchFriendPanel", typeof(MatchFriendPanel));
-            // Each list has its own rows ("contentPanel" is also a decoration list's name in the lobby).
+            // Each list has its own rows ("contentPanel" and "content" are other lists' names in the lobby too).
             foreach (MonoBehaviour list in new MonoBehaviour[] { friendPanel, add.GetComponent<FriendAddPanel>(), msg.GetComponent<FriendMsgPanel>(), match.GetComponent<MatchFriendPanel>() })
-                list.GetType().GetField("contentPanel").SetValue(list, Child(list.gameObject, "contentPanel"));
+                Child(list.gameObject, "contentPanel");
+            Child(room, "content");
             add.SetActive(false);
             msg.SetActive(false);
             room.SetActive(false);

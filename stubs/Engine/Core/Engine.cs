@@ -343,7 +343,7 @@ namespace UnityEngine
             if (type == typeof(GameObject) || type == typeof(Transform) || type == typeof(RectTransform))
             {
                 // The owner's own child of that name first (each list panel its own "content"), then the scene's.
-                GameObject named = asset ? null : Hierarchy(owner.gameObject).Skip(1).Concat(SceneObjects())
+                GameObject named = asset ? null : owner.transform.children.Select(t => t.gameObject).Concat(SceneObjects())
                     .FirstOrDefault(g => !g.destroyed && string.Equals(g.name, fieldName, StringComparison.OrdinalIgnoreCase));
                 GameObject g2 = named ?? Child(owner, fieldName);
                 return type == typeof(GameObject) ? (Object)g2 : g2.transform;

@@ -12,7 +12,6 @@ namespace UnityEngine
         public bool activeSelf { get { return selfActive; } }
         internal bool dontDestroy;
         internal bool isAsset;
-        // Made by the fill for one field: never handed to another field by type.
         public int layer;
         public string tag = "Untagged";
         public Transform transform { get; private set; }
