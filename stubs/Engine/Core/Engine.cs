@@ -353,7 +353,7 @@ namespace UnityEngine
                 // (labels, images, buttons) are each a field's own, never another panel's of the same type.
                 bool shared = !asset && type.Namespace != "UnityEngine.UI";
                 Component existing = owner.GetComponent(type) ?? Hierarchy(owner.gameObject).Where(g => string.Equals(g.name, fieldName, StringComparison.OrdinalIgnoreCase))
-                    .Select(g => g.GetComponent(type)).FirstOrDefault(x => x != null) ?? (shared ? SceneObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType) : null);
+                    .Select(g => g.GetComponent(type)).FirstOrDefault(x => x != null) ?? (shared ? SceneObjects().Where(g => !g.isPlaceholder).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType) : null);
                 if (existing != null) return existing;
                 // A prefab cannot hold the scene's list that instantiates it (a type with prefab fields): the list sets it.
                 if (asset && prefabFields.Keys.Any(k => k.StartsWith(type.Name + "."))) return null;
@@ -374,7 +374,7 @@ namespace UnityEngine
         private static GameObject Child(Component owner, string name)
         {
             if (owner.gameObject.isAsset) pendingAsset++;
-            GameObject g = new GameObject(name);
+            GameObject g = new GameObject(name) { isPlaceholder = true };
             if (owner.gameObject.isAsset) pendingAsset--;
             g.transform.SetParent(owner.transform, false);
             return g;

@@ -13,6 +13,7 @@ namespace UnityEngine
         internal bool dontDestroy;
         internal bool isAsset;
         // Made by the fill for one field: never handed to another field by type.
+        internal bool isPlaceholder;
         public int layer;
         public string tag = "Untagged";
         public Transform transform { get; private set; }
