@@ -141,7 +141,7 @@ public class NetworkTests
     // ---- the server stand-in on the fixed lobby port, the game's side and a raw second player ----
 
     /// <summary>The server stand-in, once the lobby port is free (another run may hold it for a while).</summary>
-    private static ServerProcess StartServer()
+    internal static ServerProcess StartServer()
     {
         for (int i = 0; i < 600 && Listening(); i++) Thread.Sleep(100);
         ServerProcess server = new ServerProcess();
@@ -165,7 +165,7 @@ public class NetworkTests
     }
 
     /// <summary>Runs frames until the condition holds (network answers arrive on the clock, not on simulated time).</summary>
-    private static void Pump(Func<bool> condition)
+    internal static void Pump(Func<bool> condition)
     {
         for (int i = 0; i < 500 && !condition(); i++)
         {
@@ -185,20 +185,20 @@ public class NetworkTests
         return log.ToString();
     }
 
-    private static void Str(BinaryWriter w, string s)
+    internal static void Str(BinaryWriter w, string s)
     {
         byte[] b = Encoding.Unicode.GetBytes(s);
         w.Write((ushort)b.Length);
         w.Write(b);
     }
 
-    private static string Str(BinaryReader r)
+    internal static string Str(BinaryReader r)
     {
         return Encoding.Unicode.GetString(r.ReadBytes(r.ReadUInt16()));
     }
 
     /// <summary>A second player as a plain socket: [u16 length][u16 message id][payload] frames.</summary>
-    private sealed class RawPlayer : IDisposable
+    internal sealed class RawPlayer : IDisposable
     {
         private readonly TcpClient client = new TcpClient("127.0.0.1", LobbyPort) { ReceiveTimeout = 5000 };
 

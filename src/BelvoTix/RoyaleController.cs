@@ -274,13 +274,13 @@ namespace BelvoTix
                         TipsUtils.ShowTips(GameData.getText("162"));
 
                         // The bomb zone centre is chosen on every client, but only the master's
-                        // bombs are spawned, within 135 of the origin.
+                        // circle and bombs are spawned, within 135 of the origin.
                         Vector2 randomCircleSafe = UnityEngine.Random.insideUnitCircle * 135.0f;
                         this.bombPlaceCenterPoint = new Vector3(randomCircleSafe.x, 0, randomCircleSafe.y);
-                        ObteZo.ObteZowork.InstantiateSceneObject(this.bombPlaceCirclePrefab.name, this.bombPlaceCenterPoint);
 
                         if (ObteZo.ObteZowork.IsMasterClient)
                         {
+                            ObteZo.ObteZowork.InstantiateSceneObject(this.bombPlaceCirclePrefab.name, this.bombPlaceCenterPoint);
                             // 50 bombs are spread over 0–19 s, since the integer Range excludes
                             // 20.
                             for (int i = 0; i < 50; i++)
