@@ -44,10 +44,11 @@ public class NetworkTests
 
                 // Alice's spawn reaches Bob; Bob's RPCs come back to her object, the one for an unknown view is dropped.
                 ObteZowork.JoinBattleScene();
-                Unit unit = ObteZowork.InstantiateSceneObject("NetUnit", Vector3.zero).GetComponent<Unit>();
+                Unit unit = ObteZowork.InstantiateSceneObject("TurretNPC", Vector3.zero).GetComponent<Unit>();
                 BinaryReader spawn = bob.Read(UserMessage.OpCustom);
                 Assert.Equal(new short[] { 0, (short)CustomEvent.Instantiate }, new[] { spawn.ReadInt16(), spawn.ReadInt16() });
-                Assert.Equal(new[] { alice, "NetUnit" }, new[] { Str(spawn), Str(spawn) });
+                Assert.Equal(new[] { alice, "TurretNPC" }, new[] { Str(spawn), Str(spawn) });
+                Engine.Frame();
                 unit.LifeBase = 100;
                 unit.Life = 100;
                 bob.Rpc(alice, 99, "AddLifeRPC", -50);
@@ -109,7 +110,7 @@ public class NetworkTests
         Assert.Equal("Alice", ObteZowork.room.playerList.Single().NickName);
 
         GameObject tank = ObteZowork.Instantiate("ObteZoManager", Vector3.zero);
-        GameObject cube = ObteZowork.InstantiateSceneObject("NetUnit", new Vector3(1, 0, 2));
+        GameObject cube = ObteZowork.InstantiateSceneObject("TurretNPC", new Vector3(1, 0, 2));
         RangerView view = cube.GetComponent<RangerView>();
         Assert.Same(tank, ObteZowork.player.playerObject);
         Assert.Equal(new[] { 1, 2 }, ObteZowork.player.views.Select(v => v.ID));

@@ -27,7 +27,12 @@ public static partial class SceneTable
         Prefab("Prefabs/LaserBullet", "Bullet", typeof(LaserBullet), typeof(LineRenderer), typeof(BoxCollider));
         Prefab("Prefabs/FireParticlenIjector", "Bullet", typeof(FireAttackBullet), typeof(ParticleSystem), typeof(BoxCollider));
         foreach (string fx in new[] { "Bullet.explosionPrefabs", "HorizontalBullet.explosionPrefabs", "Tank.turrentExplosionPrefabs", "Tank.tankExplosinPrefabs" })
-            PrefabField(fx, null, typeof(Explosion), typeof(ParticleSystem));
+            Engine.prefabFields[fx] = () =>
+            {
+                GameObject g = Asset("Explosion", null, new[] { typeof(ParticleSystem) });
+                g.GetComponent<ParticleSystem>().lifetime = 2f;
+                return g;
+            };
         PrefabField("Tank.targetPrefabs", null);
 
         // Experience cubes: loaded by path (TurretNPC) and by the name of ControllerBase.ExperienceCubePrefabs.

@@ -21,6 +21,9 @@ public static partial class SceneTable
             Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
             Child(ui, "firePanel", typeof(FirePanel));
             Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
+            GameObject setPanel = Child(ui, "setPanel", typeof(SetPanel), typeof(UIPanelBase));
+            foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button), "Text", typeof(Text));
+            setPanel.SetActive(false);
             Child(Child(Root("HealthDisplay"), "Fill Area"), "HealthFill", typeof(Image));
             // The end canvas stays hidden until DefenseUIController.ShowSuccessPanel hides "UI" and shows it.
             GameObject end = Root("gameEndUICanvas");

@@ -10,7 +10,5 @@ public static partial class SceneTable
     {
         // The scene object the Royale master spawns for every client.
         Prefab("ObteZoManager", null, typeof(RangerView));
-        // A bare networked unit (the base of tanks and enemies), to try spawn, RPC and destroy from the host.
-        Prefab("NetUnit", null, typeof(RangerView), typeof(Unit), typeof(TankHealth));
     }
 }

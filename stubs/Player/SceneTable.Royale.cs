@@ -49,6 +49,9 @@ public static partial class SceneTable
             Child(ui, "firePanel", typeof(FirePanel));
             Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
             Child(ui, "restorePanel", typeof(RestorePanel)).SetActive(false);
+            GameObject setPanel = Child(ui, "setPanel", typeof(SetPanel), typeof(UIPanelBase));
+            foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button), "Text", typeof(Text));
+            setPanel.SetActive(false);
             foreach (string text in new[] { "txtLastPerson", "txtTime", "killCountText", "deadCountText" })
                 Child(ui, text, typeof(Text));
             ((RectTransform)Child(ui, "smallMap").transform).sizeDelta = new Vector2(200, 200);
