@@ -41,6 +41,28 @@ public class GameEndPanel : MonoBehaviour
     }
     #endregion
 
+    /// <summary>
+    /// Shows the match's rewards, with the ladder panel over them when the star count changed;
+    /// both lead on to the score list.
+    /// </summary>
+    public void ShowRewards(int gold, int experience, int shards, bool showRank)
+    {
+        goldCount = gold;
+        expCount = experience;
+        shardCount = shards;
+        txtGoldCount.text = gold.ToString();
+        txtExpCount.text = experience.ToString();
+        txtShardCount.text = shards.ToString();
+        labVip.gameObject.SetActive(GlobalManager.getUserData().IsVip == 1);
+        labVip.text = "VIP +" + 20 + "%";
+        gameObject.SetActive(true);
+        if (showRank)
+        {
+            gameEndRankPanel.GetComponent<GameEndRankPanel>().ShowRank();
+            gameEndRankPanel.GetComponent<UIPanelBase>().Show(true);
+        }
+    }
+
     public void ButtonNextClick()
     {
         gameObject.SetActive(false);

@@ -100,6 +100,17 @@ public class ModesTests
         Assert.True(result.successPanel.activeSelf);
         Assert.Equal(TeamController.WIN_GOLD.ToString(), result.txtGoldCount.text);
         Host.Press(() => Host.Find<TeamUIController>().ShowNextPanel());
+        GameEndPanel end = Host.Find<GameEndPanel>();
+        Assert.Equal(result.txtExpCount.text, end.txtExpCount.text);
+        // The saved gold, and the experience counted over the levels (level n needs 100 x n).
+        System.Func<UserData, int[]> saved = u => new[] { u.Gold, 50 * u.Level * (u.Level - 1) + u.Experience };
+        int[] before = saved(GlobalManager.getUserData());
+        Host.Press(() => end.ButtonAdsClick((int)ADSSceneCategory.Team));
+        Host.Wait(0.1f);
+        Assert.Equal((2 * TeamController.WIN_GOLD).ToString(), end.txtGoldCount.text);
+        Assert.Equal(new[] { before[0] + end.goldCount, before[1] + end.expCount }, saved(GlobalManager.getUserData()));
+        Host.Press(end.ButtonNextClick);
+        Assert.NotNull(Host.Find<TeamGameEndDataPanel>());
         Assert.Equal(2, Engine.AllComponents<TeamScoreBoardPanel>().Count());
         Assert.Equal(6, Engine.AllComponents<TeamGameEndDataPanelItem>().Count());
     }

@@ -23,7 +23,6 @@ namespace BelvoTix
         public GameObject setPanel;
         public GameObject gameEndUICanvas;
         public GameObject gameEndPanel;
-        public GameObject gameEndRankPanel;
         public GameObject gameEndDataPanel;
 
         public Text txtTime;
@@ -106,24 +105,8 @@ namespace BelvoTix
             gameObject.SetActive(false);
             gameEndUICanvas.SetActive(true);
 
-            GameEndPanel endPanel = gameEndPanel.GetComponent<GameEndPanel>();
-            endPanel.goldCount = gold;
-            endPanel.expCount = experience;
-            endPanel.shardCount = shards;
-            endPanel.txtGoldCount.text = gold.ToString();
-            endPanel.txtExpCount.text = experience.ToString();
-            endPanel.txtShardCount.text = shards.ToString();
-            bool vip = GlobalManager.getUserData().IsVip == 1;
-            endPanel.labVip.gameObject.SetActive(vip);
-            endPanel.labVip.text = "VIP +" + 20 + "%";
-
             gameEndDataPanel.GetComponent<GameEndDataPanel>().ShowSettle(list);
-            gameEndPanel.SetActive(true);
-            if (showRank)
-            {
-                gameEndRankPanel.GetComponent<GameEndRankPanel>().ShowRank();
-                gameEndRankPanel.GetComponent<UIPanelBase>().Show(true);
-            }
+            gameEndPanel.GetComponent<GameEndPanel>().ShowRewards(gold, experience, shards, showRank);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace BelvoTix
         public GameObject setPanel;
         public GameObject gameEndUICanvas;
         public GameObject teamSuccessPanel;
-        public GameObject gameEndRankPanel;
+        public GameObject gameEndPanel;
         /// <summary>
         /// The TeamGameEndDataPanel (the two score boards).
         /// </summary>
@@ -35,6 +35,7 @@ namespace BelvoTix
         public OccupationProcessBar occupationProcessBar;
 
         private TeamController tc;
+        private int gold, experience;
         private bool showRank;
 
         private void Start()
@@ -93,6 +94,8 @@ namespace BelvoTix
         /// </summary>
         public void ShowGameEnd(int result, int kill, int gold, int experience, bool showRank, List<List<TopItem>> campLists)
         {
+            this.gold = gold;
+            this.experience = experience;
             this.showRank = showRank;
             // The HUD stays active, as the result panel's button calls ShowNextPanel here; the
             // stick is hidden and the HUD stops refreshing.
@@ -116,21 +119,13 @@ namespace BelvoTix
         }
 
         /// <summary>
-        /// The result panel's button: on to the ladder panel when the star count changed (which
-        /// then leads to the score boards), else straight to the score boards.
+        /// The result panel's button: on to the rewards panel (no shards in Team), with the ladder
+        /// panel over it when the star count changed; both lead on to the score boards.
         /// </summary>
         public void ShowNextPanel()
         {
             teamSuccessPanel.SetActive(false);
-            if (showRank)
-            {
-                gameEndRankPanel.GetComponent<GameEndRankPanel>().ShowRank();
-                gameEndRankPanel.GetComponent<UIPanelBase>().Show(true);
-            }
-            else
-            {
-                gameEndDataPanel.GetComponent<UIPanelBase>().Show(true);
-            }
+            gameEndPanel.GetComponent<GameEndPanel>().ShowRewards(gold, experience, 0, showRank);
         }
     }
 }

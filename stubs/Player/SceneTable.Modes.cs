@@ -45,6 +45,7 @@ public static partial class SceneTable
             Child(result, "fairPanel");
             foreach (GameObject panel in new[] { result, end })
                 panel.SetActive(false);
+            Child(end, "gameEndPanel", typeof(GameEndPanel)).SetActive(false);
             Child(end, "gameEndRankPanel", typeof(GameEndRankPanel), typeof(UIPanelBase)).SetActive(false);
             Child(end, "gameEndDataPanel", typeof(TeamGameEndDataPanel), typeof(UIPanelBase)).SetActive(false);
         };
