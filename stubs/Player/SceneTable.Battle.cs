@@ -69,34 +69,42 @@ public static partial class SceneTable
             tc.points = new[] { Point(controller, "point0", 0, 0), Point(controller, "point1", 30, 30) };
             tc.turrentPoints = new System.Collections.Generic.List<GameObject> { Point(controller, "turretPoint", -20, 20) };
 
-            GameObject ui = Root("UI", typeof(TrainingUIController), typeof(UIControllerExtend));
+            GameObject ui = BattleScene(typeof(TrainingUIController), 200);
             ui.GetComponent<TrainingUIController>().missionHands = new[] { Child(ui, "hand0"), Child(ui, "hand1") };
-            Child(ui, "abiltyPanel", typeof(AbilityPanel));
-            Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
-            Child(ui, "firePanel", typeof(FirePanel));
-            Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
             Child(ui, "ResetPanel", typeof(ResetPanel)).SetActive(false);
-            GameObject setPanel = Child(ui, "SetPanel", typeof(SetPanel));
-            foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button, typeof(Button)), "Text", typeof(Text));
-            setPanel.SetActive(false);
             Child(Child(ui, "ExpressionPanel", typeof(ExpressionPanel)), "content").transform.parent.gameObject.SetActive(false);
-            Child(Child(Root("HealthDisplay"), "Fill Area"), "HealthFill", typeof(Image));
-
-            Root("CameraRig", typeof(CameraFollow));
-            Root("Main Camera", typeof(Camera), typeof(ScreenShakeController), typeof(CameraManager));
-            Root("Sound", typeof(AudioSource)).tag = "Sound";
-            Root("SceneFader", typeof(SceneFader));
-            Root("GlobalRPCCallBack", typeof(GlobalRPCCallBack));
-            GameObject plane = Root("Plane", typeof(BoxCollider));
-            plane.tag = "Plane";
-            plane.layer = LayerMask.NameToLayer("Plane");
-            plane.GetComponent<BoxCollider>().center = new Vector3(0, -0.5f, 0);
-            plane.GetComponent<BoxCollider>().size = new Vector3(200, 1, 200);
 
             Place(Root("TrainingTurret", typeof(TrainingTurret), typeof(BoxCollider)), 10, 0);
             Trigger(Place(Root("TrainingTarget", typeof(TrainingTarget), typeof(BoxCollider)), 0, 15));
             Trigger(Place(Root("RepairDepot", typeof(RepairDepot), typeof(BoxCollider)), -15, 0));
         };
+    }
+
+    /// <summary>What every battle scene holds: "UI" with the mode's UI controller, UIControllerExtend and the battle
+    /// panels, the screen health bar, the camera rig and camera, the "Sound" source, the fader, the global RPCs and a
+    /// ground of that size whose top is at y = 0.</summary>
+    static GameObject BattleScene(Type uiController, float groundSize)
+    {
+        GameObject ui = Root("UI", uiController, typeof(UIControllerExtend));
+        Child(ui, "abiltyPanel", typeof(AbilityPanel));
+        Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
+        Child(ui, "firePanel", typeof(FirePanel));
+        Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
+        GameObject setPanel = Child(ui, "setPanel", typeof(SetPanel), typeof(UIPanelBase));
+        foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button, typeof(Button)), "Text", typeof(Text));
+        setPanel.SetActive(false);
+        Child(Child(Root("HealthDisplay"), "Fill Area"), "HealthFill", typeof(Image));
+        Root("CameraRig", typeof(CameraFollow));
+        Root("Main Camera", typeof(Camera), typeof(ScreenShakeController), typeof(CameraManager));
+        Root("Sound", typeof(AudioSource)).tag = "Sound";
+        Root("SceneFader", typeof(SceneFader));
+        Root("GlobalRPCCallBack", typeof(GlobalRPCCallBack));
+        GameObject plane = Root("Plane", typeof(BoxCollider));
+        plane.tag = "Plane";
+        plane.layer = LayerMask.NameToLayer("Plane");
+        plane.GetComponent<BoxCollider>().center = new Vector3(0, -0.5f, 0);
+        plane.GetComponent<BoxCollider>().size = new Vector3(groundSize, 1, groundSize);
+        return ui;
     }
 
     /// <summary>A prefab field that holds the prefab at a Resources path (the game spawns it by that name).</summary>

@@ -51,30 +51,12 @@ public static partial class SceneTable
         };
     }
 
-    /// <summary>What both modes share: the controller, the HUD and its battle panels, the camera, turret points and the ground.</summary>
+    /// <summary>What both modes share: the controller with its turret points, and the battle scene.</summary>
     private static GameObject ModeScene(Type controller, Type hud)
     {
         GameObject root = Root("Controller", controller);
         root.GetComponent<ControllerBase>().turrentPoints = new List<GameObject> { Point(root, "turretPoint0", -20, 20), Point(root, "turretPoint1", 20, -20) };
-        GameObject ui = Root("UI", hud, typeof(UIControllerExtend));
-        Child(ui, "abiltyPanel", typeof(AbilityPanel));
-        Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
-        Child(ui, "firePanel", typeof(FirePanel));
-        Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
-        GameObject setPanel = Child(ui, "setPanel", typeof(SetPanel), typeof(UIPanelBase));
-        foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button), "Text", typeof(Text));
-        setPanel.SetActive(false);
-        Child(Child(Root("HealthDisplay"), "Fill Area"), "HealthFill", typeof(Image));
-        Root("CameraRig", typeof(CameraFollow));
-        Root("Main Camera", typeof(Camera), typeof(ScreenShakeController), typeof(CameraManager));
-        Root("Sound", typeof(AudioSource)).tag = "Sound";
-        Root("SceneFader", typeof(SceneFader));
-        Root("GlobalRPCCallBack", typeof(GlobalRPCCallBack));
-        GameObject plane = Root("Plane", typeof(BoxCollider));
-        plane.tag = "Plane";
-        plane.layer = LayerMask.NameToLayer("Plane");
-        plane.GetComponent<BoxCollider>().center = new Vector3(0, -0.5f, 0);
-        plane.GetComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+        GameObject ui = BattleScene(hud, 200);
         return ui;
     }
 }

@@ -43,19 +43,11 @@ public static partial class SceneTable
             rc.turrentPoints = new List<GameObject> { Point(controller, "turretPoint", 0, 60) };
             rc.minePlacePoints = new List<GameObject> { Point(controller, "minePlacePoint", 60, 0) };
 
-            GameObject ui = Root("UI", typeof(RoyaleUIController), typeof(UIControllerExtend));
-            Child(ui, "abiltyPanel", typeof(AbilityPanel));
-            Child(ui, "baseAbilityPanel", typeof(BaseAbilityPanel)).SetActive(false);
-            Child(ui, "firePanel", typeof(FirePanel));
-            Child(ui, "battleSkillInfoPanel", typeof(BattleSkillInfoPanel));
+            GameObject ui = BattleScene(typeof(RoyaleUIController), 300);
             Child(ui, "restorePanel", typeof(RestorePanel)).SetActive(false);
-            GameObject setPanel = Child(ui, "setPanel", typeof(SetPanel), typeof(UIPanelBase));
-            foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button), "Text", typeof(Text));
-            setPanel.SetActive(false);
             foreach (string text in new[] { "txtLastPerson", "txtTime", "killCountText", "deadCountText" })
                 Child(ui, text, typeof(Text));
             ((RectTransform)Child(ui, "smallMap").transform).sizeDelta = new Vector2(200, 200);
-            Child(Child(Root("HealthDisplay"), "Fill Area"), "HealthFill", typeof(Image));
 
             // The end canvas: shown over the hidden battle UI once the match is over.
             GameObject end = Root("gameEndUICanvas");
@@ -65,17 +57,6 @@ public static partial class SceneTable
             rank.SetActive(false);
             Child(Child(end, "gameEndPanel", typeof(RoyaleGameEndPanel)), "txtRank", typeof(Text)).transform.parent.gameObject.SetActive(false);
             end.SetActive(false);
-
-            Root("CameraRig", typeof(CameraFollow));
-            Root("Main Camera", typeof(Camera), typeof(ScreenShakeController), typeof(CameraManager));
-            Root("Sound", typeof(AudioSource)).tag = "Sound";
-            Root("SceneFader", typeof(SceneFader));
-            Root("GlobalRPCCallBack", typeof(GlobalRPCCallBack));
-            GameObject ground = Root("Plane", typeof(BoxCollider));
-            ground.tag = "Plane";
-            ground.layer = LayerMask.NameToLayer("Plane");
-            ground.GetComponent<BoxCollider>().center = new Vector3(0, -0.5f, 0);
-            ground.GetComponent<BoxCollider>().size = new Vector3(300, 1, 300);
         };
     }
 
