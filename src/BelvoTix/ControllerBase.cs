@@ -315,6 +315,121 @@ namespace BelvoTix
             timeCache++;
         }
 
+        /// <summary>
+        /// Whether this client ran the match's computers and spawners (Melee and Team).
+        /// </summary>
+        private bool isMaster;
+
+        /// <summary>
+        /// Starts a Melee or Team match: the master fills the map with cubes and computers
+        /// (spawComputer), shows a random level and starts the spawners; every client starts the
+        /// match clock and joins the battle scene.
+        /// </summary>
+        protected void StartMatch(Action spawComputer)
+        {
+            isMaster = ObteZowork.IsMasterClient;
+            if (isMaster)
+            {
+                SpawExperienceCubes();
+                spawComputer();
+                ShowRandomLevelHandle();
+                SwitchMasterSpawHandle();
+                StartCoroutine(ComputerCountHandle());
+            }
+
+            InvokeRepeating("AddTimeCache", 1.0f, 1.0f);
+            ObteZowork.JoinBattleScene();
+        }
+
+        /// <summary>
+        /// Run from Update in Melee and Team. When the clock reaches matchTime the match ends:
+        /// caluateResult at once, the controller's DelayShowGameOver 3 seconds later.
+        /// </summary>
+        protected void UpdateMatch(int matchTime, Action caluateResult)
+        {
+            // A client that becomes master during the match takes over the computers and spawners.
+            if (!isMaster && ObteZowork.IsMasterClient)
+            {
+                isMaster = true;
+                AddAllEnemysToStore();
+                ChangeMasterEnemyHandle();
+                SwitchMasterSpawHandle();
+                StartCoroutine(ComputerCountHandle());
+            }
+
+            if (gameState != GameState.End && timeCache >= matchTime)
+            {
+                gameState = GameState.End;
+                caluateResult();
+                Invoke("DelayShowGameOver", 3.0f);
+            }
+        }
+
+        /// <summary>
+        /// The computers' ability rate: from ABILITY_RATE_MIN with no wins up to ABILITY_RATE_MAX
+        /// at TOTAL_SUCCESS_COUNT_BASE wins.
+        /// </summary>
+        protected float GetComputerAbilityRate()
+        {
+            UserData userData = GlobalManager.getUserData();
+            float grow = Mathf.Clamp01((float)userData.TotalSuccessCount / TOTAL_SUCCESS_COUNT_BASE);
+            return ABILITY_RATE_MIN + (ABILITY_RATE_MAX - ABILITY_RATE_MIN) * grow;
+        }
+
+        /// <summary>
+        /// Brings the dead local tank back at place(), on every client; not after the match end.
+        /// </summary>
+        protected void ResetPlayerAt(Func<Vector3> place)
+        {
+            if (character == null || gameState == GameState.End)
+            {
+                return;
+            }
+            Tank tank = character.GetComponent<Tank>();
+            object[] param = new object[] { SVector3.VToSV(place()), tank.currentDecorations };
+            tank.ResetPlayerRPC(param);
+            tank.rangerView.RPC("ResetPlayerRPC", CustomTarget.Othter, param);
+        }
+
+        /// <summary>
+        /// The end scoreboard: every tank by score, ranked, the first one MVP.
+        /// </summary>
+        protected List<TopItem> GetResultList()
+        {
+            List<TopItem> list = AddPlayerListSort(GetAllPlayerAndAiList().OrderByDescending(a => a.Score).ToList());
+            if (list.Count > 0)
+            {
+                list[0].IsMVP = true;
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Saves the player's rewards of a Melee or Team match. The gold is the match gold plus
+        /// GOLD_PER_ONE_KILL a kill, with 20% more for VIP; it is returned.
+        /// </summary>
+        protected int SaveMatchRewards(int gold, int killCount, int experience, int shards, int star, bool mvp, bool success)
+        {
+            gold += killCount * GOLD_PER_ONE_KILL;
+            if (GlobalManager.getUserData().IsVip == 1)
+            {
+                gold += (int)(gold * 0.2f);
+            }
+
+            GlobalManager.AddStar(star);
+            GlobalManager.AddAdShowCount();
+            if (mvp)
+            {
+                GlobalManager.AddMvpCount();
+            }
+            GlobalManager.AddTotalPlay(success);
+            GlobalManager.AddKillCount(killCount);
+            GlobalManager.AddGold(gold);
+            GlobalManager.AddShareCount(shards);
+            GlobalManager.AddLevelExperience(experience);
+            return gold;
+        }
+
         public void ChangeEnemyTeam()
         {
         }

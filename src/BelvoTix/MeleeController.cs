@@ -33,7 +33,6 @@ namespace BelvoTix
         [NonSerialized]
         public int totalKillCount;
 
-        private bool isMaster;
         private List<TopItem> resultList;
         private int gold, experience, shards, star;
 
@@ -44,30 +43,15 @@ namespace BelvoTix
 
             Tank player = SpawPlayer(1.0f);
             player.onKill += (count) => { totalKillCount = count; };
-
-            isMaster = ObteZowork.IsMasterClient;
-            if (isMaster)
-            {
-                SpawExperienceCubes();
-                SpawComputer();
-                ShowRandomLevelHandle();
-                SwitchMasterSpawHandle();
-                StartCoroutine(ComputerCountHandle());
-            }
-
-            InvokeRepeating("AddTimeCache", 1.0f, 1.0f);
-            ObteZowork.JoinBattleScene();
+            StartMatch(SpawComputer);
         }
 
         /// <summary>
-        /// Fills the empty player slots with computers. They get stronger as the player wins more:
-        /// from ABILITY_RATE_MIN with no wins up to ABILITY_RATE_MAX at TOTAL_SUCCESS_COUNT_BASE wins.
+        /// Fills the empty player slots with computers. They get stronger as the player wins more.
         /// </summary>
         public void SpawComputer()
         {
-            UserData userData = GlobalManager.getUserData();
-            float grow = Mathf.Clamp01((float)userData.TotalSuccessCount / TOTAL_SUCCESS_COUNT_BASE);
-            float rate = ABILITY_RATE_MIN + (ABILITY_RATE_MAX - ABILITY_RATE_MIN) * grow;
+            float rate = GetComputerAbilityRate();
             if (ObteZowork.room != null)
             {
                 int n = maxPlayerCount - ObteZowork.room.PlayerCount;
@@ -80,22 +64,7 @@ namespace BelvoTix
 
         private void Update()
         {
-            // A client that becomes master during the match takes over the computers and spawners.
-            if (!isMaster && ObteZowork.IsMasterClient)
-            {
-                isMaster = true;
-                AddAllEnemysToStore();
-                ChangeMasterEnemyHandle();
-                SwitchMasterSpawHandle();
-                StartCoroutine(ComputerCountHandle());
-            }
-
-            if (gameState != GameState.End && timeCache >= MATCH_TIME)
-            {
-                gameState = GameState.End;
-                CaluateResult();
-                Invoke("DelayShowGameOver", 3.0f);
-            }
+            UpdateMatch(MATCH_TIME, CaluateResult);
         }
 
         /// <summary>
@@ -103,14 +72,7 @@ namespace BelvoTix
         /// </summary>
         public override void ResetPlayer()
         {
-            if (character == null || gameState == GameState.End)
-            {
-                return;
-            }
-            Tank tank = character.GetComponent<Tank>();
-            object[] param = new object[] { SVector3.VToSV(GetMapRandomPosition()), tank.currentDecorations };
-            tank.ResetPlayerRPC(param);
-            tank.rangerView.RPC("ResetPlayerRPC", CustomTarget.Othter, param);
+            ResetPlayerAt(GetMapRandomPosition);
         }
 
         /// <summary>
@@ -119,36 +81,14 @@ namespace BelvoTix
         /// </summary>
         private void CaluateResult()
         {
-            resultList = AddPlayerListSort(GetAllPlayerAndAiList().OrderByDescending(a => a.Score).ToList());
-            if (resultList.Count > 0)
-            {
-                resultList[0].IsMVP = true;
-            }
+            resultList = GetResultList();
             TopItem mine = resultList.FirstOrDefault(a => a.IsMine);
             int rank = mine != null ? mine.Sort : resultList.Count + 1;
             int score = mine != null ? mine.Score : 0;
-
-            UserData user = GlobalManager.getUserData();
-            gold = Math.Max(1, maxPlayerCount - rank + 1) * GOLD_PER_PLACE + totalKillCount * GOLD_PER_ONE_KILL;
-            if (user.IsVip == 1)
-            {
-                gold += (int)(gold * 0.2f);
-            }
             experience = score / 10;
             shards = rank <= 3 ? 4 - rank : 0;
             star = rank <= STAR_PLACE ? 1 : 0;
-
-            GlobalManager.AddStar(star);
-            GlobalManager.AddAdShowCount();
-            if (rank == 1)
-            {
-                GlobalManager.AddMvpCount();
-            }
-            GlobalManager.AddTotalPlay(rank == 1);
-            GlobalManager.AddKillCount(totalKillCount);
-            GlobalManager.AddGold(gold);
-            GlobalManager.AddShareCount(shards);
-            GlobalManager.AddLevelExperience(experience);
+            gold = SaveMatchRewards(Math.Max(1, maxPlayerCount - rank + 1) * GOLD_PER_PLACE, totalKillCount, experience, shards, star, rank == 1, rank == 1);
         }
 
         private void DelayShowGameOver()

@@ -43,7 +43,6 @@ namespace BelvoTix
         [NonSerialized]
         public int totalKillCount;
 
-        private bool isMaster;
         private int result, gold, experience, star;
         private List<List<TopItem>> campLists;
 
@@ -62,19 +61,7 @@ namespace BelvoTix
             Tank player = SpawPlayer(1.0f, GetBirthRandomPos(playerCamp));
             player.Camp = playerCamp;
             player.onKill += (count) => { totalKillCount = count; };
-
-            isMaster = ObteZowork.IsMasterClient;
-            if (isMaster)
-            {
-                SpawExperienceCubes();
-                SpawComputer();
-                ShowRandomLevelHandle();
-                SwitchMasterSpawHandle();
-                StartCoroutine(ComputerCountHandle());
-            }
-
-            InvokeRepeating("AddTimeCache", 1.0f, 1.0f);
-            ObteZowork.JoinBattleScene();
+            StartMatch(SpawComputer);
         }
 
         /// <summary>
@@ -109,9 +96,7 @@ namespace BelvoTix
             List<RangerPlayer> players = ObteZowork.room.playerList;
             int red = players.Count(a => a.Camp != Camp.Blue);
             int blue = players.Count(a => a.Camp == Camp.Blue);
-            UserData userData = GlobalManager.getUserData();
-            float grow = Mathf.Clamp01((float)userData.TotalSuccessCount / TOTAL_SUCCESS_COUNT_BASE);
-            float rate = ABILITY_RATE_MIN + (ABILITY_RATE_MAX - ABILITY_RATE_MIN) * grow;
+            float rate = GetComputerAbilityRate();
             int n = maxPlayerCount - ObteZowork.room.PlayerCount;
             for (int i = 0; i < n; i++)
             {
@@ -139,22 +124,7 @@ namespace BelvoTix
 
         private void Update()
         {
-            // A client that becomes master during the match takes over the computers and spawners.
-            if (!isMaster && ObteZowork.IsMasterClient)
-            {
-                isMaster = true;
-                AddAllEnemysToStore();
-                ChangeMasterEnemyHandle();
-                SwitchMasterSpawHandle();
-                StartCoroutine(ComputerCountHandle());
-            }
-
-            if (gameState != GameState.End && timeCache >= MATCH_TIME)
-            {
-                gameState = GameState.End;
-                CaluateResult();
-                Invoke("DelayShowGameOver", 3.0f);
-            }
+            UpdateMatch(MATCH_TIME, CaluateResult);
         }
 
         /// <summary>
@@ -162,14 +132,7 @@ namespace BelvoTix
         /// </summary>
         public override void ResetPlayer()
         {
-            if (character == null || gameState == GameState.End)
-            {
-                return;
-            }
-            Tank tank = character.GetComponent<Tank>();
-            object[] param = new object[] { SVector3.VToSV(GetBirthRandomPos(playerCamp)), tank.currentDecorations };
-            tank.ResetPlayerRPC(param);
-            tank.rangerView.RPC("ResetPlayerRPC", CustomTarget.Othter, param);
+            ResetPlayerAt(() => GetBirthRandomPos(playerCamp));
         }
 
         /// <summary>
@@ -178,11 +141,7 @@ namespace BelvoTix
         /// </summary>
         private void CaluateResult()
         {
-            List<TopItem> all = AddPlayerListSort(GetAllPlayerAndAiList().OrderByDescending(a => a.Score).ToList());
-            if (all.Count > 0)
-            {
-                all[0].IsMVP = true;
-            }
+            List<TopItem> all = GetResultList();
             campLists = new List<List<TopItem>>
             {
                 all.Where(a => a.Camp == Camp.Red).ToList(),
@@ -193,25 +152,9 @@ namespace BelvoTix
             result = own > other ? 1 : (own == other ? 0 : -1);
 
             TopItem mine = all.FirstOrDefault(a => a.IsMine);
-            UserData user = GlobalManager.getUserData();
-            gold = (result == 1 ? WIN_GOLD : (result == 0 ? DRAW_GOLD : LOSE_GOLD)) + totalKillCount * GOLD_PER_ONE_KILL;
-            if (user.IsVip == 1)
-            {
-                gold += (int)(gold * 0.2f);
-            }
             experience = mine != null ? mine.Score / 10 : 0;
             star = result == 1 ? 1 : 0;
-
-            GlobalManager.AddStar(star);
-            GlobalManager.AddAdShowCount();
-            if (mine != null && mine.IsMVP)
-            {
-                GlobalManager.AddMvpCount();
-            }
-            GlobalManager.AddTotalPlay(result == 1);
-            GlobalManager.AddKillCount(totalKillCount);
-            GlobalManager.AddGold(gold);
-            GlobalManager.AddLevelExperience(experience);
+            gold = SaveMatchRewards(result == 1 ? WIN_GOLD : (result == 0 ? DRAW_GOLD : LOSE_GOLD), totalKillCount, experience, 0, star, mine != null && mine.IsMVP, result == 1);
         }
 
         private void DelayShowGameOver()
