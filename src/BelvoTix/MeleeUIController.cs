@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using CnControls;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace BelvoTix
 {
@@ -10,24 +8,12 @@ namespace BelvoTix
     /// Battle HUD of the Melee scene (on GameObject "UI"): time left, kills and deaths, ping, the
     /// live top list, the settings panel, and the end panels once the match is over.
     /// </summary>
-    public class MeleeUIController : MonoBehaviourBase
+    public class MeleeUIController : BattleUIBase
     {
         /// <summary>
         /// Rows of the live top list.
         /// </summary>
         public const int TOP_COUNT = 5;
-
-        public AudioClip bgmClip;
-        public SimpleJoystick sj;
-
-        public GameObject setPanel;
-        public GameObject gameEndUICanvas;
-        public GameObject gameEndPanel;
-        public GameObject gameEndDataPanel;
-
-        public Text txtTime;
-        public Text txtPing;
-        public Text killCountText, deadCountText;
 
         /// <summary>
         /// Parent of the live top list and the BattleTopItem row prefab.
@@ -35,39 +21,12 @@ namespace BelvoTix
         public GameObject topContent;
         public GameObject battleTopItemPrefab;
 
-        private ControllerBase cb;
-
-        private void Start()
-        {
-            sj.SnapsToFinger = Rocker();
-            cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
-            txtPing.text = string.Empty;
-            if (!ObteZo.ObteZowork.OffLine)
-            {
-                InvokeRepeating("getPing", 0, 1);
-            }
-            playBackGroundMusic(bgmClip);
-            InvokeRepeating("RefreshBattleInfo", 0, 1);
-        }
-
-        private void getPing()
-        {
-            txtPing.text = string.Format("Ping:{0}", ObteZo.ObteZowork.GetPing());
-        }
-
         /// <summary>
         /// Once a second: the time left as m:ss, the player's kills and deaths, and the top list.
         /// </summary>
         private void RefreshBattleInfo()
         {
-            int left = System.Math.Max(0, MeleeController.MATCH_TIME - cb.timeCache);
-            txtTime.text = (left / 60) + ":" + (left % 60).ToString("d2");
-            if (cb.character != null)
-            {
-                Tank tank = cb.character.GetComponent<Tank>();
-                killCountText.text = tank.KillCount.ToString();
-                deadCountText.text = tank.DeadCount.ToString();
-            }
+            RefreshTimeAndKills(MeleeController.MATCH_TIME);
 
             List<TopItem> list = cb.AddPlayerListSort(cb.GetAllPlayerAndAiList().OrderByDescending(a => a.Score).ToList());
             topContent.RemoveAllChildren();
@@ -80,20 +39,6 @@ namespace BelvoTix
                 row.oneIcon.gameObject.SetActive(item.Sort == 1);
                 row.icon.gameObject.SetActive(item.IsMine);
             }
-        }
-
-        private void Update()
-        {
-            // The Escape key (the Android back button) opens the settings panel.
-            if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
-            {
-                setPanel.GetComponent<UIPanelBase>().Show(true);
-            }
-        }
-
-        public void ShowSetPanel()
-        {
-            setPanel.GetComponent<UIPanelBase>().Show(true);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CnControls;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,82 +9,30 @@ namespace BelvoTix
     /// Battle HUD of the Team scene (on GameObject "UI"): time left, both camps' scores, kills and
     /// deaths, ping, the capture bar, the settings panel, and the end panels once the match is over.
     /// </summary>
-    public class TeamUIController : MonoBehaviourBase
+    public class TeamUIController : BattleUIBase
     {
-        public AudioClip bgmClip;
-        public SimpleJoystick sj;
-
-        public GameObject setPanel;
-        public GameObject gameEndUICanvas;
         public GameObject teamSuccessPanel;
-        public GameObject gameEndPanel;
-        /// <summary>
-        /// The TeamGameEndDataPanel (the two score boards).
-        /// </summary>
-        public GameObject gameEndDataPanel;
 
-        public Text txtTime;
-        public Text txtPing;
         public Text txtRedScore, txtBlueScore;
-        public Text killCountText, deadCountText;
 
         /// <summary>
         /// The bar a capture point fills while the local player stands on it.
         /// </summary>
         public OccupationProcessBar occupationProcessBar;
 
-        private TeamController tc;
         private int gold, experience;
         private bool showRank;
-
-        private void Start()
-        {
-            sj.SnapsToFinger = Rocker();
-            tc = GameObject.Find("Controller").GetComponent<TeamController>();
-            txtPing.text = string.Empty;
-            if (!ObteZo.ObteZowork.OffLine)
-            {
-                InvokeRepeating("getPing", 0, 1);
-            }
-            playBackGroundMusic(bgmClip);
-            InvokeRepeating("RefreshBattleInfo", 0, 1);
-        }
-
-        private void getPing()
-        {
-            txtPing.text = string.Format("Ping:{0}", ObteZo.ObteZowork.GetPing());
-        }
 
         /// <summary>
         /// Once a second: the time left as m:ss, the camp scores, the player's kills and deaths.
         /// </summary>
         private void RefreshBattleInfo()
         {
-            int left = System.Math.Max(0, TeamController.MATCH_TIME - tc.timeCache);
-            txtTime.text = (left / 60) + ":" + (left % 60).ToString("d2");
+            RefreshTimeAndKills(TeamController.MATCH_TIME);
+            TeamController tc = (TeamController)cb;
             List<TopItem> list = tc.GetAllPlayerAndAiList();
             txtRedScore.text = tc.GetCampScore(list, ObteZo.Camp.Red).ToString();
             txtBlueScore.text = tc.GetCampScore(list, ObteZo.Camp.Blue).ToString();
-            if (tc.character != null)
-            {
-                Tank tank = tc.character.GetComponent<Tank>();
-                killCountText.text = tank.KillCount.ToString();
-                deadCountText.text = tank.DeadCount.ToString();
-            }
-        }
-
-        private void Update()
-        {
-            // The Escape key (the Android back button) opens the settings panel.
-            if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
-            {
-                setPanel.GetComponent<UIPanelBase>().Show(true);
-            }
-        }
-
-        public void ShowSetPanel()
-        {
-            setPanel.GetComponent<UIPanelBase>().Show(true);
         }
 
         /// <summary>
