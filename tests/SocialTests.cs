@@ -1,14 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using BelvoTix;
 using ObteZo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static NetworkTests;
 
 /// <summary>
 /// Rank, friends, invite code and team-up room through the lobby's panels against the server stand-in. The game's
@@ -19,9 +17,10 @@ public class SocialTests
     [Fact]
     public void TwoPlayersBefriendThenGiftAndCollectGold()
     {
-        using (StartLobbyServer())
-        using (RawPlayer bob = new RawPlayer("bob"))
+        using (StartServer())
+        using (RawPlayer bob = new RawPlayer())
         {
+            bob.Send(UserMessage.UserRegistration, w => Str(w, "bob"));
             Be("bob");
             ApiManager.GetFriendList();
             Lobby("alice", true);
@@ -134,9 +133,10 @@ public class SocialTests
     [Fact]
     public void FriendsInviteEachOtherIntoTeamRoomsJoinCloseAndStart()
     {
-        using (StartLobbyServer())
-        using (RawPlayer bob = new RawPlayer("bob"))
+        using (StartServer())
+        using (RawPlayer bob = new RawPlayer())
         {
+            bob.Send(UserMessage.UserRegistration, w => Str(w, "bob"));
             Be("alice");
             ApiManager.GetFriendList();
             Be("bob");
@@ -214,75 +214,5 @@ public class SocialTests
     {
         Host.Press(() => show(Host.Find<MainUIController>()));
         return Host.Find<T>();
-    }
-
-    /// <summary>Runs frames until the condition holds (server answers come on the clock, not on simulated time).</summary>
-    private static void Pump(Func<bool> condition)
-    {
-        for (int i = 0; i < 500 && !condition(); i++)
-        {
-            Engine.Frame();
-            Thread.Sleep(10);
-        }
-        Assert.True(condition());
-    }
-
-    /// <summary>The server stand-in once the lobby port fixed in NetWorkSend (30001) is free.</summary>
-    private static ServerProcess StartLobbyServer()
-    {
-        for (int i = 0; i < 600 && Listening(30001); i++) Thread.Sleep(100);
-        ServerProcess server = new ServerProcess();
-        for (int i = 0; i < 100 && !Listening(30001); i++) Thread.Sleep(100);
-        return server;
-    }
-
-    private static bool Listening(int port)
-    {
-        try { using (new TcpClient("127.0.0.1", port)) return true; }
-        catch (SocketException) { return false; }
-    }
-
-    private static void Str(BinaryWriter w, string s)
-    {
-        byte[] b = Encoding.Unicode.GetBytes(s);
-        w.Write((ushort)b.Length);
-        w.Write(b);
-    }
-
-    private static string Str(BinaryReader r) { return Encoding.Unicode.GetString(r.ReadBytes(r.ReadUInt16())); }
-
-    /// <summary>A second player as a plain socket, known to the server by its user id: [u16 length][u16 id][payload].</summary>
-    private sealed class RawPlayer : IDisposable
-    {
-        private readonly TcpClient client = new TcpClient("127.0.0.1", 30001) { ReceiveTimeout = 5000 };
-
-        public RawPlayer(string id) { Send(UserMessage.UserRegistration, w => Str(w, id)); }
-
-        public void Send(UserMessage msg, Action<BinaryWriter> body)
-        {
-            MemoryStream frame = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(frame);
-            w.Write((ushort)0);
-            w.Write((ushort)msg);
-            body(w);
-            frame.Position = 0;
-            w.Write((ushort)frame.Length);
-            client.GetStream().Write(frame.ToArray(), 0, (int)frame.Length);
-        }
-
-        /// <summary>The payload of the next frame with this message id; others are skipped.</summary>
-        public BinaryReader Read(UserMessage msg)
-        {
-            BinaryReader r = new BinaryReader(client.GetStream());
-            while (true)
-            {
-                ushort len = r.ReadUInt16();
-                UserMessage id = (UserMessage)r.ReadUInt16();
-                byte[] body = r.ReadBytes(len - 4);
-                if (id == msg) return new BinaryReader(new MemoryStream(body));
-            }
-        }
-
-        public void Dispose() { client.Close(); }
     }
 }
