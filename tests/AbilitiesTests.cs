@@ -218,6 +218,36 @@ public class AbilitiesTests
     }
 
     [Fact]
+    public void Air_raid_bombs_hurt_tanks_in_range_and_hidden_mines_go_off_under_a_tank()
+    {
+        Tank tank = Training(1);
+        Enemy enemy = Computer(10);
+        enemy.IsWalk = false;                        // held 5 from the first bomb, as the tank is
+        int life = tank.Life, enemyLife = enemy.Life;
+        ObteZo.ObteZowork.InstantiateSceneObject("BombPoint", new Vector3(5, 0, 0));
+        ObteZo.ObteZowork.InstantiateSceneObject("BombPoint", new Vector3(40, 0, 0));   // 30 from both: none
+        Host.Wait(0.05f);
+        Assert.Equal(life - 115, tank.Life);         // 200 x 0.75, less armor 5
+        Assert.Equal(enemyLife - (int)(150 / (1 + enemy.Armor * 0.06f)), enemy.Life);
+
+        ObteZo.ObteZowork.InstantiateSceneObject("MinePlace", new Vector3(40, 0, 40));
+        Host.Wait(5.1f);
+        InvisibleMine[] mines = Object.FindObjectsOfType<InvisibleMine>();
+        Assert.Equal(6, mines.Length);
+        Assert.All(mines, m => Assert.False(m.GetComponent<MeshRenderer>().enabled));
+        ObteZo.ObteZowork.InstantiateSceneObject("Crate", mines[0].transform.position);
+        Host.Wait(0.6f);                             // not a tank: nothing
+        Assert.True(mines[0] != null);
+        tank.Life = life;
+        tank.transform.position = mines[0].transform.position;
+        Host.Wait(0.05f);
+        Assert.True(mines[0].GetComponent<MeshRenderer>().enabled);
+        Host.Wait(0.5f);                             // a 0.5 s fuse, 100 at the centre
+        Assert.InRange(tank.Life, life - 100, life - 90);
+        Assert.True(mines[0] == null);
+    }
+
+    [Fact]
     public void Pickups_give_timed_buffs_heals_and_royale_items_and_crates_break_into_one()
     {
         Tank tank = Training(1);

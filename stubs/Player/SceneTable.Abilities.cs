@@ -1,5 +1,5 @@
 // The host's scene table: what abilities, props and traps spawn in battle: the pickups (PropData and RoyalePropData
-// prefabs), the crate, the Siege mine generator and its mines, the Royale mine field and air raid, the overload arc.
+// prefabs), the crate, the Siege mine generator and its mines, the Royale mine field, the overload arc.
 using System;
 using BelvoTix;
 using UnityEngine;
@@ -33,8 +33,6 @@ public static partial class SceneTable
                 return g;
             };
         Prefab("MinePlace", null, typeof(MinePlace));
-        Prefab("BombPlace", null, typeof(BombPlace), typeof(LineRenderer));
-        Prefab("BombPoint", null, typeof(BombPoint));
         // The electromagnetic laser, whose hit runs ElectromagneticAttack's stun (category 14).
         Resources.prefabs["Prefabs/LaserBullet"] = () =>
         {
@@ -59,7 +57,7 @@ public static partial class SceneTable
         };
         // Prefabs that fields hold and the game spawns by their name.
         foreach (string field in new[] { "ControllerBase.CratePrefabs:Crate", "ControllerBase.MinePlacePrefabs:MinePlace", "MineGenerator.minePerfab:Mine",
-            "MinePlace.minePrefab:InvisibleMine", "RoyaleController.bombPointPrefab:BombPoint", "RoyaleController.bombPlaceCirclePrefab:BombPlace" })
+            "MinePlace.minePrefab:InvisibleMine" })
         {
             string path = field.Split(':')[1];
             Engine.prefabFields[field.Split(':')[0]] = () => Resources.Load<GameObject>(path);
