@@ -17,10 +17,6 @@ public static partial class SceneTable
         RoyalePrefab("RoyaleController.bombPlaceCirclePrefab", "BombPlace", "BombPlace", typeof(BombPlace));
         RoyalePrefab("RoyaleController.bombPointPrefab", "BombPoint", null, typeof(BombPoint));
         PrefabField("RestorePanel.restoreButtonPrefab", null, typeof(RestoreButton), typeof(Button));
-        PropPrefab("Props/ShellProp", 1, typeof(ShellProp));
-        PropPrefab("Props/Bandage", 4, typeof(FirstAidProp));
-        PropPrefab("Props/FirstAidProp", 5, typeof(FirstAidProp));
-        PropPrefab("Props/MaintenanceBoxProp", 6, typeof(MaintenanceBoxProp));
         Prefab("Props/RepairDepot", null, typeof(RepairDepot), typeof(BoxCollider));
 
         SceneManager.scenes["Royale"] = () =>
@@ -68,16 +64,6 @@ public static partial class SceneTable
     }
 
     /// <summary>An inventory pickup: tagged "Prop", drawn in by a tank's magnet (PropMoveHandle), with its prop ID.</summary>
-    static void PropPrefab(string path, int id, Type type)
-    {
-        Resources.prefabs[path] = () =>
-        {
-            GameObject g = Asset(System.IO.Path.GetFileName(path), "Prop", new[] { typeof(PropMoveHandle), typeof(BoxCollider), type });
-            g.GetComponent<RoyaleProp>().ID = id;
-            return g;
-        };
-    }
-
     static GameObject At(GameObject g, float x, float y, float z)
     {
         g.transform.position = new Vector3(x, y, z);
