@@ -87,6 +87,38 @@ public class OnlineTests
         }
     }
 
+    [Fact]
+    public void CancelLeavesTheQueueAndACustomRoomLoadsTheModeItsMasterSet()
+    {
+        using (StartServer())
+        using (RawPlayer bob = new RawPlayer())
+        {
+            Host.Boot("Splash");
+            GameData.initUserData();
+            Pump(() => ObteZowork.Connected);
+            GlobalManager.modeCategory = ModeCategory.Melee;
+            SceneManager.Load("Loading");
+            Host.Wait(0.1f);
+            Host.Press(Host.Find<LoadingController>().CancelButtonClick);
+            Pump(() => SceneManager.activeSceneName == "Main");
+            System.Threading.Thread.Sleep(1500);
+            Host.Wait(0.1f);
+            Assert.Equal("Main", SceneManager.activeSceneName);
+
+            // Alice makes a custom room and sets its mode; Bob joins and starts it; her Loading reads the mode.
+            GlobalManager.modeCategory = ModeCategory.Custom;
+            NetWorkSend.Instance.SendCreateRoom(2);
+            Pump(() => ObteZowork.room != null);
+            Host.Find<MatchBattlePanel>().SetCustomBateleMode(ModeCategory.Team);
+            bob.Send(UserMessage.JoinRoom, w => { Str(w, "bob"); w.Write(ObteZowork.room.ID); Str(w, "Bob"); });
+            Pump(() => ObteZowork.room.playerList.Count == 2);
+            bob.Send(UserMessage.RoomToBattle, null);
+            Pump(() => SceneManager.activeSceneName == "Loading");
+            Pump(() => Tank.LocalPlayerInstance != null);
+            Assert.Equal(new object[] { "Team", ModeCategory.Team, Camp.Red }, new object[] { SceneManager.activeSceneName, GlobalManager.modeCategory, Tank.LocalPlayerInstance.GetComponent<Tank>().Camp });
+        }
+    }
+
     /// <summary>Alice and Bob queue for Melee (Bob first when he is to be master) and Alice's Melee scene is in.</summary>
     private static Tank Match(RawPlayer bob, bool bobFirst)
     {
