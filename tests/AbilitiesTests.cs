@@ -223,6 +223,7 @@ public class AbilitiesTests
         Tank tank = Training(1);
         Enemy enemy = Computer(10);
         enemy.IsWalk = false;                        // held 5 from the first bomb, as the tank is
+        tank.DodgeChance = enemy.DodgeChance = 0;    // no lucky dodge
         int life = tank.Life, enemyLife = enemy.Life;
         ObteZo.ObteZowork.InstantiateSceneObject("BombPoint", new Vector3(5, 0, 0));
         ObteZo.ObteZowork.InstantiateSceneObject("BombPoint", new Vector3(40, 0, 0));   // 30 from both: none

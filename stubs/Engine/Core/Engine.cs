@@ -216,6 +216,7 @@ namespace UnityEngine
             objects.Clear(); toDestroy.Clear(); errors.Clear();
             SceneManager.Reset();
             Time.Reset();
+            Random.Reset();
         }
 
         // ---- Instantiate ----

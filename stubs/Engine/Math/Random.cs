@@ -4,7 +4,10 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random rng = new System.Random(12345);
+        static System.Random rng = new System.Random(12345);
+
+        // The seed again, with a fresh engine.
+        internal static void Reset() { rng = new System.Random(12345); }
 
         // A number in [0, 1], both ends included.
         static float Next01() { return rng.Next(0, 16777217) / 16777216f; }
