@@ -10,13 +10,7 @@ public class AbilitiesTests
     /// <summary>Training through Loading with the given tank taken into battle, as the lobby leaves the save.</summary>
     private static Tank Training(int tankID)
     {
-        Host.Fresh();
-        GameData.initUserData();
-        foreach (UserHeroData hero in GlobalManager.getUserData().Heros) hero.IsBattle = hero.ID == tankID;
-        GlobalManager.modeCategory = ModeCategory.Training;
-        SceneManager.Load("Loading");
-        Host.Wait(0.1f);
-        Tank tank = Host.Find<Tank>();
+        Tank tank = Host.Battle<Tank>(ModeCategory.Training, u => { foreach (UserHeroData hero in u.Heros) hero.IsBattle = hero.ID == tankID; });
         tank.LifeRecovery = 0;
         return tank;
     }

@@ -11,12 +11,7 @@ public class BattleTests
     /// <summary>A first start: a guest's save, then Training through Loading, as SplashUIController.StartGame sends it.</summary>
     private static Tank Training()
     {
-        Host.Fresh();
-        GameData.initUserData();
-        GlobalManager.modeCategory = ModeCategory.Training;
-        SceneManager.Load("Loading");
-        Host.Wait(0.1f);
-        return Host.Find<Tank>();
+        return Host.Battle<Tank>(ModeCategory.Training);
     }
 
     /// <summary>A computer enemy at x along the line the drag below aims at, standing, with no regeneration or luck.</summary>

@@ -27,12 +27,7 @@ public class DefenseTests
     /// <summary>Defense through Loading, as the window sends it.</summary>
     private static DefenseController Defense()
     {
-        Host.Fresh();
-        GameData.initUserData();
-        GlobalManager.modeCategory = ModeCategory.Defense;
-        SceneManager.Load("Loading");
-        Host.Wait(0.1f);
-        return Host.Find<DefenseController>();
+        return Host.Battle<DefenseController>(ModeCategory.Defense);
     }
 
     /// <summary>Runs until the wave's enemies are all out.</summary>

@@ -38,6 +38,36 @@ public static class Host
         PlayerPrefs.Reload();
     }
 
+    /// <summary>A new player's save, changed first by setup and saved, on a fresh start.</summary>
+    public static UserData NewPlayer(Action<UserData> setup = null)
+    {
+        Fresh();
+        GameData.initUserData();
+        UserData user = GlobalManager.getUserData();
+        if (setup != null) setup(user);
+        GlobalManager.saveUserData(user);
+        return user;
+    }
+
+    /// <summary>The Main scene for a new player, changed first by setup.</summary>
+    public static UserData Lobby(Action<UserData> setup = null)
+    {
+        UserData user = NewPlayer(setup);
+        SceneManager.Load("Main");
+        Engine.Frame();
+        return user;
+    }
+
+    /// <summary>A battle as the lobby starts it: a new player, the mode, then "Loading", which goes offline without a server.</summary>
+    public static T Battle<T>(ModeCategory mode, Action<UserData> setup = null) where T : Component
+    {
+        NewPlayer(setup);
+        GlobalManager.modeCategory = mode;
+        SceneManager.Load("Loading");
+        Wait(0.1f);
+        return Find<T>();
+    }
+
     /// <summary>What a button's onClick would call, then one frame.</summary>
     public static void Press(Action click) { click(); Engine.Frame(); }
 

@@ -8,19 +8,6 @@ using Xunit;
 
 public class LobbyTests
 {
-    /// <summary>The Main scene for a saved player, changed first by setup.</summary>
-    private static UserData Lobby(Action<UserData> setup = null)
-    {
-        Host.Fresh();
-        GameData.initUserData();
-        UserData user = GlobalManager.getUserData();
-        if (setup != null) setup(user);
-        GlobalManager.saveUserData(user);
-        SceneManager.Load("Main");
-        Engine.Frame();
-        return user;
-    }
-
     private static TankSelectPanelUIController Factory()
     {
         Host.Press(() => Host.Find<MainUIController>().ShowTankFactoryPanel());
@@ -44,7 +31,7 @@ public class LobbyTests
     [Fact]
     public void JoystickDrivesTheLobbyTankAndTheCameraFollows()
     {
-        Lobby();
+        Host.Lobby();
         GameObject tank = Host.Find<MainController>().character;
         CnControls.CnInputManager.SetAxis("Vertical", 1);
         Host.Wait(1);
@@ -56,7 +43,7 @@ public class LobbyTests
     [Fact]
     public void BuildingsStartModesBehindTheirGatesAndOpenPanels()
     {
-        Lobby();
+        Host.Lobby();
         DriveInto(3);
         Assert.Equal(GameData.getText("28"), Host.Tip());
         DriveInto(1);
@@ -69,7 +56,7 @@ public class LobbyTests
         DriveInto(5);
         Assert.True(Host.Find<MainSetPanel>() != null);
 
-        Lobby(u => { u.Rank = 24; u.IsTraining = 1; });
+        Host.Lobby(u => { u.Rank = 24; u.IsTraining = 1; });
         DriveInto(7);
         Assert.Equal("Defense", GlobalManager.loadingSceneName);
         DriveInto(3);
@@ -82,18 +69,18 @@ public class LobbyTests
     [Fact]
     public void PreviewShowsTheBattleTankInItsColourAndGuestsSeeTheWechatBind()
     {
-        Lobby(u => { u.Heros[0].CurrentColorID = 2; u.IsGuest = true; GlobalManager.isWechatInstalled = true; });
+        Host.Lobby(u => { u.Heros[0].CurrentColorID = 2; u.IsGuest = true; GlobalManager.isWechatInstalled = true; });
         TankDisplay display = Host.Find<Tanks.UI.TankRotator>().GetComponentInChildren<TankDisplay>();
         Assert.Equal(ColorUtils.hexToColor("#3F7CD9"), display.bodyRenderer.material.color);
         Assert.True(Host.Find<MoreButtonsPanelViewModel>().bindWechatButton.activeSelf);
-        Lobby(u => GlobalManager.isWechatInstalled = true);
+        Host.Lobby(u => GlobalManager.isWechatInstalled = true);
         Assert.False(Host.Find<MoreButtonsPanelViewModel>().bindWechatButton.activeSelf);
     }
 
     [Fact]
     public void BuyALockedTankWithGoldOrGemsOrGoToTheStore()
     {
-        UserData user = Lobby();
+        UserData user = Host.Lobby();
         TankSelectPanelUIController factory = Factory();
         Host.Press(() => factory.ChangeTank(1));
         Host.Press(factory.SelectTankBattle);
@@ -124,7 +111,7 @@ public class LobbyTests
     [Fact]
     public void LevelUpCostsMoreGoldEachLevelUpToTen()
     {
-        UserData user = Lobby(u => u.Gold = 20000);
+        UserData user = Host.Lobby(u => u.Gold = 20000);
         TankSelectPanelUIController factory = Factory();
         Assert.Equal("100", Text(factory, "txtLevelUpGoldCount"));
         Host.Press(factory.LevelUpButtonClick);
@@ -141,7 +128,7 @@ public class LobbyTests
     [Fact]
     public void SkillUpgradeSpendsAPointAndShards()
     {
-        UserData user = Lobby(u => u.ShardCount = 120);
+        UserData user = Host.Lobby(u => u.ShardCount = 120);
         TankSelectPanelUIController factory = Factory();
         Host.Press(() => factory.SkillLevelUp(0));
         Assert.Equal("升级坦克获得技能点！", Host.Tip());
@@ -161,7 +148,7 @@ public class LobbyTests
     [Fact]
     public void BuyAColourOrCancelItsPreview()
     {
-        UserData user = Lobby();
+        UserData user = Host.Lobby();
         Factory();
         ColorSelectItem[] items = UnityEngine.Object.FindObjectsOfType<ColorSelectItem>();
         Host.Press(items[0].onButtonClick);
@@ -181,7 +168,7 @@ public class LobbyTests
     [Fact]
     public void TryOnBuyAndSaveDecorations()
     {
-        UserData user = Lobby(u => u.Decorations.Add(1));
+        UserData user = Host.Lobby(u => u.Decorations.Add(1));
         TankSelectPanelUIController factory = Factory();
         Host.Press(factory.showDecorationSelectPanel);
         DecorationItem[] items = Host.Find<DecorationSelectPanelUIController>().contentPanel.GetComponentsInChildren<DecorationItem>();
@@ -200,7 +187,7 @@ public class LobbyTests
     [Fact]
     public void SettingsSaveSwitchesTheMixerTheJoystickAndTheLanguage()
     {
-        UserData user = Lobby();
+        UserData user = Host.Lobby();
         Host.Press(() => Host.Find<MainUIController>().ShowMainSetPanel());
         MainSetPanel settings = Host.Find<MainSetPanel>();
         AudioMixer mixer = (AudioMixer)typeof(MainSetPanel).GetField("m_AudioMixer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(settings);

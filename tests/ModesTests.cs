@@ -10,12 +10,8 @@ public class ModesTests
     /// <summary>The mode as the lobby starts it: Loading, which goes offline without a server, then the mode's scene.</summary>
     private static T Start<T>(ModeCategory mode) where T : ControllerBase
     {
-        Host.Fresh();
-        GlobalManager.modeCategory = mode;
-        GlobalManager.CustomRoomEvent = CustomRoomEvent.None;
-        UnityEngine.SceneManagement.SceneManager.Load("Loading");
-        GameData.initUserData();
-        Host.Wait(1);
+        Host.Battle<T>(mode);
+        Host.Wait(0.9f);
         return Host.Find<T>();
     }
 

@@ -11,12 +11,7 @@ public class RoyaleTests
     /// <summary>The lobby's Royale entry: the mode set, then Loading, which goes offline with no server.</summary>
     private static RoyaleController Royale()
     {
-        Host.Fresh();
-        GameData.initUserData();
-        GlobalManager.modeCategory = ModeCategory.Royale;
-        SceneManager.Load("Loading");
-        Host.Wait(0.1f);
-        return Host.Find<RoyaleController>();
+        return Host.Battle<RoyaleController>(ModeCategory.Royale);
     }
 
     /// <summary>The match clock set forward, and the frames the controller needs to walk its states up to it.</summary>

@@ -11,16 +11,12 @@ public class RunesTests
     /// <summary>The Main scene for a saved player on server date "20250310", changed first by setup.</summary>
     private static UserData Lobby(Action<UserData> setup = null)
     {
-        Host.Fresh();
-        GlobalManager.serverDateStr = "20250310";
-        GameData.initUserData();
-        UserData user = GlobalManager.getUserData();
-        user.CheckinTime = "20250310";
-        if (setup != null) setup(user);
-        GlobalManager.saveUserData(user);
-        SceneManager.Load("Main");
-        Engine.Frame();
-        return user;
+        return Host.Lobby(u =>
+        {
+            GlobalManager.serverDateStr = "20250310";
+            u.CheckinTime = "20250310";
+            if (setup != null) setup(u);
+        });
     }
 
     private static T Child<T>(Component owner, string name) where T : Component { return owner.transform.Find(name).GetComponent<T>(); }

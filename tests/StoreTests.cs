@@ -10,13 +10,7 @@ public class StoreTests
     /// <summary>The Main scene for a saved player (500 gold, 20 gems), changed first by setup, with the store open.</summary>
     private static UserData Store(Action<UserData> setup = null)
     {
-        Host.Fresh();
-        GameData.initUserData();
-        UserData user = GlobalManager.getUserData();
-        if (setup != null) setup(user);
-        GlobalManager.saveUserData(user);
-        SceneManager.Load("Main");
-        Engine.Frame();
+        UserData user = Host.Lobby(setup);
         Host.Press(() => Host.Find<MainUIController>().ShowStorePanel());
         return user;
     }
