@@ -19,10 +19,8 @@ public static partial class SceneTable
         PrefabField("CompositeRuneNeedPanel.compositeRuneNeedItem", null, typeof(CompositeRuneNeedItem));
         PrefabField("AchievementPanelController.itemPrefab", null, typeof(AchievementPanelItem));
 
-        Action lobby = SceneManager.scenes["Main"];
-        SceneManager.scenes["Main"] = () =>
+        AddTo("Main", () =>
         {
-            lobby();
             Transform ui = GameObject.Find("UI").transform;
             // The lobby's closed panels get their components; list panels their own "content".
             GameObject signin = ui.Find("signinPanel").gameObject;
@@ -66,7 +64,7 @@ public static partial class SceneTable
                 hints.foctor.Add(Child(hints.gameObject, "step" + i));
                 hints.foctor[i].SetActive(false);
             }
-        };
+        });
     }
 
     private static void Add(GameObject g, params Type[] components)

@@ -25,10 +25,8 @@ public static partial class SceneTable
         PrefabField("MatchBattlePanel.customRoomUserPanelPrefab", null, typeof(CustomRoomUserPanel));
 
         // The lobby (SceneTable.Lobby.cs) holds the panels closed; the social components go on them here.
-        Action lobby = SceneManager.scenes["Main"];
-        SceneManager.scenes["Main"] = () =>
+        AddTo("Main", () =>
         {
-            lobby();
             GameObject ui = GameObject.Find("UI");
             // The request badges hide with their parent: the main menu's friend button and the friend panel's own.
             FriendButton button = Child(ui, "friendButton", typeof(FriendButton)).GetComponent<FriendButton>();
@@ -50,6 +48,6 @@ public static partial class SceneTable
             add.SetActive(false);
             msg.SetActive(false);
             room.SetActive(false);
-        };
+        });
     }
 }

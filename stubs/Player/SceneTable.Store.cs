@@ -15,10 +15,8 @@ public static partial class SceneTable
         PrefabField("GoldBuyPanel.goldBuyItemPrefabs", null, typeof(GoldBuyPanelItem));
 
         // The lobby's table (SceneTable.Lobby.cs) holds the closed panels; the store's scripts go on them here.
-        System.Action lobby = SceneManager.scenes["Main"];
-        SceneManager.scenes["Main"] = () =>
+        AddTo("Main", () =>
         {
-            lobby();
             Transform ui = GameObject.Find("UI").transform;
             // One list for both scripts: StorePanel fills it first, then Purchaser replaces the rows with ones that can pay.
             // Other panels have fields named "content" too, so this one is handed over, not found by name.
@@ -36,6 +34,6 @@ public static partial class SceneTable
             gems.AddComponent<GemBuyPanel>().contenPanel = Child(gems, "gemList");
             GameObject gold = ui.Find("goldBuyPanel").gameObject;
             gold.AddComponent<GoldBuyPanel>().contenPanel = Child(gold, "goldList");
-        };
+        });
     }
 }

@@ -41,6 +41,13 @@ public static partial class SceneTable
         return g;
     }
 
+    /// <summary>More of a scene that another area's file builds: it runs after that file's builder.</summary>
+    public static void AddTo(string scene, Action more)
+    {
+        Action build = SceneManager.scenes[scene];
+        SceneManager.scenes[scene] = () => { build(); more(); };
+    }
+
     /// <summary>A prefab loaded by Resources path, with its tag and components.</summary>
     public static void Prefab(string path, string tag, params Type[] components)
     {
