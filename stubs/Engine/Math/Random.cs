@@ -1,12 +1,13 @@
-// Stand-in for UnityEngine.Random (Unity engine): random numbers from a fixed seed so runs repeat,
-// only the members the game scripts call.
+// Stand-in for UnityEngine.Random (Unity engine): a new seed on each start of the program, as Unity seeds it at
+// launch; a fresh engine (the tests') starts from a fixed seed so that its runs repeat. Only the members the game
+// scripts call.
 namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random(12345);
+        static System.Random rng = new System.Random(System.Guid.NewGuid().GetHashCode());
 
-        // The seed again, with a fresh engine.
+        // The fixed seed, with a fresh engine.
         internal static void Reset() { rng = new System.Random(12345); }
 
         // A number in [0, 1], both ends included.
