@@ -7,11 +7,13 @@ using Xunit;
 
 public class AbilitiesTests
 {
-    /// <summary>Training through Loading with the given tank taken into battle, as the lobby leaves the save.</summary>
+    /// <summary>Training through Loading with the given tank taken into battle, as the lobby leaves the save, without the
+    /// practice turret, whose end would end the training.</summary>
     private static Tank Training(int tankID)
     {
         Tank tank = Host.Battle<Tank>(ModeCategory.Training, u => { foreach (UserHeroData hero in u.Heros) hero.IsBattle = hero.ID == tankID; });
         tank.LifeRecovery = 0;
+        Object.Destroy(Host.Find<TrainingTurret>().gameObject);
         return tank;
     }
 

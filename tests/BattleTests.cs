@@ -76,6 +76,25 @@ public class BattleTests
     }
 
     [Fact]
+    public void Destroying_the_turret_ends_the_training_and_opens_offline_Melee_in_the_lobby()
+    {
+        Training();
+        Fire(46.25f, 80.1f);                     // the turret at range 10, toward +x
+        Host.Wait(1.5f);
+        Assert.Equal(GameData.getText("42"), Host.Tip());
+        Assert.False(Host.Find<TrainingUIController>().missionHands.Any(h => h.activeSelf));
+        Host.Wait(5f);
+
+        Assert.Equal("Main", SceneManager.activeSceneName);
+        PlayerPrefs.Reload();
+        Assert.Equal(1, GlobalManager.getUserData().IsTraining);
+        Host.Find<MainController>().character.transform.position = GameObject.Find("Building1").transform.position;
+        Host.Wait(2f);
+        Assert.Equal("Melee", SceneManager.activeSceneName);
+        Assert.True(ObteZo.ObteZowork.OffLine);
+    }
+
+    [Fact]
     public void A_kill_scores_and_shows_the_notice()
     {
         Tank tank = Training();

@@ -3,12 +3,29 @@ using UnityEngine;
 namespace BelvoTix
 {
     /// <summary>
-    /// A practice turret of the Training scene: one shell in its blast destroys it.
+    /// A practice turret of the Training scene: one shell in its blast destroys it, which completes
+    /// the last mission and with it the training.
     /// </summary>
-    public class TrainingTurret : MonoBehaviour
+    public class TrainingTurret : MonoBehaviourBase
     {
         public void Dead()
         {
+            ShowTips(GameData.getText("42"));
+            GameObject.Find("UI").GetComponent<TrainingUIController>().ClealMissionComplete();
+            gameObject.SetActive(false);
+            // Leaves 3 s for the completion tip, as the first mission does.
+            Invoke("EndTraining", 3.0f);
+        }
+
+        /// <summary>
+        /// Saves the training as played and returns to the lobby as the settings panel's Return does.
+        /// </summary>
+        void EndTraining()
+        {
+            UserData ud = GlobalManager.getUserData();
+            ud.IsTraining = 1;
+            GlobalManager.saveUserData(ud);
+            GameObject.Find("UI").GetComponent<TrainingUIController>().setPanel.GetComponent<SetPanel>().Return();
             Destroy(gameObject);
         }
     }

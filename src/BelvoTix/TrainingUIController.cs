@@ -4,12 +4,13 @@ using UnityEngine.UI;
 namespace BelvoTix
 {
     /// <summary>
-    /// The Training scene's "UI": the mission title and a pointing hand for each mission.
+    /// The Training scene's "UI": the mission title, a pointing hand for each mission and the settings panel.
     /// </summary>
     public class TrainingUIController : MonoBehaviourBase
     {
         public Text txtTitle;
         public GameObject[] missionHands;
+        public GameObject setPanel;
 
         void Start()
         {
@@ -37,6 +38,11 @@ namespace BelvoTix
             {
                 missionHands[i].SetActive(i == index);
             }
+        }
+
+        public void ShowSetPanel()
+        {
+            setPanel.GetComponent<UIPanelBase>().Show(true);
         }
     }
 }
