@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using BelvoTix;
+using ObteZo;
 using UnityEngine;
 
 /// <summary>
@@ -26,11 +27,18 @@ public class MainUIController : MonoBehaviourBase
     public GameObject defenseWindow;
     public GameObject gemBuyPanel;
     public GameObject goldBuyPanel;
+    public GameObject matchBattlePanel;
 
     void Start()
     {
         playBackGroundMusic(bgmClip);
         ShowSigninPanel();
+        // The lobby tank and the preview change to the tank chosen in the factory, however it was opened.
+        tankFactoryPanel.GetComponent<TankSelectPanelUIController>().onClose = () =>
+        {
+            FindObjectOfType<MainController>().SpawPlayer();
+            FindObjectOfType<MainTankPreview>().showPeview(true);
+        };
     }
 
     public void ShowStorePanel()
@@ -131,6 +139,18 @@ public class MainUIController : MonoBehaviourBase
     public void ShowGoldBuyPanel()
     {
         ShowPanel(goldBuyPanel);
+    }
+
+    /// <summary>
+    /// Opens a team-up room for the mode: the lobby connection, once it answers, makes the room
+    /// with this player as its master (NetWorkReceive.OnConnect), who then sets the room's mode.
+    /// </summary>
+    public void ShowMatchBattlePanel(ModeCategory mode)
+    {
+        GlobalManager.modeCategory = ModeCategory.MatchCustom;
+        GlobalManager.MatchBattleModeCategory = mode;
+        ShowPanel(matchBattlePanel);
+        ObteZowork.Connect();
     }
 
     /// <summary>

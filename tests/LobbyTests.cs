@@ -67,6 +67,23 @@ public class LobbyTests
     }
 
     [Fact]
+    public void TheTankChosenInTheFactoryIsTheLobbyTankAndStaysInThePreview()
+    {
+        Host.Lobby(u => u.Heros[1].IsUnLocked = true);
+        TankSelectPanelUIController factory = Factory();
+        Host.Press(() => factory.ChangeTank(1));
+        Host.Press(factory.SelectTankBattle);
+        Assert.Equal("Tank2(Clone)", UnityEngine.Object.FindObjectsOfType<Tank>().Single().name);
+        Assert.Same(Host.Find<MainController>().character.transform, Host.Find<CameraFollow>().m_TankToFollowTransform);
+
+        Factory();
+        Host.Press(() => factory.ChangeTank(1));    // tank 3 looked at, not chosen
+        Host.Press(factory.hideFactoryPanel);
+        Assert.Equal("Tank2(Clone)", Host.Find<Tanks.UI.TankRotator>().GetComponentInChildren<TankDisplay>().name);
+        Assert.Equal("Tank2(Clone)", UnityEngine.Object.FindObjectsOfType<Tank>().Single().name);
+    }
+
+    [Fact]
     public void PreviewShowsTheBattleTankInItsColourAndGuestsSeeTheWechatBind()
     {
         Host.Lobby(u => { u.Heros[0].CurrentColorID = 2; u.IsGuest = true; GlobalManager.isWechatInstalled = true; });

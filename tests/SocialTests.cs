@@ -164,9 +164,7 @@ public class SocialTests
 
             // Alice's own team room: Bob, out of his room, is free; her invite brings him in and her start queues both.
             bob.Send(UserMessage.LeaveRoom, w => { });
-            GlobalManager.MatchBattleModeCategory = ModeCategory.Team;
-            Host.Press(() => room.gameObject.SetActive(true));
-            ObteZowork.Connect();
+            Open<MatchBattlePanel>(ui => ui.ShowMatchBattlePanel(ModeCategory.Team));
             string idle = Host.Find<MatchFriendPanel>().GetStatusString(FriendStaus.Idle);
             Pump(() => ObteZowork.room != null && Host.Find<MatchFriendPanelItem>()?.txtStatus.text == idle);
             MatchFriendPanelItem friend = Host.Find<MatchFriendPanelItem>();
@@ -182,6 +180,21 @@ public class SocialTests
             bob.Read(UserMessage.TeamQueueUp);
             Pump(() => SceneManager.activeSceneName == "Team");
             ObteZowork.LeaveRoom();
+        }
+    }
+
+    [Fact]
+    public void TheLobbyOpensATeamRoomWithThisPlayerAsMaster()
+    {
+        using (StartServer())
+        {
+            Lobby("alice", true);
+            MatchBattlePanel room = Open<MatchBattlePanel>(ui => ui.ShowMatchBattlePanel(ModeCategory.Team));
+            Pump(() => ObteZowork.room != null && room.players.Count == 1);
+            Assert.True(ObteZowork.IsMasterClient && room.startButton.activeSelf && room.txtRoomTitle.text == "团战模式");
+            Assert.Equal(ModeCategory.Team, ObteZowork.room.GetCustomModeCategory());
+            Host.Press(room.CloseButtonClick);
+            Assert.Null(ObteZowork.room);
         }
     }
 
