@@ -8,10 +8,17 @@ namespace BelvoTix
     /// </summary>
     public class TrainingTurret : MonoBehaviourBase
     {
+        TrainingUIController tuc;
+
+        void Start()
+        {
+            tuc = GameObject.Find("UI").GetComponent<TrainingUIController>();
+        }
+
         public void Dead()
         {
             ShowTips(GameData.getText("42"));
-            GameObject.Find("UI").GetComponent<TrainingUIController>().ClealMissionComplete();
+            tuc.ClealMissionComplete();
             gameObject.SetActive(false);
             // Leaves 3 s for the completion tip, as the first mission does.
             Invoke("EndTraining", 3.0f);
@@ -25,7 +32,7 @@ namespace BelvoTix
             UserData ud = GlobalManager.getUserData();
             ud.IsTraining = 1;
             GlobalManager.saveUserData(ud);
-            GameObject.Find("UI").GetComponent<TrainingUIController>().setPanel.GetComponent<SetPanel>().Return();
+            tuc.setPanel.GetComponent<SetPanel>().Return();
             Destroy(gameObject);
         }
     }
