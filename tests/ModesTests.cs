@@ -46,7 +46,10 @@ public class ModesTests
 
         Host.Press(end.ButtonNextClick);
         GameEndDataPanel data = Host.Find<GameEndDataPanel>();
-        Assert.Equal(6, Texts<GameEndDataPanelItem>(r => r.txtName).Length);
+        GameEndDataPanelItem[] rows = data.GetComponentsInChildren<GameEndDataPanelItem>();
+        Assert.Equal(6, rows.Length);
+        Assert.Equal(new[] { mc.character.GetComponent<Tank>().NickName }, rows.Where(r => r.currentImage.gameObject.activeSelf).Select(r => r.txtName.text));
+        Assert.Single(rows, r => r.labMVP.gameObject.activeSelf);
         Assert.True(data.btnAgain.gameObject.activeSelf);
         Host.Press(data.ButtonAgainClick);
         Host.Wait(1);
@@ -69,6 +72,7 @@ public class ModesTests
         rank.ShowRank();
         Assert.Equal("下士", rank.txtRankTitle.text);
         Assert.Single(rank.contentPanel.transform.Cast<Transform>());
+        Assert.Same(rank.transform, rank.contentPanel.transform.parent);
     }
 
     [Fact]

@@ -12,18 +12,19 @@ public static partial class SceneTable
     static partial void Modes()
     {
         PrefabField("MeleeUIController.battleTopItemPrefab", null, typeof(BattleTopItem));
-        PrefabField("GameEndDataPanel.gameEndDataPanelItemPerfab", null, typeof(GameEndDataPanelItem));
+        Row("GameEndDataPanel.gameEndDataPanelItemPerfab", typeof(GameEndDataPanelItem));
         PrefabField("GameEndRankPanel.startPerfab", null);
         PrefabField("TeamGameEndDataPanel.teamScoreBardPanelPrefab", null, typeof(TeamScoreBoardPanel));
-        PrefabField("TeamScoreBoardPanel.teamGameEndDataPanelItemPrefab", null, typeof(TeamGameEndDataPanelItem));
+        Row("TeamScoreBoardPanel.teamGameEndDataPanelItemPrefab", typeof(TeamGameEndDataPanelItem));
 
         SceneManager.scenes["Melee"] = () =>
         {
             ModeScene(typeof(MeleeController), typeof(MeleeUIController));
             GameObject end = Root("gameEndUICanvas");
             Child(end, "gameEndPanel", typeof(GameEndPanel));
-            Child(end, "gameEndRankPanel", typeof(GameEndRankPanel), typeof(UIPanelBase)).SetActive(false);
-            Child(end, "gameEndDataPanel", typeof(GameEndDataPanel), typeof(UIPanelBase)).SetActive(false);
+            // Each list panel holds its own "contentPanel": the rank panel's stars, the scoreboard's rows.
+            Child(Child(end, "gameEndRankPanel", typeof(GameEndRankPanel), typeof(UIPanelBase)), "contentPanel").transform.parent.gameObject.SetActive(false);
+            Child(Child(end, "gameEndDataPanel", typeof(GameEndDataPanel), typeof(UIPanelBase)), "contentPanel").transform.parent.gameObject.SetActive(false);
             Child(end, "gameEndSharePanel", typeof(GameEndSharePanel)).SetActive(false);
             end.SetActive(false);
         };
@@ -58,5 +59,17 @@ public static partial class SceneTable
         root.GetComponent<ControllerBase>().turrentPoints = new List<GameObject> { Point(root, "turretPoint0", -20, 20), Point(root, "turretPoint1", 20, -20) };
         GameObject ui = BattleScene(hud, 200);
         return ui;
+    }
+
+    /// <summary>A scoreboard row prefab: its "me" mark and MVP label start hidden, and the board shows them on their rows.</summary>
+    private static void Row(string typeAndField, Type item)
+    {
+        Engine.prefabFields[typeAndField] = () =>
+        {
+            GameObject g = Asset(item.Name, null, new[] { item });
+            foreach (string mark in new[] { "currentImage", "labMVP" })
+                ((Component)item.GetField(mark).GetValue(g.GetComponent(item))).gameObject.SetActive(false);
+            return g;
+        };
     }
 }
