@@ -119,6 +119,18 @@ public class BattleTests
     }
 
     [Fact]
+    public void A_tank_that_collects_a_cube_still_drives_at_its_speed()
+    {
+        Tank tank = Training();
+        Host.Find<TrainingController>().SpawSingleExperienceCube(new Vector3(0, 0.5f, 3));
+        CnControls.CnInputManager.SetAxis("Vertical", 1);
+        Host.Wait(1f);
+        CnControls.CnInputManager.SetAxis("Vertical", 0);
+        Assert.Equal(10, tank.Experience);
+        Assert.InRange(tank.transform.position.magnitude, 4f, 6f);
+    }
+
+    [Fact]
     public void Computer_enemies_spawn_chase_and_fire_and_the_turret_comes_one_at_a_time()
     {
         Tank tank = Training();

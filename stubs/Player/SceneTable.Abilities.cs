@@ -20,6 +20,7 @@ public static partial class SceneTable
             GameObject g = Asset("BombProp", "Prop", new[] { typeof(BombProp), typeof(PropMoveHandle), typeof(BoxCollider), typeof(MeshRenderer), typeof(AudioSource) });
             g.GetComponent<BombProp>().ID = 4;
             g.GetComponent<BombProp>().damage = 200;
+            g.GetComponent<BoxCollider>().isTrigger = true;
             return g;
         };
 
@@ -71,6 +72,7 @@ public static partial class SceneTable
         {
             GameObject g = Asset(System.IO.Path.GetFileName(path), "Prop", new[] { type, typeof(PropMoveHandle), typeof(BoxCollider) });
             type.GetField("ID").SetValue(g.GetComponent(type), id);
+            g.GetComponent<BoxCollider>().isTrigger = true;
             return g;
         };
     }

@@ -41,6 +41,7 @@ public static partial class SceneTable
             {
                 GameObject g = Asset(cube, "ExperienceCube", new[] { typeof(ExperienceCube), typeof(PropMoveHandle), typeof(BoxCollider) });
                 g.layer = LayerMask.NameToLayer("Powerups");
+                g.GetComponent<BoxCollider>().isTrigger = true;
                 g.GetComponent<ExperienceCube>().spawnFX.AddComponent<ParticleSystem>();
                 return g;
             };
