@@ -131,6 +131,16 @@ public class BattleTests
     }
 
     [Fact]
+    public void The_stats_panel_shows_my_tanks_numbers()
+    {
+        Tank tank = Training();
+        Assert.Null(Host.Find<TankPropertyPanel>());
+        Host.Press(() => Host.Find<TrainingUIController>().transform.Find("TankPropertyPanel").GetComponent<UIPanelBase>().Show(true));
+        Assert.Equal(string.Format("攻击力：{0} 移动速度{1} 装弹速度{2} 血量{3}", tank.Power, tank.MoveSpeed, tank.ShootSpeed, tank.Life),
+            Host.Find<TankPropertyPanel>().txtProperty.text);
+    }
+
+    [Fact]
     public void Computer_enemies_spawn_chase_and_fire_and_the_turret_comes_one_at_a_time()
     {
         Tank tank = Training();

@@ -73,7 +73,6 @@ public static partial class SceneTable
             GameObject ui = BattleScene(typeof(TrainingUIController), 200);
             ui.GetComponent<TrainingUIController>().missionHands = new[] { Child(ui, "hand0"), Child(ui, "hand1") };
             Child(ui, "ResetPanel", typeof(ResetPanel)).SetActive(false);
-            Child(Child(ui, "ExpressionPanel", typeof(ExpressionPanel)), "content").transform.parent.gameObject.SetActive(false);
 
             Place(Root("TrainingTurret", typeof(TrainingTurret), typeof(BoxCollider)), 10, 0);
             Trigger(Place(Root("TrainingTarget", typeof(TrainingTarget), typeof(BoxCollider)), 0, 15));
@@ -82,8 +81,8 @@ public static partial class SceneTable
     }
 
     /// <summary>What every battle scene holds: "UI" with the mode's UI controller, UIControllerExtend and the battle
-    /// panels, the screen health bar, the camera rig and camera, the "Sound" source, the fader, the global RPCs and a
-    /// ground of that size whose top is at y = 0.</summary>
+    /// panels (the stats and emote panels hidden), the screen health bar, the camera rig and camera, the "Sound" source,
+    /// the fader, the global RPCs and a ground of that size whose top is at y = 0.</summary>
     static GameObject BattleScene(Type uiController, float groundSize)
     {
         GameObject ui = Root("UI", uiController, typeof(UIControllerExtend));
@@ -94,6 +93,8 @@ public static partial class SceneTable
         GameObject setPanel = Child(ui, "setPanel", typeof(SetPanel), typeof(UIPanelBase));
         foreach (string button in new[] { "btnCancel", "btnClose" }) Child(Child(setPanel, button, typeof(Button)), "Text", typeof(Text));
         setPanel.SetActive(false);
+        Child(ui, "TankPropertyPanel", typeof(TankPropertyPanel), typeof(UIPanelBase)).SetActive(false);
+        Child(Child(ui, "ExpressionPanel", typeof(ExpressionPanel)), "content").transform.parent.gameObject.SetActive(false);
         Child(Child(Root("HealthDisplay"), "Fill Area"), "HealthFill", typeof(Image));
         Root("CameraRig", typeof(CameraFollow));
         Root("Main Camera", typeof(Camera), typeof(ScreenShakeController), typeof(CameraManager));
