@@ -33,11 +33,16 @@ public class NetWorkReceive : MonoBehaviour
     #region connection
 
     /// <summary>
-    /// Connected (or Connect called while connected): the Loading screen of a matchmaking mode queues
-    /// up; an open team-up panel with no room yet makes the room.
+    /// Connected (or Connect called while connected): a player with a save says who it is (a new
+    /// player does so at login, SplashUIController.StartGame); the Loading screen of a matchmaking
+    /// mode queues up; an open team-up panel with no room yet makes the room.
     /// </summary>
     void OnConnect()
     {
+        if (GlobalManager.getUserData() != null)
+        {
+            netWorkSend.SendUserRegistration();
+        }
         if (FindObjectOfType<LoadingController>() != null)
         {
             UserData user = GlobalManager.getUserData();

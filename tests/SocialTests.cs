@@ -143,7 +143,6 @@ public class SocialTests
             ApiManager.NewFriendRequest("alice");
             Lobby("alice", true);
             ApiManager.ProcessFriendRequest(ApiManager.FriendRequestList().Data[0].ID, 1);
-            Open<FriendPanel>(ui => ui.ShowFriendPanel()); // her first friend-state ask tells the server who she is
 
             // Bob's invite: Alice joins his room, sees both players and no start (he is master), then closes it.
             bob.Send(UserMessage.CreateRoom, w => { Str(w, "bob"); Str(w, "Bob"); w.Write((short)3); });
@@ -182,6 +181,24 @@ public class SocialTests
             bob.Read(UserMessage.TeamQueueUp);
             Pump(() => SceneManager.activeSceneName == "Team");
             ObteZowork.LeaveRoom();
+        }
+    }
+
+    [Fact]
+    public void APlayerInTheLobbyGetsAFriendsNotifyAndRoomInvite()
+    {
+        using (StartServer())
+        using (RawPlayer alice = new RawPlayer())
+        {
+            Host.NewPlayer(u => u.MainGuided = 1);
+            SceneManager.Load("Splash");
+            Pump(() => ObteZowork.Connected);
+            Host.Press(Host.Find<SplashUIController>().StartGame);
+            Pump(() => SceneManager.activeSceneName == "Main");
+            alice.Send(UserMessage.PlayerInteract, w => { Str(w, ObteZowork.userID); w.Write((short)PlayerInteractEvent.FriendMessageNotify); });
+            Pump(() => Host.Tip() == GameData.getText("904"));
+            alice.Send(UserMessage.PlayerInteract, w => { Str(w, ObteZowork.userID); w.Write((short)PlayerInteractEvent.MatchInvite); Str(w, "Alice"); w.Write(1); });
+            Pump(() => Host.Find<ConfirmPanel>()?.txtContent.text == string.Format(GameData.getText("903"), "Alice"));
         }
     }
 

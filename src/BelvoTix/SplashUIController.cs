@@ -413,6 +413,12 @@ namespace BelvoTix
 
             GlobalManager.saveUserData(userData);
 
+            // The lobby connection opened before login; now the server learns whose it is.
+            if (ObteZo.ObteZowork.Connected)
+            {
+                NetWorkSend.Instance.SendUserRegistration();
+            }
+
             // The first start goes to Training through the Loading scene and marks the guide as
             // done. Every later start goes straight to Main.
             if (userData.MainGuided == 0)
