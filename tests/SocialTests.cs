@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using BelvoTix;
@@ -199,6 +200,34 @@ public class SocialTests
             Pump(() => Host.Tip() == GameData.getText("904"));
             alice.Send(UserMessage.PlayerInteract, w => { Str(w, ObteZowork.userID); w.Write((short)PlayerInteractEvent.MatchInvite); Str(w, "Alice"); w.Write(1); });
             Pump(() => Host.Find<ConfirmPanel>()?.txtContent.text == string.Format(GameData.getText("903"), "Alice"));
+        }
+    }
+
+    [Fact]
+    public void TheOwnersModeChangeLoadsThatModeForOwnerAndGuest()
+    {
+        using (StartServer())
+        using (RawPlayer bob = new RawPlayer())
+        {
+            Lobby("alice", true);
+            GlobalManager.modeCategory = ModeCategory.MatchCustom;
+            NetWorkSend.Instance.SendCreateRoom(3);
+            Pump(() => ObteZowork.room != null);
+            MatchBattlePanel room = Host.Find<MatchBattlePanel>();
+            bob.Send(UserMessage.JoinRoom, w => { Str(w, "bob"); w.Write(ObteZowork.room.ID); Str(w, "Bob"); });
+            Pump(() => room.players.Count == 2);
+            Host.Press(() => room.SetCustomBateleMode(ModeCategory.Team));
+            Assert.Equal("团战模式", room.txtRoomTitle.text);
+            Hashtable props;
+            do
+            {
+                BinaryReader r = bob.Read(UserMessage.OpCustom);
+                props = r.ReadInt16() == 0 && r.ReadInt16() == (short)CustomEvent.PropertiesChange && r.ReadInt16() == (short)PropertiesChangedTarget.Room
+                    ? (Hashtable)r.ReadBytes(r.ReadInt32()).BytesToObject() : new Hashtable();
+            } while (!ModeCategory.Team.Equals(props[RangerRoom.ROOM_CUSTOM_MODE]));
+            Host.Press(room.StartBattle);
+            Pump(() => SceneManager.activeSceneName == "Team");
+            ObteZowork.LeaveRoom();
         }
     }
 

@@ -69,7 +69,7 @@ namespace ObteZo
 
         /// <summary>
         /// Merges the properties (a null value removes the key); the local player's own changes also go to
-        /// the other room members when online.
+        /// the other room members when online, and raise OnPlayerPropertiesChange here as well.
         /// </summary>
         public void SetCustomProperties(Hashtable props, Hashtable expected = null, bool webForward = false)
         {
@@ -82,6 +82,7 @@ namespace ObteZo
             if (ID == ObteZowork.userID && ObteZowork.InRoomOnline)
             {
                 NetWorkSend.Instance.SendOpCustomProperties(PropertiesChangedTarget.Player, props);
+                NetWorkSend.Instance.SendMessage(RangerMesageEvent.OnPlayerPropertiesChange.ToString(), ID);
             }
         }
     }

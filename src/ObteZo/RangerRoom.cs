@@ -19,7 +19,7 @@ namespace ObteZo
             get { return playerList == null ? 0 : playerList.Count; }
         }
 
-        /// <summary>Merges the properties (a null value removes the key) and, when online, sends them to the other members.</summary>
+        /// <summary>Merges the properties (a null value removes the key) and, when online, sends them to the other members and raises OnPropertiesChange here as well.</summary>
         public void SetCustomProperties(Hashtable props, Hashtable expected = null, bool webForward = false)
         {
             if (props == null)
@@ -31,6 +31,7 @@ namespace ObteZo
             if (ObteZowork.room == this && ObteZowork.InRoomOnline)
             {
                 NetWorkSend.Instance.SendOpCustomProperties(PropertiesChangedTarget.Room, props);
+                NetWorkSend.Instance.SendMessage(RangerMesageEvent.OnPropertiesChange.ToString(), PropertiesChangedTarget.Room);
             }
         }
 
