@@ -73,11 +73,15 @@ public class OnlineTests
             BinaryReader spawn = OwnSpawn(bob);
             Str(spawn);
             Tank tank = BobSpawns(bob, Str(spawn));
+            for (int i = 0; i < 4; i++) BobSpawns(bob, "Tanks/Enemy1", ViewCategory.Scene, 10 * i);
+            Pump(() => GameObject.FindGameObjectsWithTag("Enemy").Length == 4);
 
+            // Bob leaves: Alice takes over his four computers once, and keeps them all.
             bob.Send(UserMessage.LeaveRoom, null);
             Pump(() => ObteZowork.IsMasterClient && tank == null);
             Host.Wait(3);
             Assert.NotEmpty(GameObject.FindGameObjectsWithTag("ExperienceCube"));
+            Assert.Equal(new[] { 4, 4 }, new[] { GameObject.FindGameObjectsWithTag("Enemy").Length, Host.Find<MeleeController>().enemys.Count });
 
             Host.Press(() => Host.Find<MeleeUIController>().ShowSetPanel());
             Host.Press(Host.Find<SetPanel>().Return);
@@ -158,7 +162,8 @@ public class OnlineTests
         }
     }
 
-    private static Tank BobSpawns(RawPlayer bob, string prefab)
+    /// <summary>Bob spawns at (x, 0, 5): his tank, returned once Alice has it, or a scene object.</summary>
+    private static Tank BobSpawns(RawPlayer bob, string prefab, ViewCategory category = ViewCategory.Player, float x = 5)
     {
         bob.Send(UserMessage.OpCustom, w =>
         {
@@ -166,9 +171,10 @@ public class OnlineTests
             w.Write((short)CustomEvent.Instantiate);
             Str(w, "bob");
             Str(w, prefab);
-            w.Write((short)ViewCategory.Player);
-            foreach (float f in new[] { 5f, 0, 5 }) w.Write(f);
+            w.Write((short)category);
+            foreach (float f in new[] { x, 0, 5 }) w.Write(f);
         });
+        if (category != ViewCategory.Player) return null;
         Pump(() => RangerHandle.GetPlayer("bob").playerObject != null);
         return RangerHandle.GetPlayer("bob").playerObject.GetComponent<Tank>();
     }

@@ -316,19 +316,13 @@ namespace BelvoTix
         }
 
         /// <summary>
-        /// Whether this client ran the match's computers and spawners (Melee and Team).
-        /// </summary>
-        private bool isMaster;
-
-        /// <summary>
         /// Starts a Melee or Team match: the master fills the map with cubes and computers
         /// (spawComputer), shows a random level and starts the spawners; every client starts the
         /// match clock and joins the battle scene.
         /// </summary>
         protected void StartMatch(Action spawComputer)
         {
-            isMaster = ObteZowork.IsMasterClient;
-            if (isMaster)
+            if (ObteZowork.IsMasterClient)
             {
                 SpawExperienceCubes();
                 spawComputer();
@@ -347,16 +341,6 @@ namespace BelvoTix
         /// </summary>
         protected void UpdateMatch(int matchTime, Action caluateResult)
         {
-            // A client that becomes master during the match takes over the computers and spawners.
-            if (!isMaster && ObteZowork.IsMasterClient)
-            {
-                isMaster = true;
-                AddAllEnemysToStore();
-                ChangeMasterEnemyHandle();
-                SwitchMasterSpawHandle();
-                StartCoroutine(ComputerCountHandle());
-            }
-
             if (gameState != GameState.End && timeCache >= matchTime)
             {
                 gameState = GameState.End;
