@@ -20,6 +20,7 @@ public class OnlineTests
         using (RawPlayer bob = new RawPlayer())
         {
             Tank alice = Match(bob, false);
+            Assert.True(ObteZowork.IsMasterClient);
             BinaryReader spawn = OwnSpawn(bob);
             Assert.Equal(ObteZowork.userID, Str(spawn));
             string prefab = Str(spawn);
@@ -58,6 +59,12 @@ public class OnlineTests
                 state.BaseStream.Position = 2;
             } while (Str(state) == null || state.ReadInt16() == 0 || state.ReadByte() != 1);
             Assert.Equal(new[] { alice.rangerView.ID, 0, 0, 12 }, new[] { state.ReadInt32(), state.ReadInt32(), state.ReadInt32(), state.ReadInt32() });
+
+            // The match ends: Alice's computer count check stops before she leaves the room.
+            Host.Find<MeleeController>().timeCache = MeleeController.MATCH_TIME;
+            Host.Wait(9);
+            Assert.True(ObteZowork.room == null && Host.Find<GameEndPanel>() != null);
+            Assert.Empty(Engine.errors);
         }
     }
 
@@ -133,15 +140,17 @@ public class OnlineTests
         if (bobFirst) QueueMelee(bob);
         GlobalManager.modeCategory = ModeCategory.Melee;
         SceneManager.Load("Loading");
-        Pump(() => SceneManager.activeSceneName == "Loading");
+        Host.Wait(0.1f);
         if (!bobFirst) QueueMelee(bob);
         Pump(() => Tank.LocalPlayerInstance != null && RangerHandle.isInBattleScene);
         Assert.Equal(new[] { "Melee", "Bob" }, new[] { SceneManager.activeSceneName, RangerHandle.GetPlayer("bob").NickName });
         return Tank.LocalPlayerInstance.GetComponent<Tank>();
     }
 
+    /// <summary>Bob queues 100 ms apart from what Alice sent before and sends after, so that the server sees this order.</summary>
     private static void QueueMelee(RawPlayer bob)
     {
+        System.Threading.Thread.Sleep(100);
         bob.Send(UserMessage.QueueUp, w => { Str(w, "bob"); Str(w, "Bob"); w.Write((short)0); w.Write((short)0); });
         System.Threading.Thread.Sleep(100);
     }

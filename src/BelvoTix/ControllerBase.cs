@@ -220,9 +220,9 @@ namespace BelvoTix
         }
 
         /// <summary>
-        /// Runs forever as a coroutine. Every timeBetweenSpawn seconds it removes computer enemies
-        /// so that players plus computers do not exceed maxPlayerCount. It reads ObteZowork.room
-        /// without a null check.
+        /// Runs as a coroutine until the match ends (UpdateMatch stops it). Every timeBetweenSpawn
+        /// seconds it removes computer enemies so that players plus computers do not exceed
+        /// maxPlayerCount. It reads ObteZowork.room without a null check.
         /// </summary>
         public IEnumerator ComputerCountHandle()
         {
@@ -337,13 +337,15 @@ namespace BelvoTix
 
         /// <summary>
         /// Run from Update in Melee and Team. When the clock reaches matchTime the match ends:
-        /// caluateResult at once, the controller's DelayShowGameOver 3 seconds later.
+        /// ComputerCountHandle stops, caluateResult runs at once, the controller's
+        /// DelayShowGameOver (which leaves the room) 3 seconds later.
         /// </summary>
         protected void UpdateMatch(int matchTime, Action caluateResult)
         {
             if (gameState != GameState.End && timeCache >= matchTime)
             {
                 gameState = GameState.End;
+                StopAllCoroutines();
                 caluateResult();
                 Invoke("DelayShowGameOver", 3.0f);
             }
