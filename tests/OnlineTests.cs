@@ -20,6 +20,7 @@ public class OnlineTests
         using (RawPlayer bob = new RawPlayer())
         {
             Tank alice = Match(bob, false);
+            Assert.True(ObteZowork.IsMasterClient);
             BinaryReader spawn = OwnSpawn(bob);
             Assert.Equal(ObteZowork.userID, Str(spawn));
             string prefab = Str(spawn);
@@ -58,6 +59,12 @@ public class OnlineTests
                 state.BaseStream.Position = 2;
             } while (Str(state) == null || state.ReadInt16() == 0 || state.ReadByte() != 1);
             Assert.Equal(new[] { alice.rangerView.ID, 0, 0, 12 }, new[] { state.ReadInt32(), state.ReadInt32(), state.ReadInt32(), state.ReadInt32() });
+
+            // The match ends: Alice's computer count check stops before she leaves the room.
+            Host.Find<MeleeController>().timeCache = MeleeController.MATCH_TIME;
+            Host.Wait(9);
+            Assert.True(ObteZowork.room == null && Host.Find<GameEndPanel>() != null);
+            Assert.Empty(Engine.errors);
         }
     }
 
@@ -73,11 +80,15 @@ public class OnlineTests
             BinaryReader spawn = OwnSpawn(bob);
             Str(spawn);
             Tank tank = BobSpawns(bob, Str(spawn));
+            for (int i = 0; i < 4; i++) BobSpawns(bob, "Tanks/Enemy1", ViewCategory.Scene, 10 * i);
+            Pump(() => GameObject.FindGameObjectsWithTag("Enemy").Length == 4);
 
+            // Bob leaves: Alice takes over his four computers once, and keeps them all.
             bob.Send(UserMessage.LeaveRoom, null);
             Pump(() => ObteZowork.IsMasterClient && tank == null);
             Host.Wait(3);
             Assert.NotEmpty(GameObject.FindGameObjectsWithTag("ExperienceCube"));
+            Assert.Equal(new[] { 4, 4 }, new[] { GameObject.FindGameObjectsWithTag("Enemy").Length, Host.Find<MeleeController>().enemys.Count });
 
             Host.Press(() => Host.Find<MeleeUIController>().ShowSetPanel());
             Host.Press(Host.Find<SetPanel>().Return);
@@ -129,15 +140,17 @@ public class OnlineTests
         if (bobFirst) QueueMelee(bob);
         GlobalManager.modeCategory = ModeCategory.Melee;
         SceneManager.Load("Loading");
-        Pump(() => SceneManager.activeSceneName == "Loading");
+        Host.Wait(0.1f);
         if (!bobFirst) QueueMelee(bob);
         Pump(() => Tank.LocalPlayerInstance != null && RangerHandle.isInBattleScene);
         Assert.Equal(new[] { "Melee", "Bob" }, new[] { SceneManager.activeSceneName, RangerHandle.GetPlayer("bob").NickName });
         return Tank.LocalPlayerInstance.GetComponent<Tank>();
     }
 
+    /// <summary>Bob queues 100 ms apart from what Alice sent before and sends after, so that the server sees this order.</summary>
     private static void QueueMelee(RawPlayer bob)
     {
+        System.Threading.Thread.Sleep(100);
         bob.Send(UserMessage.QueueUp, w => { Str(w, "bob"); Str(w, "Bob"); w.Write((short)0); w.Write((short)0); });
         System.Threading.Thread.Sleep(100);
     }
@@ -158,7 +171,8 @@ public class OnlineTests
         }
     }
 
-    private static Tank BobSpawns(RawPlayer bob, string prefab)
+    /// <summary>Bob spawns at (x, 0, 5): his tank, returned once Alice has it, or a scene object.</summary>
+    private static Tank BobSpawns(RawPlayer bob, string prefab, ViewCategory category = ViewCategory.Player, float x = 5)
     {
         bob.Send(UserMessage.OpCustom, w =>
         {
@@ -166,9 +180,10 @@ public class OnlineTests
             w.Write((short)CustomEvent.Instantiate);
             Str(w, "bob");
             Str(w, prefab);
-            w.Write((short)ViewCategory.Player);
-            foreach (float f in new[] { 5f, 0, 5 }) w.Write(f);
+            w.Write((short)category);
+            foreach (float f in new[] { x, 0, 5 }) w.Write(f);
         });
+        if (category != ViewCategory.Player) return null;
         Pump(() => RangerHandle.GetPlayer("bob").playerObject != null);
         return RangerHandle.GetPlayer("bob").playerObject.GetComponent<Tank>();
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using BelvoTix;
@@ -143,7 +144,6 @@ public class SocialTests
             ApiManager.NewFriendRequest("alice");
             Lobby("alice", true);
             ApiManager.ProcessFriendRequest(ApiManager.FriendRequestList().Data[0].ID, 1);
-            Open<FriendPanel>(ui => ui.ShowFriendPanel()); // her first friend-state ask tells the server who she is
 
             // Bob's invite: Alice joins his room, sees both players and no start (he is master), then closes it.
             bob.Send(UserMessage.CreateRoom, w => { Str(w, "bob"); Str(w, "Bob"); w.Write((short)3); });
@@ -195,6 +195,50 @@ public class SocialTests
             Assert.Equal(ModeCategory.Team, ObteZowork.room.GetCustomModeCategory());
             Host.Press(room.CloseButtonClick);
             Assert.Null(ObteZowork.room);
+        }
+    }
+
+    [Fact]
+    public void APlayerInTheLobbyGetsAFriendsNotifyAndRoomInvite()
+    {
+        using (StartServer())
+        using (RawPlayer alice = new RawPlayer())
+        {
+            Host.NewPlayer(u => u.MainGuided = 1);
+            SceneManager.Load("Splash");
+            Pump(() => ObteZowork.Connected);
+            Host.Press(Host.Find<SplashUIController>().StartGame);
+            Pump(() => SceneManager.activeSceneName == "Main");
+            alice.Send(UserMessage.PlayerInteract, w => { Str(w, ObteZowork.userID); w.Write((short)PlayerInteractEvent.FriendMessageNotify); });
+            Pump(() => Host.Tip() == GameData.getText("904"));
+            alice.Send(UserMessage.PlayerInteract, w => { Str(w, ObteZowork.userID); w.Write((short)PlayerInteractEvent.MatchInvite); Str(w, "Alice"); w.Write(1); });
+            Pump(() => Host.Find<ConfirmPanel>()?.txtContent.text == string.Format(GameData.getText("903"), "Alice"));
+        }
+    }
+
+    [Fact]
+    public void TheOwnersModeChangeLoadsThatModeForOwnerAndGuest()
+    {
+        using (StartServer())
+        using (RawPlayer bob = new RawPlayer())
+        {
+            Lobby("alice", true);
+            MatchBattlePanel room = Open<MatchBattlePanel>(ui => ui.ShowMatchBattlePanel(ModeCategory.Melee));
+            Pump(() => ObteZowork.room != null);
+            bob.Send(UserMessage.JoinRoom, w => { Str(w, "bob"); w.Write(ObteZowork.room.ID); Str(w, "Bob"); });
+            Pump(() => room.players.Count == 2);
+            Host.Press(() => room.SetCustomBateleMode(ModeCategory.Team));
+            Assert.Equal("团战模式", room.txtRoomTitle.text);
+            Hashtable props;
+            do
+            {
+                BinaryReader r = bob.Read(UserMessage.OpCustom);
+                props = r.ReadInt16() == 0 && r.ReadInt16() == (short)CustomEvent.PropertiesChange && r.ReadInt16() == (short)PropertiesChangedTarget.Room
+                    ? (Hashtable)r.ReadBytes(r.ReadInt32()).BytesToObject() : new Hashtable();
+            } while (!ModeCategory.Team.Equals(props[RangerRoom.ROOM_CUSTOM_MODE]));
+            Host.Press(room.StartBattle);
+            Pump(() => SceneManager.activeSceneName == "Team");
+            ObteZowork.LeaveRoom();
         }
     }
 

@@ -220,9 +220,9 @@ namespace BelvoTix
         }
 
         /// <summary>
-        /// Runs forever as a coroutine. Every timeBetweenSpawn seconds it removes computer enemies
-        /// so that players plus computers do not exceed maxPlayerCount. It reads ObteZowork.room
-        /// without a null check.
+        /// Runs as a coroutine until the match ends (UpdateMatch stops it). Every timeBetweenSpawn
+        /// seconds it removes computer enemies so that players plus computers do not exceed
+        /// maxPlayerCount. It reads ObteZowork.room without a null check.
         /// </summary>
         public IEnumerator ComputerCountHandle()
         {
@@ -316,19 +316,13 @@ namespace BelvoTix
         }
 
         /// <summary>
-        /// Whether this client ran the match's computers and spawners (Melee and Team).
-        /// </summary>
-        private bool isMaster;
-
-        /// <summary>
         /// Starts a Melee or Team match: the master fills the map with cubes and computers
         /// (spawComputer), shows a random level and starts the spawners; every client starts the
         /// match clock and joins the battle scene.
         /// </summary>
         protected void StartMatch(Action spawComputer)
         {
-            isMaster = ObteZowork.IsMasterClient;
-            if (isMaster)
+            if (ObteZowork.IsMasterClient)
             {
                 SpawExperienceCubes();
                 spawComputer();
@@ -343,23 +337,15 @@ namespace BelvoTix
 
         /// <summary>
         /// Run from Update in Melee and Team. When the clock reaches matchTime the match ends:
-        /// caluateResult at once, the controller's DelayShowGameOver 3 seconds later.
+        /// ComputerCountHandle stops, caluateResult runs at once, the controller's
+        /// DelayShowGameOver (which leaves the room) 3 seconds later.
         /// </summary>
         protected void UpdateMatch(int matchTime, Action caluateResult)
         {
-            // A client that becomes master during the match takes over the computers and spawners.
-            if (!isMaster && ObteZowork.IsMasterClient)
-            {
-                isMaster = true;
-                AddAllEnemysToStore();
-                ChangeMasterEnemyHandle();
-                SwitchMasterSpawHandle();
-                StartCoroutine(ComputerCountHandle());
-            }
-
             if (gameState != GameState.End && timeCache >= matchTime)
             {
                 gameState = GameState.End;
+                StopAllCoroutines();
                 caluateResult();
                 Invoke("DelayShowGameOver", 3.0f);
             }
