@@ -82,7 +82,7 @@ public class BattleTests
         Fire(46.25f, 80.1f);                     // the turret at range 10, toward +x
         Host.Wait(1.5f);
         Assert.Equal(GameData.getText("42"), Host.Tip());
-        Assert.False(Host.Find<TrainingUIController>().missionHands.Any(h => h.activeSelf));
+        Assert.DoesNotContain(Host.Find<TrainingUIController>().missionHands, h => h.activeSelf);
         Host.Wait(5f);
 
         Assert.Equal("Main", SceneManager.activeSceneName);
