@@ -84,9 +84,12 @@ public class NetBuffer {
                 mMedLoc = mEndLoc;
                 ret = len;
             } else if (len < mBeginLoc) {
-                Buffer.BlockCopy(bytes, offset, mBuffer, 0, len);
-                mMedLoc = mEndLoc;
-                mEndLoc = len;
+                // the unread bytes move to the start ahead of the new ones, so a frame cut by the wrap stays whole
+                int rest = mEndLoc - mBeginLoc;
+                Buffer.BlockCopy(mBuffer, mBeginLoc, mBuffer, 0, rest);
+                Buffer.BlockCopy(bytes, offset, mBuffer, rest, len);
+                mBeginLoc = 0;
+                mMedLoc = mEndLoc = rest + len;
                 ret = len;
             } else {
                 Debug.LogWarning("NetBuffer buffersize too small!");

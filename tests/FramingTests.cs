@@ -56,6 +56,16 @@ public class FramingTests
         Assert.Null(buffer.Extract(out _));
         Receive(buffer, frame, 5, frame.Length - 5);
         AssertReadsBack(buffer.Extract(out ushort size), size, frame);
+
+        // Also when the second half arrives as the 64K buffer wraps to its start.
+        for (int at = frame.Length; at + frame.Length < 65536; at += frame.Length)
+        {
+            Receive(buffer, frame, 0, frame.Length);
+            Assert.NotNull(buffer.Extract(out _));
+        }
+        Receive(buffer, frame, 0, 5);
+        Receive(buffer, frame, 5, frame.Length - 5);
+        AssertReadsBack(buffer.Extract(out size), size, frame);
     }
 
     [Fact]
