@@ -117,7 +117,8 @@ public class NetPeer {
             return;
         }
         try {
-            if (mSocket.Poll(0, SelectMode.SelectWrite)) {
+            // waits while the send buffer is full, as a blocking Send would, rather than drop the data
+            if (mSocket.Poll(-1, SelectMode.SelectWrite)) {
                 mSocket.Send(data, offset, size, SocketFlags.None);
             }
         } catch (Exception e) {

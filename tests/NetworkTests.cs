@@ -101,6 +101,37 @@ public class NetworkTests
     }
 
     [Fact]
+    public void MessagesSentWhileTheServerIsSlowToReadAllArrive()
+    {
+        for (int i = 0; i < 600 && Listening(); i++) Thread.Sleep(100);
+        TcpListener server = new TcpListener(System.Net.IPAddress.Loopback, LobbyPort);
+        server.Start();
+        try
+        {
+            BootConnected("Alice");
+            using (TcpClient lobby = server.AcceptTcpClient())
+            {
+                // The server reads nothing for a second while the game asks 400 times for 500 friends' states.
+                lobby.ReceiveTimeout = 3000;
+                int asks = 0;
+                Thread reader = new Thread(() =>
+                {
+                    Thread.Sleep(1000);
+                    BinaryReader r = new BinaryReader(lobby.GetStream());
+                    try { while (asks < 400) { ushort len = r.ReadUInt16(); if ((UserMessage)r.ReadUInt16() == UserMessage.AskFriendListState) asks++; r.ReadBytes(len - 4); } }
+                    catch (IOException) { }
+                });
+                reader.Start();
+                List<RangerFriend> friends = Enumerable.Range(0, 500).Select(i => new RangerFriend { ID = Guid.NewGuid().ToString("N") }).ToList();
+                for (int i = 0; i < 400; i++) ObteZowork.SendAskFriendListState(friends);
+                reader.Join();
+                Assert.Equal(400, asks);
+            }
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
     public void OfflineRoomSpawnsRunsRpcsAndDestroysLocally()
     {
         Host.Fresh();
