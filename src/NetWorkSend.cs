@@ -1126,12 +1126,12 @@ public class NetWorkSend : MonoBehaviour {
                     }
                 }
 
-                // remove scene view
+                // remove the scene views handed on
 
                 for (int i = viewList.Count - 1; i >= 0; i--)
                 {
                     RangerView item = viewList[i];
-                    if (item.ViewCategory == ViewCategory.Scene)
+                    if (newPlayer != null && item.ViewCategory == ViewCategory.Scene)
                     {
                         viewList.Remove(item);
 
@@ -1215,7 +1215,8 @@ public class NetWorkSend : MonoBehaviour {
                         if (state == 0)
                         {
 
-                                if (childView.components != null)
+                                // SendSerialize writes the top view's one component only
+                                if (childView == view && childView.components != null)
                                 {
                                     foreach (var component in childView.components)
                                     {
@@ -1239,6 +1240,11 @@ public class NetWorkSend : MonoBehaviour {
                         }
 
                 }
+                    else
+                    {
+                        // no length on the wire: the unknown view's bytes, and so the views after it, cannot be found
+                        break;
+                    }
 
                 }
             }

@@ -41,6 +41,12 @@ public class OnlineTests
             Assert.Equal(new[] { 2, 1 }, new[] { tank.KillCount, tank.DeadCount });
             Assert.Equal("3", tank.levelText.text);
 
+            // A state frame led by a view Alice no longer has (its kill count 1): the tank's values are not read from its bytes.
+            bob.Send(UserMessage.Serialize, w => { Str(w, "bob"); w.Write((short)2); w.Write((byte)1); foreach (int n in new[] { 99, 1, 0, 0, 1, 2, 1, 30 }) w.Write(n); });
+            bob.Rpc("bob", 1, "RefreshLevelText", 4);
+            Pump(() => tank.levelText.text == "4");
+            Assert.Equal(new[] { 2, 1, 30 }, new[] { tank.KillCount, tank.DeadCount, tank.TotalScore });
+
             // Alice's experience bar refresh and her state stream reach Bob.
             alice.TotalScore = 12;
             alice.AddTankExperience(1);
