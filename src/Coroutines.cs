@@ -99,7 +99,8 @@ public class Coroutines : MonoBehaviour {
     public static void Finish(GameObject go) {
         Coroutines cor = go.GetComponent<Coroutines>();
         if (cor != null) {
-            while (cor.mExecuting.Count > 0 || cor.mQueue.Count > 0) {
+            // A paused runner keeps its work for Resume: Tick does nothing while paused.
+            while (!cor.mPaused && (cor.mExecuting.Count > 0 || cor.mQueue.Count > 0)) {
                 cor.Tick();
             }
         }

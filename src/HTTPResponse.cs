@@ -51,9 +51,9 @@ public class HTTPResponse
     {
         if (responseBytes == null) return;
 
-        // Saves under StreamingAssets in the data path. FileMode.Create overwrites a file with the
-        // same name.
-        string filePath = Path.Combine(Application.dataPath + "/StreamingAssets", fileName);
+        // Saves in the persistent data path (StreamingAssets is read-only or inside the package on a
+        // device). FileMode.Create overwrites a file with the same name.
+        string filePath = Path.Combine(Application.persistentDataPath, fileName);
         FileStream fs = new FileStream(filePath, FileMode.Create);
         BinaryWriter bw = new BinaryWriter(fs);
         bw.Write(responseBytes);

@@ -19,6 +19,7 @@ public class CoroutineUtils {
         while (delayTime > 0) {
             if (jump) {
                 yield return OnExit;
+                yield break;
             }
             delayTime -= RealTime.deltaTime;
             yield return OnUpdate;
@@ -29,7 +30,7 @@ public class CoroutineUtils {
     public static IEnumerable StateMoving(GameObject go, Vector3 from, Vector3 to, float transitionTime) {
         Vector3 direction = to - from;
         float distance = direction.magnitude;
-        direction /= distance;
+        direction = direction.normalized;
         for (float t = 0f; t < transitionTime; t +=Time.deltaTime) {
             float value = t / transitionTime;
             value = Mathf.Cos(value * Mathf.PI) * 0.5f + 0.5f;

@@ -29,7 +29,7 @@ public class GameUtility {
         {
             IFormatter serializer = new BinaryFormatter();
             serializer.Serialize(st, obj);
-            return st.GetBuffer();
+            return st.ToArray();
         }
 
     }
