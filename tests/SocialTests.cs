@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using BelvoTix;
 using ObteZo;
 using UnityEngine;
@@ -102,6 +105,38 @@ public class SocialTests
             Host.Press(rank.showChickenRank);
             Pump(() => !rank.loadingImage.activeSelf);
             Assert.Equal(new[] { GameData.getText("155"), "0" }, new[] { rank.labData.text, rank.rankContentPanel.GetComponentInChildren<RankPanelItem>().txtLevel.text });
+
+            // The server gone again: the next tab is left empty with the tip, not filled with the last board.
+            GlobalManager.apiPort = 1;
+            Host.Press(rank.showWaveRank);
+            Pump(() => !rank.loadingImage.activeSelf);
+            Assert.Empty(rank.rankContentPanel.GetComponentsInChildren<RankPanelItem>());
+        }
+    }
+
+    [Fact]
+    public void AnAnswerForTheTabLeftComingLastDoesNotReplaceTheShownBoard()
+    {
+        using (ServerProcess server = new ServerProcess("GAME_TCP_PORT", "0"))
+        {
+            Lobby("carol", false);
+            RankPanel rank = Open<RankPanel>(ui => ui.ShowRankPanel());
+            Pump(() => !rank.loadingImage.activeSelf);
+            // The wave board's answers come from a slow server that answers after the chicken board is shown.
+            TcpListener slow = new TcpListener(IPAddress.Loopback, 0);
+            slow.Start();
+            GlobalManager.apiPort = ((IPEndPoint)slow.LocalEndpoint).Port;
+            Host.Press(rank.showWaveRank);
+            Socket list = slow.AcceptSocket();
+            GlobalManager.apiPort = server.ApiPort;
+            Host.Press(rank.showChickenRank);
+            Pump(() => !rank.loadingImage.activeSelf);
+            GlobalManager.apiPort = ((IPEndPoint)slow.LocalEndpoint).Port;
+            Answer(list, "[]");
+            Answer(slow.AcceptSocket(), "{\"Result\":true,\"ErrorMsg\":\"\",\"Data\":7}");
+            slow.Stop();
+            for (int i = 0; i < 20; i++) { Engine.Frame(); Thread.Sleep(10); }
+            Assert.Equal(new[] { "1", "Carol" }, new[] { rank.txtYouRank.text }.Concat(rank.rankContentPanel.GetComponentsInChildren<RankPanelItem>().Select(r => r.txtName.text)));
         }
     }
 
@@ -128,6 +163,17 @@ public class SocialTests
             Assert.Equal(new[] { string.Format(GameData.getText("82"), 200), "0" }, new[] { Host.Tip(), invite.txtUnclaimedCoinCount.text });
             Host.Press(invite.ReceiveInvitationCoinButtonClick);
             Assert.Equal(new object[] { GameData.getText("83"), gold + 200 }, new object[] { Host.Tip(), GlobalManager.getUserData().Gold });
+
+            // A friend more joins (a server holding the code again), then the claim fails: no gold, the failure tip.
+            using (new ServerProcess("GAME_TCP_PORT", "0", "GAME_INVITED", "1"))
+            {
+                ApiManager.CreateInvitation(SystemInfo.deviceUniqueIdentifier);
+                Host.Find<MainUIController>().ShowInvitePanel();
+                Pump(() => invite.txtUnclaimedCoinCount.text == "100");
+            }
+            Host.Press(invite.ReceiveInvitationCoinButtonClick);
+            Pump(() => !invite.loadingPanel.activeSelf);
+            Assert.Equal(new object[] { GameData.getText("78"), gold + 200 }, new object[] { Host.Tip(), GlobalManager.getUserData().Gold });
         }
     }
 
@@ -265,6 +311,14 @@ public class SocialTests
         Pump(() => ObteZowork.Connected);
         SceneManager.Load("Main");
         Engine.Frame();
+    }
+
+    /// <summary>An HTTP answer with the JSON body on a request taken by a test's own listener.</summary>
+    private static void Answer(Socket request, string json)
+    {
+        request.Receive(new byte[4096]);
+        request.Send(System.Text.Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + json.Length + "\r\nConnection: close\r\n\r\n" + json));
+        request.Close();
     }
 
     private static T Open<T>(Action<MainUIController> show) where T : Component

@@ -108,8 +108,8 @@ namespace BelvoTix
         // 获得邀请码
         private void GetInvitationInfoHandle(int invitationID)
         {
-            // On failure the response stays null or stale, but the flag is still set so the
-            // loading panel gets hidden.
+            // On failure the response is cleared, but the flag is still set so the loading panel
+            // gets hidden.
             try
             {
                 getInvitationResponse = ApiManager.GetInvitationInfo(invitationID);
@@ -117,6 +117,7 @@ namespace BelvoTix
             }
             catch (Exception ex)
             {
+                getInvitationResponse = null;
                 print(ex.Message);
             }
             isGetInfoDone = true;
@@ -204,8 +205,8 @@ namespace BelvoTix
             }
             catch (Exception)
             {
-                // This runs on a worker thread, not the main thread.
-                TipsManager.Show(GameData.getText("78"), null);
+                // This runs on a worker thread, not the main thread, so the callback shows the tip.
+                receiveInvitationCoinResponse = null;
             }
             isReveiceDone = true;
         }
@@ -225,6 +226,10 @@ namespace BelvoTix
                     unclaimedCoinCount = 0;
                     txtUnclaimedCoinCount.text = "0";
                 }
+            }
+            else
+            {
+                TipsManager.Show(GameData.getText("78"), null);
             }
 
             isReveiceDone = false;

@@ -189,14 +189,16 @@ namespace BelvoTix
 
         public void getData(int rankType)
         {
+            List<UserT> list = null;
+            int userRank = rank;
             try
             {
-                // If the request throws, users and rank keep their previous values, which are null
-                // and 0 on first load. isDone is still set, so Update hides the loading image.
-                users = ApiManager.List(rankType);
+                // If the request throws, users is null (Update shows the tip) and rank keeps its
+                // previous value. isDone is still set, so Update hides the loading image.
+                list = ApiManager.List(rankType);
                 if (!string.IsNullOrEmpty(deviceID))
                 {
-                    rank = ApiManager.Rank(deviceID, rankType);
+                    userRank = ApiManager.Rank(deviceID, rankType);
                 }
                 
             }
@@ -204,7 +206,13 @@ namespace BelvoTix
             {
                 print(ex.Message);
             }
-            isDone = true;
+            // A request for a tab no longer shown leaves the result to the newer request.
+            if (rankType == this.rankType)
+            {
+                users = list;
+                rank = userRank;
+                isDone = true;
+            }
         }
 
         void Update()
