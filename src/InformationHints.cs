@@ -51,7 +51,7 @@ public class InformationHints : MonoBehaviour
     /// </summary>
     public void TankAttribute()
     {
-        NoviceGuidelines(3, 0);
+        NoviceGuidelines(1, 0);
     }
 
     /// <summary>

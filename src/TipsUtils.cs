@@ -84,9 +84,8 @@ public class TipsUtils : MonoBehaviour
 			operations=new Queue<string>();
 		}
 			
-		// Dequeue runs whenever the queue is not empty, so a waiting entry is always taken off;
-		// content is queued unless it equals the entry just taken.
-		if(operations.Count==0||operations.Dequeue()!=content)
+		// Content is queued unless it equals the first waiting entry; waiting entries stay queued.
+		if(operations.Count==0||operations.Peek()!=content)
 		{
 			operations.Enqueue(content);//入队	
 		}
@@ -105,14 +104,14 @@ public class TipsUtils : MonoBehaviour
 		// On an empty queue isActive stays false, so the next ShowKillTips restarts the chain.
 		if(operations.Count>0)
 		{
-			isActive=true;
 			//执行并把操作从队列中删除
 			string str=operations.Dequeue();
 			GameObject ui=GameObject.Find("UI");
-			// Without a "UI" object the entry is dropped and isActive stays true, so no later
-			// notice starts.
+			// Without a "UI" object the entry is dropped and isActive stays false, so the next
+			// notice starts the chain again.
 			if(ui!=null)
 			{
+				isActive=true;
 				//2.1.1动态创建预设体
 				UnityEngine.Object prefab=Resources.Load("Prefabs/KillTips");
 				//2.1.2实例化预设体

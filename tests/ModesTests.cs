@@ -76,6 +76,21 @@ public class ModesTests
     }
 
     [Fact]
+    public void KillNoticesComingTogetherAreEachShownInTurn()
+    {
+        Tank me = Start<MeleeController>(ModeCategory.Melee).character.GetComponent<Tank>();
+        foreach (string victim in new[] { "A", "B", "C" }) me.ShowKillTips("Me", victim, KillCategory.None);
+        System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < 20; i++)
+        {
+            foreach (Text t in GameObject.Find("UI").GetComponentsInChildren<Text>())
+                if (t.text != null && t.text.StartsWith("Me ") && !shown.Contains(t.text)) shown.Add(t.text);
+            Host.Wait(0.5f);
+        }
+        Assert.Equal(new[] { "A", "B", "C" }, shown.Select(t => t.Substring(t.Length - 1)));
+    }
+
+    [Fact]
     public void TeamCapturePointIsTakenByStandingOnItAndCountsForTheCamp()
     {
         TeamController tc = Start<TeamController>(ModeCategory.Team);

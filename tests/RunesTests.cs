@@ -176,4 +176,13 @@ public class RunesTests
         Host.Press(() => Host.Find<AchievementButton>().LoadDataAndInit());
         Assert.Equal(new[] { 5, 6, 7 }, user.CompletedAchievements.OrderBy(i => i));
     }
+
+    [Fact]
+    public void TheGuideGoesFromItsFirstStepToTheNextOnTheTankAttributeHint()
+    {
+        Lobby();
+        InformationHints hints = Host.Find<InformationHints>();
+        Host.Press(hints.TankAttribute);
+        Assert.Equal(new[] { 1 }, Enumerable.Range(0, hints.foctor.Count).Where(i => hints.foctor[i].activeSelf));
+    }
 }
