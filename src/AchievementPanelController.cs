@@ -74,11 +74,11 @@ public class AchievementPanelController : BelvoTix.UIPanelBase
             }
             else
             {
-                if (firstItemController.isRewardReceived)
+                if (firstItemController.isRewardReceived && !secondItemController.isRewardReceived)
                 {
                     return 1;
                 }
-                else if (secondItemController.isRewardReceived)
+                else if (secondItemController.isRewardReceived && !firstItemController.isRewardReceived)
                 {
                     return -1;
                 }

@@ -56,7 +56,10 @@ public class GameEndSharePanel : MonoBehaviour
         mTexture.ReadPixels(mRect, 0, 0);
         mTexture.Apply();
         byte[] originBytes = mTexture.EncodeToPNG();
-        byte[] thumbBytes = ScaleTexture(mTexture, 100, 100).EncodeToPNG();
+        Texture2D thumbTexture = ScaleTexture(mTexture, 100, 100);
+        byte[] thumbBytes = thumbTexture.EncodeToPNG();
+        Destroy(mTexture);
+        Destroy(thumbTexture);
         pluginObject = new AndroidJavaClass(className).CallStatic<AndroidJavaObject>("GetInstance", name);
         pluginObject.Call("ShareImage", (int)scene, originBytes, thumbBytes);          //调用android 插件的图片分享
         uiObjs.ForEach(ui => ui.SetActive(true));

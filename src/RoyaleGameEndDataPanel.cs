@@ -93,7 +93,10 @@ public class RoyaleGameEndDataPanel : BelvoTix.MonoBehaviourBase {
 
 		// The image and a 100x100 thumbnail are both encoded as PNG and passed to the plugin's
 		// ShareImage.
-		byte[] thumbBytes = ScaleTexture (mTexture,100,100).EncodeToPNG();
+		Texture2D thumbTexture = ScaleTexture (mTexture,100,100);
+		byte[] thumbBytes = thumbTexture.EncodeToPNG();
+		Destroy (mTexture);
+		Destroy (thumbTexture);
 
 
 		// The Java side is given this GameObject's name along with the request for the instance.

@@ -332,9 +332,9 @@ public class SuppliesLuckPanel : BelvoTix.MonoBehaviourBase
         }    
 
 
-        // The vertical step uses w, not h, for the gap.
+        // The vertical step uses h for the gap, as startY does.
         image.GetComponent<RectTransform>().localPosition = new Vector3(startX + (w + w * suppliesData.GridSpacingRate) * j
-            , startY - (h + w * suppliesData.GridSpacingRate) * i, 0);
+            , startY - (h + h * suppliesData.GridSpacingRate) * i, 0);
         image.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, w);
         image.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, h);
 

@@ -38,9 +38,6 @@ public class Tips : MonoBehaviour
             {
                 isTransparent = true;
                 isMove = false;
-                // Destroyed in the same frame it reaches the top, so the fade below runs once at
-                // most.
-                Destroy(gameObject);
             }
         }
         if (isTransparent)
@@ -48,6 +45,11 @@ public class Tips : MonoBehaviour
             float a = text.color.a;
             a -= 0.02f;
             text.color = new Color(50.0f / 255.0f, 50.0f / 255.0f, 50.0f / 255.0f, a);
+            // Destroyed once the fade has run out, after the notice has stopped at the top.
+            if (a <= 0)
+            {
+                Destroy(gameObject);
+            }
         }
     }
 

@@ -142,10 +142,10 @@ namespace BelvoTix
         void KeepTimeInterval()
         {
             keepTime++;
-            // On every tick after 30 seconds this runs again and may request the same scene more
-            // than once.
+            // After 30 seconds the timer stops, so the offline switch is requested once.
             if (keepTime > 30)
             {
+                CancelInvoke("KeepTimeInterval");
                 ConnectErrorSwitchOffLine();
             }
         }
