@@ -16,15 +16,21 @@ namespace BelvoTix
 
         public override void execute(Unit unit)
         {
-            // A flag, not a counter: with two overlapping stuns, the first removal frees the unit
-            // early.
+            // A flag, not a counter: removeFrom frees the unit only when no other stun lasts longer.
             unit.IsWalk = false;
         }
 
 
         public override void removeFrom(Unit unit)
         {
-            // Sets walking back on unconditionally.
+            // Walking comes back unless another stun on the unit ends later.
+            foreach (Buff buff in unit.Buffs)
+            {
+                if (buff is SwoonBuff && buff.EndTime > EndTime)
+                {
+                    return;
+                }
+            }
             unit.IsWalk = true;
         }
 
