@@ -35,7 +35,8 @@ namespace BelvoTix
                     // one can coexist for that frame.
                     GameObject.Destroy(oldDel);
                 }
-                controller.firePanel.AddComponent<FirePanelElectromagneticAttack>();
+                // The buff's damage goes to the panel's shots.
+                controller.firePanel.AddComponent<FirePanelElectromagneticAttack>().hurt = hurt;
             }
         }
 
