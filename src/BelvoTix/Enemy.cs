@@ -510,9 +510,7 @@ namespace BelvoTix
                         {
                             int decoration = MathUtils.GetRandomNumber(1,19);
                             SetDecoration(new object[] {new List<int>() {decoration}});
-                            // This sends a bare int while the local call and Start send a
-                            // List<int>.
-                            rangerView.RPC("SetDecoration", CustomTarget.Othter, decoration);
+                            rangerView.RPC("SetDecoration", CustomTarget.Othter, new List<int>() {decoration});
                         }
                     }
                     
