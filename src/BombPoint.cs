@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using BelvoTix;
 using ObteZo;
@@ -31,6 +32,7 @@ public class BombPoint : RangerMonoBehaviour
     private void DoLogicalExplosion(Vector3 explosionPosition, GameObject ignoreObject)
     {
         Collider[] cArray = Physics.OverlapSphere(explosionPosition, explosionRange, m_PhysicsMask);
+        HashSet<Tank> hitTanks = new HashSet<Tank>();
         foreach (Collider c in cArray)
         {
             if (c.gameObject == ignoreObject) {
@@ -40,9 +42,9 @@ public class BombPoint : RangerMonoBehaviour
             var finalDistance = c.transform.position - explosionPosition;
             var explosionDistance = finalDistance.magnitude;
             
-            // A tank with several colliders in range is damaged once for each collider.
+            // A tank with several colliders in range is damaged once, by the first of them.
             Tank tank = c.GetComponentInParent<Tank>();
-            if (tank != null)
+            if (tank != null && hitTanks.Add(tank))
             {
                 // The dodge works when the roll f in [0,1] is below the chance; with a chance of
                 // 0.3, about 30% of blasts are avoided.

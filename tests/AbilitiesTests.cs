@@ -106,13 +106,19 @@ public class AbilitiesTests
     {
         Tank tank = Training(1);
         Enemy enemy = Computer(8);
+        foreach (Unit unit in new Unit[] { tank, enemy }) unit.gameObject.AddComponent<BoxCollider>();   // two boxes each
         int life = enemy.Life;
         tank.Life = 300;
 
         Cast(tank, 6);                               // SonicStrike: 100 and 1 s stun within 12
         Assert.Equal(life - 100, enemy.Life);
         Assert.False(enemy.IsWalk);
-        Host.Wait(1.1f);
+        Host.Wait(0.5f);
+        Cast(tank, 11).Params[0] = 1f;               // Hit: a second stun, 1 s from its shell
+        tank.executeAbility(TriggerScene.子弹击中触发, new object[] { enemy });
+        Host.Wait(0.6f);                             // the first is over, the second holds
+        Assert.False(enemy.IsWalk);
+        Host.Wait(0.5f);
         Assert.True(enemy.IsWalk);
 
         Cast(tank, 7);                               // OverloadArc: 150 to the nearest within 20
@@ -124,6 +130,9 @@ public class AbilitiesTests
         Cast(tank, 2);                               // CollectiveRecovery with no camp: heals only me
         Assert.Equal(400, tank.Life);
         Assert.Equal(life - 250, enemy.Life);
+        tank.Camp = ObteZo.Camp.Red;
+        Cast(tank, 2);                               // in a camp: its tanks in range, once each
+        Assert.Equal(500, tank.Life);
     }
 
     [Fact]
@@ -131,6 +140,7 @@ public class AbilitiesTests
     {
         Tank tank = Training(1);
         Enemy enemy = Computer(10);
+        enemy.gameObject.AddComponent<BoxCollider>();   // a second box: each shot hits once
         GameObject panel = Host.Find<UIControllerExtend>().firePanel;
         int life = enemy.Life;
 
@@ -145,6 +155,13 @@ public class AbilitiesTests
         Assert.Null(panel.GetComponent<FirePanelElectromagneticAttack>());
 
         Host.Wait(5f);
+        tank.addBuff(new ElectromagneticAttackBuff { hurt = 300, EndTime = Time.time + 2 });   // the laser while it lasts
+        enemy.transform.position = new Vector3(10, 0.01f, 0);
+        Host.Wait(0.1f);
+        Fire();
+        Host.Wait(0.1f);
+        Assert.Equal(life - 500, enemy.Life);
+        Host.Wait(2f);
         Cast(tank, 15);                              // TacticalBomb: the next shot is three incendiary shells
         Assert.NotNull(panel.GetComponent<FirePanelTacticalBomb>());
         Fire();
@@ -199,9 +216,16 @@ public class AbilitiesTests
         Assert.InRange(Object.FindObjectsOfType<Mine>().Length, 5, 6);
 
         Mine mine = Host.Find<Mine>();
+        BoxCollider turret = enemy.gameObject.AddComponent<BoxCollider>();   // a second box: each mine hits once
+        int mines = Object.FindObjectsOfType<Mine>().Length;
+        enemy.MoveSpeed = 0;
+        enemy.LifeBase = life = enemy.Life = 10000;
         enemy.transform.position = mine.transform.position;
         Host.Wait(1.5f);
-        Assert.True(enemy.Life <= life - 100);
+        mines -= Object.FindObjectsOfType<Mine>().Length;
+        Assert.InRange(life - enemy.Life, 140 * mines, 150 * mines);
+        Object.Destroy(turret);
+        enemy.transform.position = new Vector3(30, 0.01f, 0);
         Host.Wait(10f);
         Assert.Empty(Object.FindObjectsOfType<Mine>());   // untouched mines go after 10 s
 
@@ -220,6 +244,7 @@ public class AbilitiesTests
         Enemy enemy = Computer(10);
         enemy.IsWalk = false;                        // held 5 from the first bomb, as the tank is
         tank.DodgeChance = enemy.DodgeChance = 0;    // no lucky dodge
+        foreach (Unit unit in new Unit[] { tank, enemy }) unit.gameObject.AddComponent<BoxCollider>();   // two boxes each
         int life = tank.Life, enemyLife = enemy.Life;
         ObteZo.ObteZowork.InstantiateSceneObject("BombPoint", new Vector3(5, 0, 0));
         ObteZo.ObteZowork.InstantiateSceneObject("BombPoint", new Vector3(40, 0, 0));   // 30 from both: none
@@ -270,6 +295,7 @@ public class AbilitiesTests
         Assert.Equal(2, tank.propDic[6]);            // carried at most 2
 
         int life = tank.Life;
+        tank.gameObject.AddComponent<BoxCollider>();  // a second box: one blast all the same
         ObteZo.ObteZowork.InstantiateSceneObject("Props/BombProp", tank.transform.position + new Vector3(2, 0, 0));
         Host.Wait(1.1f);                             // a 1 s fuse, 200 falling off over 10
         Assert.Equal(life - 160, tank.Life);

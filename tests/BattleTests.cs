@@ -202,6 +202,7 @@ public class BattleTests
     {
         Tank tank = Training();
         Enemy enemy = Computer(20);
+        enemy.gameObject.AddComponent<BoxCollider>();   // a second box (hull and turret): still one hit
         enemy.LifeBase = enemy.Life = 100000;
         tank.CritChance = 0;
         tank.ArmorPenetration = 0;
@@ -226,5 +227,22 @@ public class BattleTests
         enemy.DodgeChance = 0;
         Blast(tank, enemy, 100);
         Assert.InRange(tank.Life, 148, 150);
+
+        // A crit doubles the hit on each tank of the blast, not the shell's power for the next one.
+        Enemy second = Computer(22);
+        second.LifeBase = second.Life = 100000;
+        second.Armor = 0;
+        tank.CritChance = 1;
+        Assert.InRange(Blast(tank, enemy, 1000), 1990, 2000);
+        Assert.InRange(100000 - second.Life, 1990, 2000);
+
+        // The incendiary shell too hits the two-box tank once.
+        int life = enemy.Life;
+        HorizontalBullet fire = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Shell/Ranshaodan"), enemy.transform.position + new Vector3(0, 0.6f, 0), Quaternion.identity).GetComponent<HorizontalBullet>();
+        fire.power = 1000;
+        fire.parentObj = tank.gameObject;
+        fire.explosionRange = fire.bulletRange = 1000;
+        Host.Wait(0.05f);
+        Assert.InRange(life - enemy.Life, 1990, 2000);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ObteZo;
 using UnityEngine;
 
@@ -124,6 +125,7 @@ namespace BelvoTix
         {
             // The explosion affects multiple objects, use an overlap sphere to get all the colliders caught in the blast
             Collider[] colliders = Physics.OverlapSphere(explosionPosition, explosionRange, m_PhysicsMask);
+            HashSet<Tank> hitTanks = new HashSet<Tank>();
 
             for (int i = 0; i < colliders.Length; i++)
             {
@@ -142,7 +144,7 @@ namespace BelvoTix
                 // Multiply the relative distance to work out how much damage to do
                 float damage = relativeDistance * this.damage;
 
-                // A tank with several colliders in range takes damage once for each of them.
+                // A tank with several colliders in range takes damage once, by the first of them.
                 var tank = colliders[i].GetComponentInParent<Tank>();
                 Unit enemy = null;
                 if (parentObj != null)
@@ -150,7 +152,7 @@ namespace BelvoTix
                     enemy = parentObj.GetComponent<Unit>();
                 }
                 // If there is a valid tank and this client owns the bomb, add some damage
-                if (tank != null && rangerView != null && rangerView.isMine)
+                if (tank != null && rangerView != null && rangerView.isMine && hitTanks.Add(tank))
                 {
                     tank.TakeDamage((int)damage, enemy);
                 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace BelvoTix
@@ -99,6 +100,8 @@ namespace BelvoTix
         private void DoLogicalExplosion(Vector3 explosionPosition, GameObject ignoreObject)
         {
             Collider[] cs = Physics.OverlapSphere(explosionPosition, explosionRange, m_PhysicsMask);
+            // A tank with several colliders in range is hit once.
+            HashSet<Tank> hitTanks = new HashSet<Tank>();
             for (int i = 0, length = cs.Length; i < length; i++)
             {
                 var c = cs[i];
@@ -115,7 +118,7 @@ namespace BelvoTix
                     {
                         //Player
                         Tank temp = c.GetComponentInParent<Tank>();
-                        if (temp != null)
+                        if (temp != null && hitTanks.Add(temp))
                         {
                             // Rolls against dodge; a shield at 1 always evades.
                             if(temp.DodgeChance > 0)
@@ -176,6 +179,7 @@ namespace BelvoTix
             
 
             int realArmor = tank.Armor;
+            int realPower = power;
             if (unit != null)
             {
                 if (unit.ArmorPenetration > 0)
@@ -190,8 +194,9 @@ namespace BelvoTix
                     float rdm = Random.Range(0.0f, 1f);
                     if (unit.CritChance > rdm)
                     {
-                        // Doubles the power field itself rather than a local copy.
-                        power *= 2;
+                        // Doubles this tank's hit only, so later tanks of the same blast start
+                        // from the shell's power.
+                        realPower *= 2;
                     }
                 }
 
@@ -204,7 +209,7 @@ namespace BelvoTix
             // Linear falloff: at range 10, a hit 4 units away gives H = 0.6; beyond the range it
             // clamps to 0.
             float H = Mathf.Clamp01((explosionRange - explosionDistance) / explosionRange);
-            float P = H * power;
+            float P = H * realPower;
 
             float a = 1;
             float b = 0.06f;

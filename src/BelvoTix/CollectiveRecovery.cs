@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace BelvoTix
@@ -28,10 +29,12 @@ namespace BelvoTix
                 if (ReleaseUnit.Camp != 0)
                 {
                     Collider[] cArray = Physics.OverlapSphere(ReleaseUnit.transform.position, radius);
+                    // A tank with several colliders is healed once.
+                    HashSet<Tank> healedTanks = new HashSet<Tank>();
                     foreach (var c in cArray)
                     {
                         Tank t = c.GetComponent<Tank>();
-                        if (t != null && ReleaseUnit != null)
+                        if (t != null && ReleaseUnit != null && healedTanks.Add(t))
                         {
                             // Only tanks on the caster's camp are healed; non-Tank colliders give
                             // a null t and are skipped above.

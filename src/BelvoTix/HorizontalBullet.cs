@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using RangerCommon;
 
@@ -102,11 +103,12 @@ namespace BelvoTix{
 
 		void DoLogicalExplosion(Vector3 explosionPosition,GameObject ignoreObject)
 		{
+			HashSet<Tank> hitTanks = new HashSet<Tank>();
 			// Find all the colliders overlapping the sphere of the explosion
 			foreach (var other in Physics.OverlapSphere(explosionPosition, explosionRange, m_PhysicsMask))
 			{
-				// Skips the shooter's own collider. A tank with several colliders can still reach
-				// the damage code below, because the tank is found through GetComponentInParent.
+				// Skips the shooter's own collider. A tank with several colliders is found through
+				// GetComponentInParent and hit once, by the first of them.
 				if (other.gameObject == ignoreObject)
 					continue;
 
@@ -114,7 +116,7 @@ namespace BelvoTix{
 				Vector3 dist = other.transform.position - explosionPosition;
 				float distMag = dist.magnitude;
 				var tank = other.GetComponentInParent<Tank>();
-                if (tank != null)
+                if (tank != null && hitTanks.Add(tank))
 				{
 					float dodgeRandom;
 					// A positive DodgeChance is compared with a roll from 0 to 1, so a chance of 1

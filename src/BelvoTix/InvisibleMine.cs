@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ObteZo;
 using UnityEngine;
 
@@ -149,8 +150,8 @@ namespace BelvoTix
             // The explosion affects multiple objects, use an overlap sphere to get all the colliders caught in the blast
             Collider[] colliders = Physics.OverlapSphere(explosionPosition, explosionRange, m_PhysicsMask);
 
-            // A tank with several colliders is hit once for each of them, because every collider
-            // in range gets its own damage call.
+            // A tank with several colliders is hit once, by the first of them in range.
+            HashSet<Tank> hitTanks = new HashSet<Tank>();
             for (int i = 0; i < colliders.Length; i++)
             {
                 // Skip the ignored object
@@ -176,8 +177,8 @@ namespace BelvoTix
                 {
                     enemy = parentObj.GetComponent<Unit>();
                 }
-                // If there is a valid tank add some damage
-                if (tank != null)
+                // If there is a valid tank not yet hit add some damage
+                if (tank != null && hitTanks.Add(tank))
                 {
                     // The cast truncates, so 59.9 becomes 59.
                     tank.TakeDamage((int)damage, enemy);

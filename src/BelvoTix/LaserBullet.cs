@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using RangerCommon;
 
@@ -44,8 +45,9 @@ namespace BelvoTix{
 				
 
 			// Sphere cast of radius 1 along the whole beam. Every tank it passes through is hit,
-			// not just the first.
+			// not just the first, and once however many of its colliders the beam crosses.
 			var hits = Physics.SphereCastAll (shootRay, 1, Vector3.Distance (endPosition, transform.position));
+			HashSet<Unit> hitUnits = new HashSet<Unit> ();
 			foreach (var hit in hits) {
 				var tran = hit.transform;
 				if (tran.tag == "Tank" || tran.tag == "Enemy") {
@@ -55,7 +57,7 @@ namespace BelvoTix{
 					if (parentTank != null && tran != parentTank.transform && parentTank.rangerView != null && parentTank.rangerView.isMine) {
 
 						Unit unit = tran.GetComponent<Unit> ();
-						if (unit != null) {
+						if (unit != null && hitUnits.Add (unit)) {
 							unit.TakeDamage (hurt, parentTank);
 
 							var abilty = parentTank.GetAbilityByCategory (abilityCategoryID);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ObteZo;
 using UnityEngine;
 
@@ -148,7 +149,8 @@ namespace BelvoTix
             // The explosion affects multiple objects, use an overlap sphere to get all the colliders caught in the blast
             Collider[] colliders = Physics.OverlapSphere(explosionPosition, explosionRange, m_PhysicsMask);
 
-            // A tank with several colliders in range takes damage once for each of them.
+            // A tank with several colliders in range takes damage once, by the first of them.
+            HashSet<Tank> hitTanks = new HashSet<Tank>();
             for (int i = 0; i < colliders.Length; i++)
             {
                 // Skip the ignored object
@@ -172,8 +174,8 @@ namespace BelvoTix
                 {
                     enemy = parentObj.GetComponent<Unit>();
                 }
-                // If there is a valid tank add some damage
-                if (tank != null)
+                // If there is a valid tank not yet hit add some damage
+                if (tank != null && hitTanks.Add(tank))
                 {
                     // The dropper, which is excluded from the blast, is credited as the attacker.
                     tank.TakeDamage((int)damage, enemy);

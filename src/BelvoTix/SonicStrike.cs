@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace BelvoTix
@@ -24,7 +25,9 @@ namespace BelvoTix
                 ((Tank)ReleaseUnit).GetComponent<TankFX>().ShowFX(FX.SonicStrike);
             }
             // Camp 0 hits every unit but the caster; other camps spare their own camp. The two
-            // branches must stay identical apart from this filter.
+            // branches must stay identical apart from this filter. A unit with several colliders
+            // is hit and stunned once.
+            HashSet<Unit> hitUnits = new HashSet<Unit>();
             if (ReleaseUnit.Camp == 0)
             {
                 Collider[] cArray = Physics.OverlapSphere(ReleaseUnit.transform.position, radius);
@@ -36,7 +39,7 @@ namespace BelvoTix
                     if (t == ReleaseUnit) {
                         continue;
                     }
-                    if (t != null)
+                    if (t != null && hitUnits.Add(t))
                     {
                         // Damage is applied before the stun, so a unit killed here still gets a
                         // buff added.
@@ -45,8 +48,6 @@ namespace BelvoTix
                         swoonBuff.EndTime = Time.time + range;
                         swoonBuff.ExecuteCategory = ExecuteCategory.单次;
                         swoonBuff.Ability = this;
-                        // A unit with several colliders is returned once per collider and is hit
-                        // and stunned once for each.
                         t.addBuff(swoonBuff);
                     }
                 }
@@ -57,7 +58,7 @@ namespace BelvoTix
                 foreach (var c in cArray)
                 {
                     Unit t = c.GetComponent<Unit>();
-                    if (t != null)
+                    if (t != null && hitUnits.Add(t))
                     {
                         if (t == ReleaseUnit || t.Camp == ReleaseUnit.Camp) {
                             continue;
