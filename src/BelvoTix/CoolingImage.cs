@@ -33,6 +33,7 @@ namespace BelvoTix
             rate = intervalTime / coolingTime;
 
             image.fillAmount = 1;
+            excuteTime = Time.time;
             isStart = true;
             this.gameObject.SetActive(true);
         }

@@ -18,10 +18,10 @@ namespace BelvoTix
             float probability = Convert.ToSingle(Params[0]);
             float speedRate = Convert.ToSingle(Params[1]);
             float range = Convert.ToSingle(Params[2]);
-            // Random.Range(0, 1000) returns 0..999, and the check uses >=, so probability 0 still
-            // fires on a roll of 0 (1 in 1000), and 1.0 always fires.
+            // Random.Range(0, 1000) returns 0..999, so probability 0 never fires and 1.0 always
+            // fires.
             int ra = UnityEngine.Random.Range(0, 1000);
-            if (probability * 1000 >= ra)
+            if (probability * 1000 > ra)
             {
                 DecelerateBuff decelerateBuff  = new DecelerateBuff();
                 decelerateBuff.EndTime = Time.time + range;

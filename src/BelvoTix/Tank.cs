@@ -1153,7 +1153,7 @@ namespace BelvoTix
 
         public void OnCollisionExit(Collision c)
         {
-            if (c.gameObject.tag != "Plane" && c.gameObject.tag != "Bullet" && c.gameObject.tag != "Enemy" && c.gameObject.tag != "HeliPad"
+            if (c.gameObject.tag != "Tank" && c.gameObject.tag != "Plane" && c.gameObject.tag != "Bullet" && c.gameObject.tag != "Enemy" && c.gameObject.tag != "HeliPad"
                 && c.gameObject.tag != "Crate" && c.gameObject.tag != "TurretNPC")
             {
                 IsStop = false;

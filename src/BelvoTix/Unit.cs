@@ -406,6 +406,7 @@ namespace BelvoTix
                 if(Time.time >= buff.EndTime){
                     buff.removeFrom(this);
                     Buffs.Remove(buff);
+                    i--;
                 }else{
                     if (!buff.isFirstExecute)
                     {
