@@ -190,11 +190,11 @@ namespace BelvoTix
         public void getData(int rankType)
         {
             List<UserT> list = null;
-            int userRank = rank;
+            int userRank = 0;
             try
             {
-                // If the request throws, users is null (Update shows the tip) and rank keeps its
-                // previous value. isDone is still set, so Update hides the loading image.
+                // If the request throws, users is null (Update shows the tip) and rank is 0, as on
+                // first load. isDone is still set, so Update hides the loading image.
                 list = ApiManager.List(rankType);
                 if (!string.IsNullOrEmpty(deviceID))
                 {
@@ -262,7 +262,7 @@ namespace BelvoTix
                 {
                     TipsManager.Show(GameData.getText("59"));
                 }
-                // Without a device ID, rank keeps its last value, but the label is hidden then.
+                // Without a device ID, rank is 0, but the label is hidden then.
                 txtYouRank.text = rank.ToString();
                 // Reset so each result is drawn only once.
                 isDone = false;
