@@ -86,13 +86,7 @@ public class RuneSelectPanelController : MonoBehaviour
             TipsUtils.ShowConifrmPanel("金币不足,去购买？", () => FindObjectOfType<MainUIController>().ShowStorePanel(), null);
             return;
         }
-        UserRuneCount owned = user.RunesAvaiable.FirstOrDefault(r => r.RuneID == data.ID);
-        if (owned == null)
-        {
-            owned = new UserRuneCount { RuneID = data.ID };
-            user.RunesAvaiable.Add(owned);
-        }
-        owned.Count++;
+        BelvoTix.CompositeRuneNeedPanel.AddRune(data.ID, 1);
         GlobalManager.AddGold(-data.Price);
         TipsManager.Show("获得" + data.Title);
         loadData();

@@ -259,7 +259,7 @@ namespace BelvoTix
             }
         }
 
-        private void AddRune(int runeID,int count)
+        public static void AddRune(int runeID,int count)
         {
             UserData userData = GlobalManager.getUserData();
             UserRuneCount runes = userData.RunesAvaiable.FirstOrDefault(a => a.RuneID == runeID);
