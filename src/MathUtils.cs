@@ -73,7 +73,6 @@ public class MathUtils
         float r = bfa * bfa - 4 * afb * c;
         float sqrt2 = Mathf.Sqrt(r);
         float va = (-bfa + sqrt2) / (2 * afb);
-        float s2 = (-bfa - sqrt2) / (2 * afb);
         return va;
     }
 
@@ -99,9 +98,8 @@ public class MathUtils
         float v0 = siny + b;
         float v1 = 2 * h * cosx;
         float v2 = v0 * s;
-        float v3 = v1;
 
-        float v = v2 / v3;
+        float v = v2 / v1;
         return v;
     }
 
