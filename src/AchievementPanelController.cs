@@ -137,7 +137,7 @@ public class AchievementPanelController : BelvoTix.UIPanelBase
             result.Progress = 1.0f;
         }
 
-        if (achievementData.Category == 1)
+        if (category == AchievementCategory.Rank)
         {
             result.ProgressDisplay = string.Format("{0:F2} %", result.Progress * 100);
         }
