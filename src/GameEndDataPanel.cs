@@ -49,13 +49,6 @@ public class GameEndDataPanel : MonoBehaviourBase
 
     public void ShowSettle(List<TopItem> sortPlayers)
     {
-        int size = 0;
-        var currentPlayer = sortPlayers.FirstOrDefault(a => a.IsMine);
-        if (currentPlayer != null)
-        {
-            size = currentPlayer.Sort;
-        }
-
         foreach (var p in sortPlayers)
         {
             var item = GameObject.Instantiate(gameEndDataPanelItemPerfab, contentPanel.transform);

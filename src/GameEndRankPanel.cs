@@ -33,7 +33,6 @@ public class GameEndRankPanel : MonoBehaviour
         int rank = userData.Rank;
         List<LadderLevelData> ladderLevelList = GameData.getAllData<LadderLevelData>();
         LadderLevelData ladderLevelData = new LadderLevelData();
-        int rankCount = 0;
         int starCount = 0;
         for (int i = 0; i < ladderLevelList.Count; i++)
         {
@@ -49,7 +48,6 @@ public class GameEndRankPanel : MonoBehaviour
                 if (rank >= ladderLevelList[i].Rank && rank < ladderLevelList[i + 1].Rank)
                 {
                     ladderLevelData = ladderLevelList[i];
-                    rankCount = ladderLevelList[i + 1].Rank - ladderLevelList[i].Rank;
                     break;
                 }
             }
