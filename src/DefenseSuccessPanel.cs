@@ -40,8 +40,7 @@ public class DefenseSuccessPanel : MonoBehaviourBase
     public void ShowResult(int wave, int kill,int shareCount)
     {
       
-        string s1 = string.Format(GameData.getText("30"), kill);
-        txtKill.text=s1;
+        txtKill.text = string.Format(GameData.getText("30"), kill);
 
         txtResult.text = string.Format(GameData.getText("58"), wave);
         txtShardCount.text = shareCount.ToString();

@@ -74,8 +74,7 @@ public class FileUtils : MonoBehaviour
 	public static string loadText(string path)
 	{
 		// Unlike loadLines, a missing file throws here.
-		string line = File.ReadAllText(path);
-		return line;
+		return File.ReadAllText(path);
 	}
 
 }
