@@ -19,7 +19,7 @@ public class FriendButton : MonoBehaviour {
     void OnEnable()
     {
         // The friend list result is not used. The count comes from pending requests.
-        Response<List<UserBriefInfo>> Result = ApiManager.GetFriendList();
+        ApiManager.GetFriendList();
         Response<List<FriendMessageInfo>> RequestResult = ApiManager.FriendRequestList();
         var item = RequestResult.Data;
         // Zero pending gives an empty badge instead of "0".
