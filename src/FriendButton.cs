@@ -21,9 +21,9 @@ public class FriendButton : MonoBehaviour {
         // The friend list result is not used. The count comes from pending requests.
         ApiManager.GetFriendList();
         Response<List<FriendMessageInfo>> RequestResult = ApiManager.FriendRequestList();
-        var item = RequestResult.Data;
+        var requests = RequestResult.Data;
         // Zero pending gives an empty badge instead of "0".
-        messageCount.text = item.Count <= 0 ? string.Empty : item.Count.ToString();
+        messageCount.text = requests.Count <= 0 ? string.Empty : requests.Count.ToString();
 
     }
 }
