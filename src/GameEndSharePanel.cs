@@ -74,7 +74,7 @@ public class GameEndSharePanel : MonoBehaviour
         for (int px = 0; px < rpixels.Length; px++)
         {
             rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth),
-          incY * ((float)Mathf.Floor(px / targetWidth)));
+          incY * Mathf.Floor(px / targetWidth));
         }
         result.SetPixels(rpixels, 0);
         result.Apply();
