@@ -49,13 +49,6 @@ public class GameEndDataPanel : MonoBehaviourBase
 
     public void ShowSettle(List<TopItem> sortPlayers)
     {
-        int size = 0;
-        var currentPlayer = sortPlayers.FirstOrDefault(a => a.IsMine);
-        if (currentPlayer != null)
-        {
-            size = currentPlayer.Sort;
-        }
-
         foreach (var p in sortPlayers)
         {
             var item = GameObject.Instantiate(gameEndDataPanelItemPerfab, contentPanel.transform);
@@ -155,7 +148,7 @@ public class GameEndDataPanel : MonoBehaviourBase
         for (int px = 0; px < rpixels.Length; px++)
         {
             rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth),
-          incY * ((float)Mathf.Floor(px / targetWidth)));
+          incY * Mathf.Floor(px / targetWidth));
         }
         result.SetPixels(rpixels, 0);
         result.Apply();
