@@ -913,40 +913,40 @@ namespace BelvoTix
             // Explosion range shares the move-speed cap and rule.
             if (rate > MAX_MOVE_SPEED_RATE)
             {
-                this.ExplosionRange = (float) ((float) data.ExplosionRange * MAX_MOVE_SPEED_RATE);
-                this.ExplosionRangeBase = (float) ((float) data.ExplosionRange * MAX_MOVE_SPEED_RATE);
+                this.ExplosionRange = data.ExplosionRange * MAX_MOVE_SPEED_RATE;
+                this.ExplosionRangeBase = data.ExplosionRange * MAX_MOVE_SPEED_RATE;
             }
             else
             {
-                this.ExplosionRange = (float) ((float) data.ExplosionRange * rate * MAX_SCALE_RATE);
-                this.ExplosionRangeBase = (float) ((float) data.ExplosionRange * rate * MAX_SCALE_RATE);
+                this.ExplosionRange = data.ExplosionRange * rate * MAX_SCALE_RATE;
+                this.ExplosionRangeBase = data.ExplosionRange * rate * MAX_SCALE_RATE;
             }
             
-            this.AttackRange = (float) ((float) data.AttackRange * rate);
-            this.AttackRangeBase = (float) ((float) data.AttackRange * rate);
+            this.AttackRange = data.AttackRange * rate;
+            this.AttackRangeBase = data.AttackRange * rate;
             
-            this.MagneticRange = (float) ((float) data.MagneticRange * rate);
-            this.MagneticRangeBase = (float) ((float) data.MagneticRange * rate);
+            this.MagneticRange = data.MagneticRange * rate;
+            this.MagneticRangeBase = data.MagneticRange * rate;
             this.LifeRecovery = (int) (data.LifeRecovery * rate);
             this.LifeRecoveryBase = (int) (data.LifeRecovery * rate);
-            this.ViewSize = (int) ((float) data.ViewSize * rate);
-            this.ViewSizeBase = (int) ((float) data.ViewSize * rate);
-            this.Vampire = (float) ((float) data.Vampire * rate);
-            this.VampireBase = (float) ((float) data.Vampire * rate);
+            this.ViewSize = (int) (data.ViewSize * rate);
+            this.ViewSizeBase = (int) (data.ViewSize * rate);
+            this.Vampire = data.Vampire * rate;
+            this.VampireBase = data.Vampire * rate;
             this.Armor = (int) (data.Armor * rate);
             this.ArmorBase = (int) (data.Armor * rate);
-            this.ArmorPenetration = (float) ((float) data.ArmorPenetration * rate);
-            this.ArmorPenetrationBase = (float) ((float) data.ArmorPenetration * rate);
-            this.ExperienceSpeed = (float) ((float) data.ExperienceSpeed * rate);
-            this.ExperienceSpeedBase = (float) ((float) data.ExperienceSpeed * rate);
+            this.ArmorPenetration = data.ArmorPenetration * rate;
+            this.ArmorPenetrationBase = data.ArmorPenetration * rate;
+            this.ExperienceSpeed = data.ExperienceSpeed * rate;
+            this.ExperienceSpeedBase = data.ExperienceSpeed * rate;
             this.CollisionDamage = (int) (data.CollisionDamage * rate);
             this.CollisionDamageBase = (int) (data.CollisionDamage * rate);
-            this.DodgeChance = (float) ((float) data.DodgeChance * rate);
-            this.DodgeChanceBase = (float) ((float) data.DodgeChance * rate);
-            this.CritChance = (float) ((float) data.CritChance * rate);
-            this.CritChanceBase = (float) ((float) data.CritChance * rate);
-            this.BulletSpeed = (float) ((float) data.BulletSpeed * rate);
-            this.BulletSpeedBase = (float) ((float) data.BulletSpeed * rate);
+            this.DodgeChance = data.DodgeChance * rate;
+            this.DodgeChanceBase = data.DodgeChance * rate;
+            this.CritChance = data.CritChance * rate;
+            this.CritChanceBase = data.CritChance * rate;
+            this.BulletSpeed = data.BulletSpeed * rate;
+            this.BulletSpeedBase = data.BulletSpeed * rate;
             this.abilityRate = rate;
         }
 
