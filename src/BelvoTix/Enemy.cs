@@ -130,8 +130,7 @@ namespace BelvoTix
         {
             damageOutlineFlash = gameObject.GetComponent<DamageOutlineFlash>();
             uce = GameObject.Find("UI").GetComponent<UIControllerExtend>();
-            int speed = UnityEngine.Random.Range(EXP_ADD_SPEED_PER_SECOND_MIN, EXP_ADD_SPEED_PER_SECOND_MAX + 1);
-            this.expAddSpeed = speed;
+            this.expAddSpeed = UnityEngine.Random.Range(EXP_ADD_SPEED_PER_SECOND_MIN, EXP_ADD_SPEED_PER_SECOND_MAX + 1);
             cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
         }
 
@@ -967,8 +966,7 @@ namespace BelvoTix
                 if (basePacks.Count > 0)
                 {
                     int index = UnityEngine.Random.Range(0, basePacks.Count);
-                    var kv = basePacks[index];
-                    var key = kv.Key;
+                    var key = basePacks[index].Key;
                     AbilityHandle(key);
                     baseAbilityDic[key] = baseAbilityDic[key]+1;
                     
