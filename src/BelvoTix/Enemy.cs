@@ -257,7 +257,7 @@ namespace BelvoTix
         {
             if (rangerView != null && rangerView.isMine)
             {
-                this.AddRoyaleProp(1, 5);
+                this.AddRoyaleProp(SHELL_PROP_ID, 5);
             }
         }
 
@@ -381,7 +381,7 @@ namespace BelvoTix
                             
                             if (GlobalManager.modeCategory == ModeCategory.Royale)
                             {
-                                this.UseProp(1);
+                                this.UseProp(SHELL_PROP_ID);
                             }
                         }
                     }

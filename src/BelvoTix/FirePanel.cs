@@ -112,7 +112,7 @@ namespace BelvoTix
                         if (GlobalManager.modeCategory== ModeCategory.Royale)
                         {
                             // In Royale mode each shot uses one prop.
-                            tankModel.UseProp(1);
+                            tankModel.UseProp(Tank.SHELL_PROP_ID);
                         }
 
                     }
