@@ -352,9 +352,9 @@ namespace BelvoTix
                                 distance1 = this.AttackRange;
                             }
 
-                            if (distance1 < 5)
+                            if (distance1 < MIN_DISTANCE)
                             {
-                                distance1 = 5;
+                                distance1 = MIN_DISTANCE;
                             }
 
                             //如果最后距离小于

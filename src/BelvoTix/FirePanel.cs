@@ -140,7 +140,7 @@ namespace BelvoTix
         {
             var s = start;
             var e = end;
-            float rate = 5+ Vector2.Distance(s, e) / (SLIDE_DISTANCE / (model.AttackRange - 5));
+            float rate = Tank.MIN_DISTANCE + Vector2.Distance(s, e) / (SLIDE_DISTANCE / (model.AttackRange - Tank.MIN_DISTANCE));
             if (rate > model.AttackRange)
             {
                 rate = model.AttackRange;
@@ -165,7 +165,7 @@ namespace BelvoTix
                     {
                         // With AttackRange 15: k = 35/10 = 3.5 and b = 45 - 52.5 = -7.5. Range 5
                         // gives 10 and range 15 gives 45.
-                        k = (SLIDE_MAX - SLIDE_MIN) / (tankModel.AttackRange - 5);
+                        k = (SLIDE_MAX - SLIDE_MIN) / (tankModel.AttackRange - Tank.MIN_DISTANCE);
                         b = SLIDE_MAX - k * tankModel.AttackRange;
 
                         var rate= GetFireRate(beginPoint, eventData.position ,tankModel);
@@ -203,7 +203,7 @@ namespace BelvoTix
                     if (tankModel != null)
                     {
                         // It is hidden under range 5, the minimum distance.
-                        if (targetMarkRate < 5)
+                        if (targetMarkRate < Tank.MIN_DISTANCE)
                         {
                             targetMark.gameObject.SetActive(false);
                         }

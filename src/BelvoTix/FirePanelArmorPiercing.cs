@@ -125,7 +125,7 @@ namespace BelvoTix
         private float GetFireRate(Vector3 start, Vector3 end, Tank model)
         {
             //射程比率
-            float fireRate = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
+            float fireRate = Tank.MIN_DISTANCE + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - Tank.MIN_DISTANCE));
             // Result runs from 5 at zero drag up to AttackRange. With AttackRange 42, each 10 px
             // adds 1, so a 370 px drag reaches 42. AttackRange must exceed 5, or the divisor is
             // zero or negative.
@@ -153,7 +153,7 @@ namespace BelvoTix
                     if (tankModel != null)
                     {
                         //计算射程
-                        this.k = 35f / (tankModel.AttackRange - 5f);
+                        this.k = 35f / (tankModel.AttackRange - Tank.MIN_DISTANCE);
                         this.b = SLIDE_MAX - this.k * tankModel.AttackRange; //瞄准函数的参数
                         float fireRate = GetFireRate(beginPoint, eventData.position, tankModel);
 
@@ -186,7 +186,7 @@ namespace BelvoTix
                     {
                         // Below the minimum rate of 5, the mark is hidden rather than drawn at the
                         // tank.
-                        if (targetMarkRate < 5f)
+                        if (targetMarkRate < Tank.MIN_DISTANCE)
                         {
                             targetMark.gameObject.SetActive(false);
                         }

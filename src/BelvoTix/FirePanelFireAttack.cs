@@ -74,7 +74,7 @@ namespace BelvoTix
         private float GetFireRate(Vector3 start, Vector3 end, Tank model)
         {
             //射程比率
-            float fireRate = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
+            float fireRate = Tank.MIN_DISTANCE + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - Tank.MIN_DISTANCE));
             if (fireRate > model.AttackRange)
             {
                 fireRate = model.AttackRange;
@@ -125,7 +125,7 @@ namespace BelvoTix
                     {
                         // Under a rate of 5 the mark is hidden. It sits at height 0.1 on the
                         // turret line.
-                        if (targetMarkRate < 5f)
+                        if (targetMarkRate < Tank.MIN_DISTANCE)
                         {
                             targetMark.gameObject.SetActive(false);
                         }

@@ -121,7 +121,7 @@ namespace BelvoTix
         private float GetFireRate(Vector3 start, Vector3 end, Tank model)
         {
             //射程比率
-            float fireRate = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
+            float fireRate = Tank.MIN_DISTANCE + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - Tank.MIN_DISTANCE));
             if (fireRate > model.AttackRange)
             {
                 fireRate = model.AttackRange;
@@ -146,7 +146,7 @@ namespace BelvoTix
                     if (tankModel != null)
                     {
                         //计算射程
-                        this.k = 35f / (tankModel.AttackRange - 5f);
+                        this.k = 35f / (tankModel.AttackRange - Tank.MIN_DISTANCE);
                         this.b = SLIDE_MAX - this.k * tankModel.AttackRange; //瞄准函数的参数
                         float fireRate = GetFireRate(beginPoint, eventData.position, tankModel);
 
@@ -179,7 +179,7 @@ namespace BelvoTix
                     {
                         // Rates below 5 hide the mark. Otherwise it is placed at height 0.1 along
                         // the turret.
-                        if (targetMarkRate < 5f)
+                        if (targetMarkRate < Tank.MIN_DISTANCE)
                         {
                             targetMark.gameObject.SetActive(false);
                         }
