@@ -66,8 +66,7 @@ namespace BelvoTix
                         }
                         if (GlobalManager.modeCategory!= ModeCategory.Royale)
                         {
-                            GameObject target = GameObject.Instantiate(tankModel.targetPrefabs, tankModel.transform.position, Quaternion.identity);
-                            targetMark = target;
+                            targetMark = GameObject.Instantiate(tankModel.targetPrefabs, tankModel.transform.position, Quaternion.identity);
                             targetMarkRate = 0;
                         }
                       
@@ -138,9 +137,7 @@ namespace BelvoTix
         /// </summary>
         private float GetFireRate(Vector3 start,Vector3 end,Tank model)
         {
-            var s = start;
-            var e = end;
-            float rate = Tank.MIN_DISTANCE + Vector2.Distance(s, e) / (SLIDE_DISTANCE / (model.AttackRange - Tank.MIN_DISTANCE));
+            float rate = Tank.MIN_DISTANCE + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - Tank.MIN_DISTANCE));
             if (rate > model.AttackRange)
             {
                 rate = model.AttackRange;
