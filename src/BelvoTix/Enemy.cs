@@ -346,15 +346,15 @@ namespace BelvoTix
                             
                             // Shot distance is clamped to [5, AttackRange]; e.g. with AttackRange
                             // 30 a scattered point 40 away fires at 30, one 2 away fires at 5.
-                            float distance1 = Vector3.Distance(pos, transform.position);
-                            if (distance1 > this.AttackRange)
+                            float shotDistance = Vector3.Distance(pos, transform.position);
+                            if (shotDistance > this.AttackRange)
                             {
-                                distance1 = this.AttackRange;
+                                shotDistance = this.AttackRange;
                             }
 
-                            if (distance1 < MIN_DISTANCE)
+                            if (shotDistance < MIN_DISTANCE)
                             {
-                                distance1 = MIN_DISTANCE;
+                                shotDistance = MIN_DISTANCE;
                             }
 
                             //如果最后距离小于
@@ -377,7 +377,7 @@ namespace BelvoTix
                             {
                                 interval = 1;
                             }
-                            Fire(distance1, interval);
+                            Fire(shotDistance, interval);
                             
                             if (GlobalManager.modeCategory == ModeCategory.Royale)
                             {
@@ -578,7 +578,7 @@ namespace BelvoTix
 
                 // The turret and princess NPC directions are saved before the hull turns and
                 // restored after, because they are children and would otherwise turn with it.
-                Vector3 hu = this.turrent.transform.forward;
+                Vector3 turretForward = this.turrent.transform.forward;
                 Vector3 randomforwordNPC = new Vector3();
                 if (isPrincess && npcTarget!=null)
                 {
@@ -591,7 +591,7 @@ namespace BelvoTix
 
                 this.transform.localRotation = Quaternion.RotateTowards(this.transform.localRotation, quat, maxRadiansDelta);
 
-                turrent.transform.forward = hu;
+                turrent.transform.forward = turretForward;
                 if (isPrincess && npcTarget!=null)
                 {
                     npcTarget.forward = randomforwordNPC;
@@ -785,7 +785,7 @@ namespace BelvoTix
             // chasing a stale object.
             this.target = null;
 
-            var turlist = new List<TargetDistance>();
+            var targetList = new List<TargetDistance>();
             var tankList = GameObject.FindGameObjectsWithTag("Tank");
             var enemyList = GameObject.FindGameObjectsWithTag("Enemy");
 
@@ -817,7 +817,7 @@ namespace BelvoTix
                     td.Target = v;
                     td.Distance = distance;
                     tankCount++;
-                    turlist.Add(td);
+                    targetList.Add(td);
                 }
             }
 
@@ -844,29 +844,29 @@ namespace BelvoTix
                     td.Target = v;
                     td.Distance = distance;
                     enemyCount++;
-                    turlist.Add(td);
+                    targetList.Add(td);
                 }
             }
 
             if (tankCount > 0 || enemyCount > 0)
             {
-                int hu = MathUtils.GetRandomNumber(1, 10);
+                int r = MathUtils.GetRandomNumber(1, 10);
                 // Roughly a 7 in 10 chance of preferring a player tank; falls back to players when
                 // no AI tank is in range, and to AI tanks when no player is.
-                if ((hu > 2 || enemyCount == 0) && tankCount > 0)
+                if ((r > 2 || enemyCount == 0) && tankCount > 0)
                 {
-                    // Turrets are appended first, so indices 0..tankCount-1 are players; this
+                    // Tanks are appended first, so indices 0..tankCount-1 are players; this
                     // assumes GetRandomNumber's upper bound is inclusive, as the other calls with
                     // tankCount - 1 imply.
                     int index = MathUtils.GetRandomNumber(0, tankCount - 1);
-                    target = turlist[index].Target;
+                    target = targetList[index].Target;
                 }
                 else if (enemyCount > 0)
                 {
                     int index = MathUtils.GetRandomNumber(0, enemyCount - 1);
                     // Picks from the second block of the list, offset by tankCount so it lands on
                     // "Enemy"-tagged tanks only.
-                    target = turlist[tankCount + index].Target;
+                    target = targetList[tankCount + index].Target;
                 }
             }
         }
