@@ -137,11 +137,11 @@ namespace BelvoTix{
 						DamageHandle(tank, distMag);
 					}
                 }
-                var tIt = other.GetComponentInParent<TrainingTurret>();
-                if (tIt != null)
+                var trainingTurret = other.GetComponentInParent<TrainingTurret>();
+                if (trainingTurret != null)
                 {
  
-                   tIt.Dead();
+                   trainingTurret.Dead();
                 }
 
                 if (other.tag == "Crate") {
@@ -177,7 +177,7 @@ namespace BelvoTix{
 			if (parentObj != null) {
 				unit = parentObj.GetComponent<Unit> ();
 			}
-			int dy = tank.Armor;
+			int realArmor = tank.Armor;
             int hitPower = power;
 
             if (unit != null)
@@ -185,7 +185,7 @@ namespace BelvoTix{
                 if (unit.ArmorPenetration > 0)
                 {
                     // ArmorPenetration is a fraction. Example: armour 10 at 0.3 becomes (int)7.
-                    dy = (int)(dy * (1 - unit.ArmorPenetration));
+                    realArmor = (int)(realArmor * (1 - unit.ArmorPenetration));
                 }
                 if(unit.CritChance > 0)
                 {
@@ -209,7 +209,7 @@ namespace BelvoTix{
 
             // Armour reduction is a*0.06/(1+a*0.06). Example: armour 10 gives 0.6/1.6 = 37.5%
             // less, so 60 becomes 37.5, truncated to 37.
-            realDMagage *= (1 - (dy * 0.06f) / (1 + dy * 0.06f));
+            realDMagage *= (1 - (realArmor * 0.06f) / (1 + realArmor * 0.06f));
             if(realDMagage > 0)
             {
                 tank.TakeDamage((int)realDMagage, unit);
