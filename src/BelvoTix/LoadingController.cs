@@ -242,7 +242,7 @@ namespace BelvoTix
             }
             else
             {
-                toProcess =(uint)( 100 );
+                toProcess = 100;
             }
 
             // The shown percentage rises by at most one per frame, e.g. a jump to 90 takes 90
