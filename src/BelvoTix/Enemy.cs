@@ -130,8 +130,7 @@ namespace BelvoTix
         {
             damageOutlineFlash = gameObject.GetComponent<DamageOutlineFlash>();
             uce = GameObject.Find("UI").GetComponent<UIControllerExtend>();
-            int speed = UnityEngine.Random.Range(EXP_ADD_SPEED_PER_SECOND_MIN, EXP_ADD_SPEED_PER_SECOND_MAX + 1);
-            this.expAddSpeed = speed;
+            this.expAddSpeed = UnityEngine.Random.Range(EXP_ADD_SPEED_PER_SECOND_MIN, EXP_ADD_SPEED_PER_SECOND_MAX + 1);
             cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
         }
 
@@ -258,7 +257,7 @@ namespace BelvoTix
         {
             if (rangerView != null && rangerView.isMine)
             {
-                this.AddRoyaleProp(1, 5);
+                this.AddRoyaleProp(SHELL_PROP_ID, 5);
             }
         }
 
@@ -347,15 +346,15 @@ namespace BelvoTix
                             
                             // Shot distance is clamped to [5, AttackRange]; e.g. with AttackRange
                             // 30 a scattered point 40 away fires at 30, one 2 away fires at 5.
-                            float distance1 = Vector3.Distance(pos, transform.position);
-                            if (distance1 > this.AttackRange)
+                            float shotDistance = Vector3.Distance(pos, transform.position);
+                            if (shotDistance > this.AttackRange)
                             {
-                                distance1 = this.AttackRange;
+                                shotDistance = this.AttackRange;
                             }
 
-                            if (distance1 < 5)
+                            if (shotDistance < MIN_DISTANCE)
                             {
-                                distance1 = 5;
+                                shotDistance = MIN_DISTANCE;
                             }
 
                             //如果最后距离小于
@@ -378,11 +377,11 @@ namespace BelvoTix
                             {
                                 interval = 1;
                             }
-                            Fire(distance1, interval);
+                            Fire(shotDistance, interval);
                             
                             if (GlobalManager.modeCategory == ModeCategory.Royale)
                             {
-                                this.UseProp(1);
+                                this.UseProp(SHELL_PROP_ID);
                             }
                         }
                     }
@@ -579,7 +578,7 @@ namespace BelvoTix
 
                 // The turret and princess NPC directions are saved before the hull turns and
                 // restored after, because they are children and would otherwise turn with it.
-                Vector3 hu = this.turrent.transform.forward;
+                Vector3 turretForward = this.turrent.transform.forward;
                 Vector3 randomforwordNPC = new Vector3();
                 if (isPrincess && npcTarget!=null)
                 {
@@ -592,7 +591,7 @@ namespace BelvoTix
 
                 this.transform.localRotation = Quaternion.RotateTowards(this.transform.localRotation, quat, maxRadiansDelta);
 
-                turrent.transform.forward = hu;
+                turrent.transform.forward = turretForward;
                 if (isPrincess && npcTarget!=null)
                 {
                     npcTarget.forward = randomforwordNPC;
@@ -786,7 +785,7 @@ namespace BelvoTix
             // chasing a stale object.
             this.target = null;
 
-            var turlist = new List<TargetDistance>();
+            var targetList = new List<TargetDistance>();
             var tankList = GameObject.FindGameObjectsWithTag("Tank");
             var enemyList = GameObject.FindGameObjectsWithTag("Enemy");
 
@@ -818,7 +817,7 @@ namespace BelvoTix
                     td.Target = v;
                     td.Distance = distance;
                     tankCount++;
-                    turlist.Add(td);
+                    targetList.Add(td);
                 }
             }
 
@@ -845,29 +844,29 @@ namespace BelvoTix
                     td.Target = v;
                     td.Distance = distance;
                     enemyCount++;
-                    turlist.Add(td);
+                    targetList.Add(td);
                 }
             }
 
             if (tankCount > 0 || enemyCount > 0)
             {
-                int hu = MathUtils.GetRandomNumber(1, 10);
+                int r = MathUtils.GetRandomNumber(1, 10);
                 // Roughly a 7 in 10 chance of preferring a player tank; falls back to players when
                 // no AI tank is in range, and to AI tanks when no player is.
-                if ((hu > 2 || enemyCount == 0) && tankCount > 0)
+                if ((r > 2 || enemyCount == 0) && tankCount > 0)
                 {
-                    // Turrets are appended first, so indices 0..tankCount-1 are players; this
+                    // Tanks are appended first, so indices 0..tankCount-1 are players; this
                     // assumes GetRandomNumber's upper bound is inclusive, as the other calls with
                     // tankCount - 1 imply.
                     int index = MathUtils.GetRandomNumber(0, tankCount - 1);
-                    target = turlist[index].Target;
+                    target = targetList[index].Target;
                 }
                 else if (enemyCount > 0)
                 {
                     int index = MathUtils.GetRandomNumber(0, enemyCount - 1);
                     // Picks from the second block of the list, offset by tankCount so it lands on
                     // "Enemy"-tagged tanks only.
-                    target = turlist[tankCount + index].Target;
+                    target = targetList[tankCount + index].Target;
                 }
             }
         }
@@ -913,40 +912,40 @@ namespace BelvoTix
             // Explosion range shares the move-speed cap and rule.
             if (rate > MAX_MOVE_SPEED_RATE)
             {
-                this.ExplosionRange = (float) ((float) data.ExplosionRange * MAX_MOVE_SPEED_RATE);
-                this.ExplosionRangeBase = (float) ((float) data.ExplosionRange * MAX_MOVE_SPEED_RATE);
+                this.ExplosionRange = data.ExplosionRange * MAX_MOVE_SPEED_RATE;
+                this.ExplosionRangeBase = data.ExplosionRange * MAX_MOVE_SPEED_RATE;
             }
             else
             {
-                this.ExplosionRange = (float) ((float) data.ExplosionRange * rate * MAX_SCALE_RATE);
-                this.ExplosionRangeBase = (float) ((float) data.ExplosionRange * rate * MAX_SCALE_RATE);
+                this.ExplosionRange = data.ExplosionRange * rate * MAX_SCALE_RATE;
+                this.ExplosionRangeBase = data.ExplosionRange * rate * MAX_SCALE_RATE;
             }
             
-            this.AttackRange = (float) ((float) data.AttackRange * rate);
-            this.AttackRangeBase = (float) ((float) data.AttackRange * rate);
+            this.AttackRange = data.AttackRange * rate;
+            this.AttackRangeBase = data.AttackRange * rate;
             
-            this.MagneticRange = (float) ((float) data.MagneticRange * rate);
-            this.MagneticRangeBase = (float) ((float) data.MagneticRange * rate);
+            this.MagneticRange = data.MagneticRange * rate;
+            this.MagneticRangeBase = data.MagneticRange * rate;
             this.LifeRecovery = (int) (data.LifeRecovery * rate);
             this.LifeRecoveryBase = (int) (data.LifeRecovery * rate);
-            this.ViewSize = (int) ((float) data.ViewSize * rate);
-            this.ViewSizeBase = (int) ((float) data.ViewSize * rate);
-            this.Vampire = (float) ((float) data.Vampire * rate);
-            this.VampireBase = (float) ((float) data.Vampire * rate);
+            this.ViewSize = (int) (data.ViewSize * rate);
+            this.ViewSizeBase = (int) (data.ViewSize * rate);
+            this.Vampire = data.Vampire * rate;
+            this.VampireBase = data.Vampire * rate;
             this.Armor = (int) (data.Armor * rate);
             this.ArmorBase = (int) (data.Armor * rate);
-            this.ArmorPenetration = (float) ((float) data.ArmorPenetration * rate);
-            this.ArmorPenetrationBase = (float) ((float) data.ArmorPenetration * rate);
-            this.ExperienceSpeed = (float) ((float) data.ExperienceSpeed * rate);
-            this.ExperienceSpeedBase = (float) ((float) data.ExperienceSpeed * rate);
+            this.ArmorPenetration = data.ArmorPenetration * rate;
+            this.ArmorPenetrationBase = data.ArmorPenetration * rate;
+            this.ExperienceSpeed = data.ExperienceSpeed * rate;
+            this.ExperienceSpeedBase = data.ExperienceSpeed * rate;
             this.CollisionDamage = (int) (data.CollisionDamage * rate);
             this.CollisionDamageBase = (int) (data.CollisionDamage * rate);
-            this.DodgeChance = (float) ((float) data.DodgeChance * rate);
-            this.DodgeChanceBase = (float) ((float) data.DodgeChance * rate);
-            this.CritChance = (float) ((float) data.CritChance * rate);
-            this.CritChanceBase = (float) ((float) data.CritChance * rate);
-            this.BulletSpeed = (float) ((float) data.BulletSpeed * rate);
-            this.BulletSpeedBase = (float) ((float) data.BulletSpeed * rate);
+            this.DodgeChance = data.DodgeChance * rate;
+            this.DodgeChanceBase = data.DodgeChance * rate;
+            this.CritChance = data.CritChance * rate;
+            this.CritChanceBase = data.CritChance * rate;
+            this.BulletSpeed = data.BulletSpeed * rate;
+            this.BulletSpeedBase = data.BulletSpeed * rate;
             this.abilityRate = rate;
         }
 
@@ -967,8 +966,7 @@ namespace BelvoTix
                 if (basePacks.Count > 0)
                 {
                     int index = UnityEngine.Random.Range(0, basePacks.Count);
-                    var kv = basePacks[index];
-                    var key = kv.Key;
+                    var key = basePacks[index].Key;
                     AbilityHandle(key);
                     baseAbilityDic[key] = baseAbilityDic[key]+1;
                     
