@@ -20,7 +20,7 @@ namespace BelvoTix
             UIControllerExtend uiControllerExtend = UnityEngine.Object.FindObjectOfType<UIControllerExtend>();
             if (uiControllerExtend != null && uiControllerExtend.firePanel != null)
             {
-                FirePanel firePanelObj = (FirePanel)uiControllerExtend.firePanel.GetComponent<FirePanel>();
+                FirePanel firePanelObj = uiControllerExtend.firePanel.GetComponent<FirePanel>();
                 if (firePanelObj != null) {
                     // Destroy is deferred to the end of the frame, so both panel components sit on
                     // the object for the rest of this frame.
@@ -56,7 +56,7 @@ namespace BelvoTix
             UIControllerExtend uiControllerExtend = UnityEngine.Object.FindObjectOfType<UIControllerExtend>();
             if (uiControllerExtend != null && uiControllerExtend.firePanel != null)
             {
-                FirePanelElectromagneticAttack firePanelObj = (FirePanelElectromagneticAttack)uiControllerExtend.firePanel.GetComponent<FirePanelElectromagneticAttack>();
+                FirePanelElectromagneticAttack firePanelObj = uiControllerExtend.firePanel.GetComponent<FirePanelElectromagneticAttack>();
                 if (firePanelObj != null) {
                     UnityEngine.Object.Destroy(firePanelObj);
                 }
