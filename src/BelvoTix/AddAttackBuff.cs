@@ -45,14 +45,13 @@ namespace BelvoTix
             {
                 // Only the category ID is restored, so the rebuilt Ability holds no parameters or
                 // owner.
-                Ability ability = new Ability
+                this.Ability = new Ability
                 {
                     AbilityCategory = new AbilityCategory
                     {
                         ID = buffStuct.AbilityCategoryID
                     }
                 };
-                this.Ability = ability;
             }
             this.PropID = buffStuct.PropID;
             // The unbox needs a boxed float in param[0]; any other numeric type throws.

@@ -42,14 +42,13 @@ namespace BelvoTix
             this.ExecuteCategory = buffStuct.ExecuteCategory;
             if (buffStuct.AbilityCategoryID > 0)
             {
-                Ability ability = new Ability
+                this.Ability = new Ability
                 {
                     AbilityCategory = new AbilityCategory
                     {
                         ID = buffStuct.AbilityCategoryID
                     }
                 };
-                this.Ability = ability;
             }
             this.PropID = buffStuct.PropID;
             // param[0] must be a boxed float, or the cast throws.
