@@ -252,10 +252,10 @@ namespace BelvoTix
                 {
                     // The accuracy value falls by one per wave from 15 and is clamped at 0, so
                     // from wave 15 on it stays at 0.
-                    float shootAccuracy = 15 - Wave;
-                    if (shootAccuracy < 0)
+                    float shootAccuracy = Enemy.MAX_SHOOT_ACCURACY - Wave;
+                    if (shootAccuracy < Enemy.MIN_SHOOT_ACCURACY)
                     {
-                        shootAccuracy = 0;
+                        shootAccuracy = Enemy.MIN_SHOOT_ACCURACY;
                     }
                     enemy.shootAccuracy = shootAccuracy;
                 }
