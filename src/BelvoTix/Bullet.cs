@@ -117,24 +117,24 @@ namespace BelvoTix
                     float distance = relPos.magnitude;
                     {
                         //Player
-                        Tank temp = c.GetComponentInParent<Tank>();
-                        if (temp != null && hitTanks.Add(temp))
+                        Tank tank = c.GetComponentInParent<Tank>();
+                        if (tank != null && hitTanks.Add(tank))
                         {
                             // Rolls against dodge; a shield at 1 always evades.
-                            if(temp.DodgeChance > 0)
+                            if(tank.DodgeChance > 0)
                             {
                                 float rdm = Random.Range(0.0f, 1f);
-                                if (temp.DodgeChance > rdm)
+                                if (tank.DodgeChance > rdm)
                                 {
                                 }
                                 else
                                 {
-                                    DamageHandle(temp, distance);
+                                    DamageHandle(tank, distance);
                                 }  
                             }
                             else
                             {
-                                DamageHandle(temp, distance);
+                                DamageHandle(tank, distance);
                             }                           
                         }
                         //练习用
