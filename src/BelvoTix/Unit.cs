@@ -467,7 +467,7 @@ namespace BelvoTix
 		public void addBuff(Buff buff){
 
             addLocalBuff(buff);
-            rangerView.RPC("addBuffRPC", CustomTarget.Othter, new object[]{(object)buff.ToStuct()});
+            rangerView.RPC("addBuffRPC", CustomTarget.Othter, new object[]{buff.ToStuct()});
 		}
 
         [RunRPC]
