@@ -21,13 +21,13 @@ namespace BelvoTix
             UIControllerExtend uiControllerExtend = UnityEngine.Object.FindObjectOfType<UIControllerExtend>();
             if (uiControllerExtend != null && uiControllerExtend.firePanel != null)
             {
-                FirePanel firePanelObj = (FirePanel)uiControllerExtend.firePanel.GetComponent<FirePanel>();
+                FirePanel firePanelObj = uiControllerExtend.firePanel.GetComponent<FirePanel>();
                 if (firePanelObj != null) {
                     // Destroy is deferred, so for this frame both FirePanel and
                     // FirePanelTacticalBomb are attached.
                     UnityEngine.Object.Destroy(firePanelObj);
                 }
-                FirePanelTacticalBomb firePanel = (FirePanelTacticalBomb)uiControllerExtend.firePanel.AddComponent<FirePanelTacticalBomb>();
+                FirePanelTacticalBomb firePanel = uiControllerExtend.firePanel.AddComponent<FirePanelTacticalBomb>();
                 firePanel.bulletPower = power;
                 firePanel.bulletRange = range;
                 firePanel.ability = this;
@@ -43,7 +43,7 @@ namespace BelvoTix
             UIControllerExtend uiControllerExtend = UnityEngine.Object.FindObjectOfType<UIControllerExtend>();
             if (uiControllerExtend != null && uiControllerExtend.firePanel != null)
             {
-                FirePanelTacticalBomb firePanelObj = (FirePanelTacticalBomb)uiControllerExtend.firePanel.GetComponent<FirePanelTacticalBomb>();
+                FirePanelTacticalBomb firePanelObj = uiControllerExtend.firePanel.GetComponent<FirePanelTacticalBomb>();
                 if (firePanelObj != null) {
                     UnityEngine.Object.Destroy(firePanelObj);
                 }
