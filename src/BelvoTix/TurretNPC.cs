@@ -58,10 +58,10 @@ namespace BelvoTix
                         {
                             Vector2 profile = UnityEngine.Random.insideUnitCircle * shootAccuracy;
                             Vector3 accuracyVector = target.transform.position + new Vector3(profile.x, 0, profile.y);
-                            float bulletMax = Vector3.Distance(accuracyVector, (Vector3) this.transform.position);
+                            float bulletMax = Vector3.Distance(accuracyVector, this.transform.position);
                             if (bulletMax > AttackRange)
                             {
-                                bulletMax = (float)AttackRange;
+                                bulletMax = AttackRange;
                             }
 
                             if (bulletMax < 5f)
