@@ -168,8 +168,6 @@ namespace BelvoTix
                 GameObject obj = ObteZowork.InstantiateSceneObject(experienceSuperCubePrefabs.name, pos);
                 ExperienceCube cube = obj.GetComponent<ExperienceCube>();
                 cube.showSpawnFX();
-                cube = null;
-                obj = null;
             }
         }
 
@@ -180,8 +178,6 @@ namespace BelvoTix
                 GameObject obj = ObteZowork.InstantiateSceneObject(experienceCubePrefabs.name, pos);
                 ExperienceCube cube = obj.GetComponent<ExperienceCube>();
                 cube.showSpawnFX();
-                cube = null;
-                obj = null;
             }
         }
 
