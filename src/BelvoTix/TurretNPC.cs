@@ -6,7 +6,7 @@ namespace BelvoTix
 {
     public class TurretNPC : Enemy
     {
-        private const float SEARCHINTERVAL = 2.000000f;
+        private const float SEARCHINTERVAL = 2f;
      
         private GameObject experienceCubePrefabs;
         private GameObject experienceSuperCubePrefabs;
