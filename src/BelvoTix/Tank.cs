@@ -198,7 +198,7 @@ namespace BelvoTix
                 Level = 1;
                 UserData currentUser = GlobalManager.getUserData();
                 //获取选中的坦克
-                UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => { bool isBattle = true; return a.IsBattle == isBattle; });
+                UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => a.IsBattle == true);
                 if (currentHero != null)
                 {
                     if (currentHero.CurrentColorID > 0)
@@ -541,7 +541,7 @@ namespace BelvoTix
                         //穿装饰物
                         UserData currentUser = GlobalManager.getUserData();
                         //获取选中的坦克
-                        UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => { bool isBattle = true; return a.IsBattle == isBattle; });
+                        UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => a.IsBattle == true);
                         if (currentHero != null)
                         {
                             if (currentHero.CurrentDecorations != null && currentHero.CurrentDecorations.Count > 0)
