@@ -211,9 +211,7 @@ namespace BelvoTix
                     }
                     if (GlobalManager.modeCategory == ModeCategory.Royale)
                     {
-                        object[] param = new object[1];
-                        param[0] = new List<int> { 7 };
-                        SetDecoration(param);
+                        SetDecoration(new object[] { new List<int> { 7 } });
                         rangerView.RPC("SetDecoration", ObteZo.CustomTarget.Othter, new object[] { new List<int> { 7 } });
                     }
                     else
