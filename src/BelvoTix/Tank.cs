@@ -574,9 +574,6 @@ namespace BelvoTix
         {
 
             float angleForword = Mathf.Atan2(vector.x, vector.y) * m_TurnSpeed / Mathf.PI + 60;
-            Vector2 forword = new Vector2(transform.forward.x, transform.forward.z);
-            float forwordResult = Vector2.Dot(forword, vector);
-            //少于0不是钝角
             float justForword = 0;
             if (angleForword < 0)
             {
