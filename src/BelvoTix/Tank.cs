@@ -1261,7 +1261,7 @@ namespace BelvoTix
         public void AbilityHandle(int abilityID)
         {
             BaseAbilityData bad = GameData.getSingleData<BaseAbilityData>(abilityID);
-            float value = (float)bad.Value;
+            float value = bad.Value;
             switch (abilityID)
             {
                 case 1:
