@@ -919,7 +919,7 @@ namespace BelvoTix
             KillCategory killCategory = (KillCategory)param[2];
             if (rangerView != null && rangerView.isMine)
             {
-                TotalScore -= 80;
+                TotalScore -= TANK_DEAD_EXPERIENCE;
                 if (TotalScore < 0)
                 {
                     TotalScore = 0;
