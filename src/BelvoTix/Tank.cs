@@ -573,7 +573,7 @@ namespace BelvoTix
         public bool IsForwordBack(Vector3 vector)
         {
 
-            float angleForword = Mathf.Atan2(vector.x, vector.y) * m_TurnSpeed / Mathf.PI + 60;
+            float angleForword = Mathf.Atan2(vector.x, vector.y) * 180f / Mathf.PI + 60;
             float justForword = 0;
             if (angleForword < 0)
             {
@@ -623,7 +623,7 @@ namespace BelvoTix
             if (IsWalk)
             {
                 //把鼠标转成角度
-                float angleMouse = Mathf.Atan2(vector.x, vector.y) * m_TurnSpeed / Mathf.PI + 60;
+                float angleMouse = Mathf.Atan2(vector.x, vector.y) * 180f / Mathf.PI + 60;
                 //身体和头部朝着一个方向
                 Vector3 lastForword = turrent.transform.forward;
                 float step = m_TurnSpeed * Time.fixedDeltaTime;
@@ -1173,10 +1173,10 @@ namespace BelvoTix
             {
                 level = 1;
             }
-            float life = data.Life * LEVEL_START_RATE + level / MIN_ANGLE * (data.Life * 0.3f);
-            float power= data.Power * LEVEL_START_RATE + level / MIN_ANGLE * (data.Power  * 0.3f);
-            float moveSpeed = data.MoveSpeed * LEVEL_START_RATE_SPEED + level / MIN_ANGLE * (data.MoveSpeed  * (1 - LEVEL_START_RATE_SPEED));
-            float shootSpeed= data.ShootSpeed * LEVEL_START_RATE + level/ MIN_ANGLE * (data.ShootSpeed* 0.3f);
+            float life = data.Life * LEVEL_START_RATE + level / 10f * (data.Life * 0.3f);
+            float power= data.Power * LEVEL_START_RATE + level / 10f * (data.Power  * 0.3f);
+            float moveSpeed = data.MoveSpeed * LEVEL_START_RATE_SPEED + level / 10f * (data.MoveSpeed  * (1 - LEVEL_START_RATE_SPEED));
+            float shootSpeed= data.ShootSpeed * LEVEL_START_RATE + level/ 10f * (data.ShootSpeed* 0.3f);
             ID = data.ID;
             Life = (int)(life * rate);
             LifeBase = (int)(life * rate);
@@ -1384,7 +1384,7 @@ namespace BelvoTix
         {
             if (suppressionCurrentCount > 0 && Time.time - suppressionFireTime > suppressionFireInterval)
             {
-                Vector2 randomCircle= UnityEngine.Random.insideUnitCircle * MIN_ANGLE;
+                Vector2 randomCircle= UnityEngine.Random.insideUnitCircle * 10f;
                 Vector3 targetPosition = suppressionTargetPostion + new Vector3(randomCircle.x,0f,randomCircle.y);
                 float distance = Vector3.Distance(targetPosition, transform.position);
                 if (distance > AttackRange)
