@@ -698,10 +698,10 @@ namespace BelvoTix
 
             if (maxLife > 0 && maxMoveSpeed > 0 && maxShootSpeed > 0)
             {
-                var levelLife = currentTank.Life * 0.7f + ((float)(level) / 10f) * (currentTank.Life * 0.3f);
-                var levelPower = currentTank.Power * 0.7f + ((float)(level) / 10f) * (currentTank.Power * 0.3f);
-                var levelMove = currentTank.MoveSpeed * 0.9f + ((float)(level) / 10f) * (currentTank.MoveSpeed * 0.100000024f);
-                var levelShoot = currentTank.ShootSpeed * 0.7f + ((float)(level) / 10f) * (currentTank.ShootSpeed * 0.3f);
+                var levelLife = currentTank.Life * Tank.LEVEL_START_RATE + ((float)(level) / 10f) * (currentTank.Life * 0.3f);
+                var levelPower = currentTank.Power * Tank.LEVEL_START_RATE + ((float)(level) / 10f) * (currentTank.Power * 0.3f);
+                var levelMove = currentTank.MoveSpeed * Tank.LEVEL_START_RATE_SPEED + ((float)(level) / 10f) * (currentTank.MoveSpeed * (1 - Tank.LEVEL_START_RATE_SPEED));
+                var levelShoot = currentTank.ShootSpeed * Tank.LEVEL_START_RATE + ((float)(level) / 10f) * (currentTank.ShootSpeed * 0.3f);
 
                 lifeInfo.transform.localScale = new Vector3((float)levelLife / (float)maxLife, 1, 1);
                 powerInfo.transform.localScale = new Vector3((float)levelPower / (float)maxPower, 1, 1);
