@@ -703,10 +703,10 @@ namespace BelvoTix
                 var levelMove = currentTank.MoveSpeed * Tank.LEVEL_START_RATE_SPEED + ((float)(level) / 10f) * (currentTank.MoveSpeed * (1 - Tank.LEVEL_START_RATE_SPEED));
                 var levelShoot = currentTank.ShootSpeed * Tank.LEVEL_START_RATE + ((float)(level) / 10f) * (currentTank.ShootSpeed * 0.3f);
 
-                lifeInfo.transform.localScale = new Vector3((float)levelLife / (float)maxLife, 1, 1);
-                powerInfo.transform.localScale = new Vector3((float)levelPower / (float)maxPower, 1, 1);
-                moveSpeedInfo.transform.localScale = new Vector3((float)levelMove / (float)maxMoveSpeed, 1,1);
-                shootSpeedInfo.transform.localScale = new Vector3((float)levelShoot / (float)maxShootSpeed, 1, 1);
+                lifeInfo.transform.localScale = new Vector3(levelLife / (float)maxLife, 1, 1);
+                powerInfo.transform.localScale = new Vector3(levelPower / (float)maxPower, 1, 1);
+                moveSpeedInfo.transform.localScale = new Vector3(levelMove / (float)maxMoveSpeed, 1,1);
+                shootSpeedInfo.transform.localScale = new Vector3(levelShoot / (float)maxShootSpeed, 1, 1);
             }
         }
     }
