@@ -198,7 +198,7 @@ namespace BelvoTix
                 Level = 1;
                 UserData currentUser = GlobalManager.getUserData();
                 //获取选中的坦克
-                UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => { bool isBattle = true; return a.IsBattle == isBattle; });
+                UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => a.IsBattle == true);
                 if (currentHero != null)
                 {
                     if (currentHero.CurrentColorID > 0)
@@ -211,9 +211,7 @@ namespace BelvoTix
                     }
                     if (GlobalManager.modeCategory == ModeCategory.Royale)
                     {
-                        object[] param = new object[1];
-                        param[0] = new List<int> { 7 };
-                        SetDecoration(param);
+                        SetDecoration(new object[] { new List<int> { 7 } });
                         rangerView.RPC("SetDecoration", ObteZo.CustomTarget.Othter, new object[] { new List<int> { 7 } });
                     }
                     else
@@ -541,7 +539,7 @@ namespace BelvoTix
                         //穿装饰物
                         UserData currentUser = GlobalManager.getUserData();
                         //获取选中的坦克
-                        UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => { bool isBattle = true; return a.IsBattle == isBattle; });
+                        UserHeroData currentHero = currentUser.Heros.FirstOrDefault(a => a.IsBattle == true);
                         if (currentHero != null)
                         {
                             if (currentHero.CurrentDecorations != null && currentHero.CurrentDecorations.Count > 0)
@@ -575,10 +573,7 @@ namespace BelvoTix
         public bool IsForwordBack(Vector3 vector)
         {
 
-            float angleForword = Mathf.Atan2(vector.x, vector.y) * m_TurnSpeed / Mathf.PI + 60;
-            Vector2 forword = new Vector2(transform.forward.x, transform.forward.z);
-            float forwordResult = Vector2.Dot(forword, vector);
-            //少于0不是钝角
+            float angleForword = Mathf.Atan2(vector.x, vector.y) * 180f / Mathf.PI + 60;
             float justForword = 0;
             if (angleForword < 0)
             {
@@ -628,7 +623,7 @@ namespace BelvoTix
             if (IsWalk)
             {
                 //把鼠标转成角度
-                float angleMouse = Mathf.Atan2(vector.x, vector.y) * m_TurnSpeed / Mathf.PI + 60;
+                float angleMouse = Mathf.Atan2(vector.x, vector.y) * 180f / Mathf.PI + 60;
                 //身体和头部朝着一个方向
                 Vector3 lastForword = turrent.transform.forward;
                 float step = m_TurnSpeed * Time.fixedDeltaTime;
@@ -924,7 +919,7 @@ namespace BelvoTix
             KillCategory killCategory = (KillCategory)param[2];
             if (rangerView != null && rangerView.isMine)
             {
-                TotalScore -= 80;
+                TotalScore -= TANK_DEAD_EXPERIENCE;
                 if (TotalScore < 0)
                 {
                     TotalScore = 0;
@@ -1178,10 +1173,10 @@ namespace BelvoTix
             {
                 level = 1;
             }
-            float life = data.Life * LEVEL_START_RATE + level / MIN_ANGLE * (data.Life * 0.3f);
-            float power= data.Power * LEVEL_START_RATE + level / MIN_ANGLE * (data.Power  * 0.3f);
-            float moveSpeed = data.MoveSpeed * LEVEL_START_RATE_SPEED + level / MIN_ANGLE * (data.MoveSpeed  * (1 - LEVEL_START_RATE_SPEED));
-            float shootSpeed= data.ShootSpeed * LEVEL_START_RATE + level/ MIN_ANGLE * (data.ShootSpeed* 0.3f);
+            float life = data.Life * LEVEL_START_RATE + level / 10f * (data.Life * 0.3f);
+            float power= data.Power * LEVEL_START_RATE + level / 10f * (data.Power  * 0.3f);
+            float moveSpeed = data.MoveSpeed * LEVEL_START_RATE_SPEED + level / 10f * (data.MoveSpeed  * (1 - LEVEL_START_RATE_SPEED));
+            float shootSpeed= data.ShootSpeed * LEVEL_START_RATE + level/ 10f * (data.ShootSpeed* 0.3f);
             ID = data.ID;
             Life = (int)(life * rate);
             LifeBase = (int)(life * rate);
@@ -1266,7 +1261,7 @@ namespace BelvoTix
         public void AbilityHandle(int abilityID)
         {
             BaseAbilityData bad = GameData.getSingleData<BaseAbilityData>(abilityID);
-            float value = (float)bad.Value;
+            float value = bad.Value;
             switch (abilityID)
             {
                 case 1:
@@ -1389,7 +1384,7 @@ namespace BelvoTix
         {
             if (suppressionCurrentCount > 0 && Time.time - suppressionFireTime > suppressionFireInterval)
             {
-                Vector2 randomCircle= UnityEngine.Random.insideUnitCircle * MIN_ANGLE;
+                Vector2 randomCircle= UnityEngine.Random.insideUnitCircle * 10f;
                 Vector3 targetPosition = suppressionTargetPostion + new Vector3(randomCircle.x,0f,randomCircle.y);
                 float distance = Vector3.Distance(targetPosition, transform.position);
                 if (distance > AttackRange)

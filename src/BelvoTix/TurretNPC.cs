@@ -6,7 +6,7 @@ namespace BelvoTix
 {
     public class TurretNPC : Enemy
     {
-        private const float SEARCHINTERVAL = 2.000000f;
+        private const float SEARCHINTERVAL = 2f;
      
         private GameObject experienceCubePrefabs;
         private GameObject experienceSuperCubePrefabs;
@@ -58,10 +58,10 @@ namespace BelvoTix
                         {
                             Vector2 profile = UnityEngine.Random.insideUnitCircle * shootAccuracy;
                             Vector3 accuracyVector = target.transform.position + new Vector3(profile.x, 0, profile.y);
-                            float bulletMax = Vector3.Distance(accuracyVector, (Vector3) this.transform.position);
+                            float bulletMax = Vector3.Distance(accuracyVector, this.transform.position);
                             if (bulletMax > AttackRange)
                             {
-                                bulletMax = (float)AttackRange;
+                                bulletMax = AttackRange;
                             }
 
                             if (bulletMax < 5f)
@@ -168,8 +168,6 @@ namespace BelvoTix
                 GameObject obj = ObteZowork.InstantiateSceneObject(experienceSuperCubePrefabs.name, pos);
                 ExperienceCube cube = obj.GetComponent<ExperienceCube>();
                 cube.showSpawnFX();
-                cube = null;
-                obj = null;
             }
         }
 
@@ -180,8 +178,6 @@ namespace BelvoTix
                 GameObject obj = ObteZowork.InstantiateSceneObject(experienceCubePrefabs.name, pos);
                 ExperienceCube cube = obj.GetComponent<ExperienceCube>();
                 cube.showSpawnFX();
-                cube = null;
-                obj = null;
             }
         }
 
