@@ -639,7 +639,7 @@ namespace BelvoTix
             {
                 // Only the owner applies the 80-point death penalty, floored at 0, so the score
                 // changes once rather than once per client.
-                this.TotalScore -= 80;
+                this.TotalScore -= TANK_DEAD_EXPERIENCE;
                 if (this.TotalScore < 0)
                 {
                     this.TotalScore = 0;
