@@ -1391,9 +1391,9 @@ namespace BelvoTix
                 {
                     distance = AttackRange;
                 }
-                if (distance < 5f)
+                if (distance < MIN_DISTANCE)
                 {
-                    distance = 5f;
+                    distance = MIN_DISTANCE;
                 }
                 Vector3 targetVector = targetPosition - transform.position;
                 ObteZo.SVector3 sv = ObteZo.SVector3.VToSV(targetVector);

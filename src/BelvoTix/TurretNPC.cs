@@ -64,9 +64,9 @@ namespace BelvoTix
                                 bulletMax = AttackRange;
                             }
 
-                            if (bulletMax < 5f)
+                            if (bulletMax < MIN_DISTANCE)
                             {
-                                bulletMax = 5f;
+                                bulletMax = MIN_DISTANCE;
                             }
                             if (enemyDestance <= shootAccuracy)
                             {
