@@ -210,7 +210,7 @@ public class NetWorkSend : MonoBehaviour {
         np.Push(playerName, Encoding.Unicode);
 
         //Melee
-        np.Push((short)0);
+        np.Push((short)Zone.Melee);
         np.Push(rank);
 
         ForwardProxy.Send(np);
@@ -256,7 +256,7 @@ public class NetWorkSend : MonoBehaviour {
         np.Push(playerName, Encoding.Unicode);
 
         // Team
-        np.Push((short)1);
+        np.Push((short)Zone.Team);
         np.Push(rank);
 
         ForwardProxy.Send(np);
