@@ -1095,15 +1095,15 @@ public class NetWorkSend : MonoBehaviour {
 
         if (errorCode == 0)//切换成功
         {
-            string oldMasterClientID = br.ReadUnicodeString();
+            string newMasterClientID = br.ReadUnicodeString();
             string currentMasterClientID = ObteZowork.masterClientID;
 
             RangerPlayer oldPlayer = RangerHandle.GetPlayer(currentMasterClientID);
-            RangerPlayer newPlayer = RangerHandle.GetPlayer(oldMasterClientID);
+            RangerPlayer newPlayer = RangerHandle.GetPlayer(newMasterClientID);
 
-            ObteZowork.masterClientID = oldMasterClientID;
+            ObteZowork.masterClientID = newMasterClientID;
 
-            if (oldPlayer != null && currentMasterClientID != oldMasterClientID)
+            if (oldPlayer != null && currentMasterClientID != newMasterClientID)
             {
                 var viewList = oldPlayer.views;
 
@@ -1118,8 +1118,8 @@ public class NetWorkSend : MonoBehaviour {
                         if (item.ViewCategory == ViewCategory.Scene)
                         {
                             // 场景对象转物
-                            item.ID = RangerHandle.GetNextID(oldMasterClientID);
-                            item.UserID = oldMasterClientID;
+                            item.ID = RangerHandle.GetNextID(newMasterClientID);
+                            item.UserID = newMasterClientID;
 
                             newPlayer.views.Add(item);
                         }
