@@ -48,8 +48,8 @@ public class TeamGameEndDataPanel : BelvoTix.MonoBehaviourBase
         foreach (var item in lists)
         {
             GameObject go = Instantiate(teamScoreBardPanelPrefab, teamDataContentPanel.transform);
-            var teamGameEndDataPanel = go.GetComponent<TeamScoreBoardPanel>();
-            teamGameEndDataPanel.ShowList(item);
+            var teamScoreBoardPanel = go.GetComponent<TeamScoreBoardPanel>();
+            teamScoreBoardPanel.ShowList(item);
         }
     }
 
