@@ -45,7 +45,7 @@ public class TeamScoreBoardPanel : MonoBehaviour
             // Cube count is score minus 40 per kill plus 80 per death, divided by 10 in integer
             // division. Example: score 500, 5 kills, 2 deaths gives (500 - 200 + 160) / 10 = 46.
             // Negative results show as 0.
-            var cube = (item.Score - item.KillCount * 40 + item.DeadCount * 80) / 10;
+            var cube = (item.Score - item.KillCount * Unit.TANK_EXPERIENCE + item.DeadCount * Unit.TANK_DEAD_EXPERIENCE) / ExperienceCube.BASE_EXPERIENCE_VALUE;
             teamGameEndDataPanelItem.txtCube.text = (cube >= 0 ? cube : 0).ToString();
 
             if (item.IsMVP)
