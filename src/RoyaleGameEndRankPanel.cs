@@ -84,12 +84,10 @@ public class RoyaleGameEndRankPanel : MonoBehaviour {
 	/// <param name="rank">Rank.</param>
 	public void RanderRank(int rank)
 	{
-		UserData data = GlobalManager.getUserData ();
 		//获取所有的段位
 		List<LadderLevelData> levels = GameData.getAllData<LadderLevelData> ();
 
 		LadderLevelData currentData = new LadderLevelData ();//当前段位
-		int starCount = 0;//每段展示多少个星
 		int index = 0;//当前段展示多少个星
 		// Clamp into [0, Rank of the last ladder level].
 		if (rank < 0) {
@@ -104,7 +102,6 @@ public class RoyaleGameEndRankPanel : MonoBehaviour {
 			if (i != levels.Count - 1) {
 				if (rank >= levels [i].Rank && rank < levels [i + 1].Rank) {
 					currentData = levels [i];
-					starCount = levels [i + 1].Rank - levels [i].Rank;
 					break;
 				}
 			} else {
