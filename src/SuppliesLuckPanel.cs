@@ -259,8 +259,6 @@ public class SuppliesLuckPanel : BelvoTix.MonoBehaviourBase
         float startX = -(w * (2 + 2 * suppliesData.GridSpacingRate));
 
         float startY =  2 * (height + height * suppliesData.GridSpacingRate) - height;
-        int row = suppliesData.Row;
-        int column = suppliesData.Colunm;
 
         // Cells on the ring border only: 5*4 - 3*2 = 14, which matches the 14 entries in
         // suppliesItems, so each border cell takes one entry in creation order.
