@@ -367,7 +367,7 @@ public class SuppliesLuckPanel : BelvoTix.MonoBehaviourBase
                     rotateInterval = 0.2f;
                 }
 
-                Few(rotateNumber);
+                HighlightCell(rotateNumber);
                 
 
                 // It stops only after lap 4 and on the drawn index, so every draw makes at least
@@ -403,7 +403,7 @@ public class SuppliesLuckPanel : BelvoTix.MonoBehaviourBase
         getPanel.SetActive(true);
     }
 
-    void Few(int s)
+    void HighlightCell(int s)
     {
         // Highlights cell s and restores the one before it; at s = 0 the one before is the last
         // cell of the ring.
