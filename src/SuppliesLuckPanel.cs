@@ -259,8 +259,6 @@ public class SuppliesLuckPanel : BelvoTix.MonoBehaviourBase
         float startX = -(w * (2 + 2 * suppliesData.GridSpacingRate));
 
         float startY =  2 * (height + height * suppliesData.GridSpacingRate) - height;
-        int row = suppliesData.Row;
-        int column = suppliesData.Colunm;
 
         // Cells on the ring border only: 5*4 - 3*2 = 14, which matches the 14 entries in
         // suppliesItems, so each border cell takes one entry in creation order.
@@ -369,7 +367,7 @@ public class SuppliesLuckPanel : BelvoTix.MonoBehaviourBase
                     rotateInterval = 0.2f;
                 }
 
-                Few(rotateNumber);
+                HighlightCell(rotateNumber);
                 
 
                 // It stops only after lap 4 and on the drawn index, so every draw makes at least
@@ -405,7 +403,7 @@ public class SuppliesLuckPanel : BelvoTix.MonoBehaviourBase
         getPanel.SetActive(true);
     }
 
-    void Few(int s)
+    void HighlightCell(int s)
     {
         // Highlights cell s and restores the one before it; at s = 0 the one before is the last
         // cell of the ring.
