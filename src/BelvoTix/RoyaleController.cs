@@ -186,11 +186,11 @@ namespace BelvoTix
         public void SpawComputer()
         {
             UserData userData = GlobalManager.getUserData();
-            // Opponent strength grows with the player's win count, using 100 (DEFAULT_Bomb_RADIUS)
-            // as the divisor. For 40 wins, ability = 1 + 0.4 * 0.5 = 1.2 and accuracy = 10 - 4 =
-            // 6.
-            computerAblitityRate = 1.0f + (float)userData.TotalSuccessCount / RoyaleController.DEFAULT_Bomb_RADIUS * 0.5f;
-            computerShootAccuracy = 10 - 10 * ((float)userData.TotalSuccessCount / RoyaleController.DEFAULT_Bomb_RADIUS);
+            // Opponent strength grows with the player's win count, using TOTAL_SUCCESS_COUNT_BASE
+            // (100) as the divisor. For 40 wins, ability = 1 + 0.4 * 0.5 = 1.2 and accuracy =
+            // 10 - 4 = 6.
+            computerAblitityRate = 1.0f + (float)userData.TotalSuccessCount / TOTAL_SUCCESS_COUNT_BASE * 0.5f;
+            computerShootAccuracy = 10 - 10 * ((float)userData.TotalSuccessCount / TOTAL_SUCCESS_COUNT_BASE);
             if (ObteZo.ObteZowork.room != null)
             {
                 // Empty player slots are filled with AI, and each one appears at a random time
