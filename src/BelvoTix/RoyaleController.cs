@@ -167,14 +167,14 @@ namespace BelvoTix
         {
             UserData user = GlobalManager.getUserData();
 
-            var heroID = user.Heros.FirstOrDefault(a => a.IsBattle == true);
-            TankData data = GameData.getSingleData<TankData>(heroID.ID);
+            var userHeroData = user.Heros.FirstOrDefault(a => a.IsBattle == true);
+            TankData data = GameData.getSingleData<TankData>(userHeroData.ID);
             data = GlobalManager.ApplyRuneBuff(data);
 
             GameObject player = ObteZo.ObteZowork.Instantiate(data.Prefabs, pos);
             character = player;
             Tank tank = player.GetComponent<Tank>();
-            tank.setData(data, rate, heroID.Level);
+            tank.setData(data, rate, userHeroData.Level);
 
             //Adjust camera
             Camera.main.GetComponent<Camera>().orthographicSize = data.ViewSize;
