@@ -319,7 +319,7 @@ namespace BelvoTix
                         if (theBombPlace != null)
                         {
                             // Removal is local, so every client removes its own copy.
-                            ObteZo.ObteZowork.DestoryLocal((theBombPlace));
+                            ObteZo.ObteZowork.DestoryLocal(theBombPlace);
                         }
                         royaleState = RoyaleState.PoisonusTip;
                     }
@@ -542,7 +542,7 @@ namespace BelvoTix
             }
 
             panelGameEndData.imgGold.sprite = Resources.Load<UnityEngine.Sprite>("Graphics/GUI Kit/07_Message/icon_coin");
-            panelGameEndData.txtGetGold.text = (earnedGold).ToString();
+            panelGameEndData.txtGetGold.text = earnedGold.ToString();
             GlobalManager.AddGold(earnedGold);
 
             if (star == 0)
