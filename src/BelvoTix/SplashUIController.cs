@@ -245,8 +245,8 @@ namespace BelvoTix
                 if (string.IsNullOrEmpty(gameVersion) || string.IsNullOrEmpty(redirectURL) ||
                     string.IsNullOrEmpty(GlobalManager.serverDateStr))
                 {
-                    ConfirmHandleDelegate handle3 = (() => { GlobalManager.loadScene("Splash"); });
-                    ShowConifrmPanel(GameData.getText("167"), handle3, () => { }, false);
+                    ConfirmHandleDelegate handle = (() => { GlobalManager.loadScene("Splash"); });
+                    ShowConifrmPanel(GameData.getText("167"), handle, () => { }, false);
                 }
                 else
                 {
