@@ -31,8 +31,7 @@ namespace BelvoTix
             UserHeroData myTank=userData.Heros.FirstOrDefault(a => a.IsBattle == true);
             TankData tankData=GameData.getSingleData<TankData>(myTank.ID);
             GameObject tanklPrefab= Resources.Load<GameObject>(tankData.Prefabs);
-            GameObject myTankPrefab=Instantiate(tanklPrefab);
-            character = myTankPrefab;
+            character = Instantiate(tanklPrefab);
             Tank p1 = character.GetComponent<Tank>();
             p1.setData(tankData, 1, myTank.Level);
             // Fixed lobby move speed, whatever the tank's own stats are.
