@@ -167,14 +167,14 @@ namespace BelvoTix
         {
             UserData user = GlobalManager.getUserData();
 
-            var heroID = user.Heros.FirstOrDefault(a => a.IsBattle == true);
-            TankData data = GameData.getSingleData<TankData>(heroID.ID);
+            var userHeroData = user.Heros.FirstOrDefault(a => a.IsBattle == true);
+            TankData data = GameData.getSingleData<TankData>(userHeroData.ID);
             data = GlobalManager.ApplyRuneBuff(data);
 
             GameObject player = ObteZo.ObteZowork.Instantiate(data.Prefabs, pos);
             character = player;
             Tank tank = player.GetComponent<Tank>();
-            tank.setData(data, rate, heroID.Level);
+            tank.setData(data, rate, userHeroData.Level);
 
             //Adjust camera
             Camera.main.GetComponent<Camera>().orthographicSize = data.ViewSize;
@@ -186,11 +186,11 @@ namespace BelvoTix
         public void SpawComputer()
         {
             UserData userData = GlobalManager.getUserData();
-            // Opponent strength grows with the player's win count, using 100 (DEFAULT_Bomb_RADIUS)
-            // as the divisor. For 40 wins, ability = 1 + 0.4 * 0.5 = 1.2 and accuracy = 10 - 4 =
-            // 6.
-            computerAblitityRate = 1.0f + (float)userData.TotalSuccessCount / RoyaleController.DEFAULT_Bomb_RADIUS * 0.5f;
-            computerShootAccuracy = 10 - 10 * ((float)userData.TotalSuccessCount / RoyaleController.DEFAULT_Bomb_RADIUS);
+            // Opponent strength grows with the player's win count, using TOTAL_SUCCESS_COUNT_BASE
+            // (100) as the divisor. For 40 wins, ability = 1 + 0.4 * 0.5 = 1.2 and accuracy =
+            // 10 - 4 = 6.
+            computerAblitityRate = 1.0f + (float)userData.TotalSuccessCount / TOTAL_SUCCESS_COUNT_BASE * 0.5f;
+            computerShootAccuracy = 10 - 10 * ((float)userData.TotalSuccessCount / TOTAL_SUCCESS_COUNT_BASE);
             if (ObteZo.ObteZowork.room != null)
             {
                 // Empty player slots are filled with AI, and each one appears at a random time
@@ -319,7 +319,7 @@ namespace BelvoTix
                         if (theBombPlace != null)
                         {
                             // Removal is local, so every client removes its own copy.
-                            ObteZo.ObteZowork.DestoryLocal((theBombPlace));
+                            ObteZo.ObteZowork.DestoryLocal(theBombPlace);
                         }
                         royaleState = RoyaleState.PoisonusTip;
                     }
@@ -542,7 +542,7 @@ namespace BelvoTix
             }
 
             panelGameEndData.imgGold.sprite = Resources.Load<UnityEngine.Sprite>("Graphics/GUI Kit/07_Message/icon_coin");
-            panelGameEndData.txtGetGold.text = (earnedGold).ToString();
+            panelGameEndData.txtGetGold.text = earnedGold.ToString();
             GlobalManager.AddGold(earnedGold);
 
             if (star == 0)
